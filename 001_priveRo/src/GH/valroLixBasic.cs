@@ -1,0 +1,29 @@
+using System;
+using System.Windows.Forms;
+using GH_IO;
+using GH_IO.Serialization;
+using Grasshopper.Kernel;
+using Grasshopper.GUI;
+using Rhino.Geometry;
+
+namespace DALSALIO.GH
+{
+    public static class valroLixBasic
+    {
+       internal static string summarizeEnum(string[] enumStrings)
+        {
+            String sSum = "(0="+enumStrings[0];
+            for (int i = 1; i < enumStrings.Length; i++)
+                sSum += " "+i +"="+ enumStrings[i];
+            return sSum+")";
+        }
+
+       internal static void setIntParameterWithEnum(Grasshopper.Kernel.Parameters.Param_Integer p, string[] enumStrings)
+       {
+           for (int i = 0; i < enumStrings.Length; i++)
+               p.AddNamedValue(enumStrings[i], i);
+       }
+    }
+
+
+}

@@ -1,0 +1,228 @@
+using System;
+using Grasshopper.Kernel;
+using Grasshopper;
+using Grasshopper.GUI;
+using Grasshopper.GUI.Canvas;
+using System.Drawing;
+using Grasshopper.Kernel.Special;
+
+namespace DALSALIO.GH
+{
+   public class GH_GGBakeStructure : GH_Param<Grasshopper.Kernel.Types.GH_Boolean>, IGH_StateAwareObject
+   {
+      public override GH_ParamData DataType
+      {
+         get
+         {
+            return GH_ParamData.local;
+         }
+      }
+      public override GH_ParamKind Kind
+      {
+         get
+         {
+            return GH_ParamKind.floating;
+         }
+      }
+      public override GH_Exposure Exposure
+      {
+         get { return GH_Exposure.primary; }
+      }
+      
+      public override Guid ComponentGuid
+      {
+         get { return new Guid("{C904C440-9E4A-4310-AD12-5427239FC850}"); }
+      }
+      protected override Bitmap Icon
+      {
+         get { return valroLix.mBake; }
+      }
+      public override bool IconCapableUI
+      {
+         get { return false; }
+      }
+
+      public GH_GGBakeStructure() : base(new GH_InstanceDescription((valroLix.mPref + "BakeModel"), "ggBake", "Bake Model", valroLix.mGHCat, valroLix.mGHSubCat)) { }
+
+      internal void bake()
+      {
+         valroLixUtil.bakeVirtual();
+      }
+
+      protected override void CollectVolatileData_Custom()
+      {
+         this.m_data.Clear();
+         m_data.Append(new Grasshopper.Kernel.Types.GH_Boolean(false));
+      }
+      public override void CreateAttributes()
+      {
+         this.m_attributes = new GH_GGBakeSwitchAttributes(this);
+      }
+
+      public void LoadState(String state)
+      {
+         ExpireSolution(false);
+      }
+
+      public override void AppendAdditionalMenuItems(System.Windows.Forms.ToolStripDropDown menu)
+      {
+         GH_DocumentObject.Menu_AppendSeparator(menu);
+
+         System.Windows.Forms.ToolStripMenuItem units = Grasshopper.Kernel.GH_DocumentObject.Menu_AppendItem(menu, "SAP Units");
+         string[] sList = Enum.GetNames(typeof(DALSALIO.Structure.SAPModel.UNITS));
+         EventHandler h = new EventHandler(UpdateUnits);
+         int n = ((int)valroLixUtil.Units) - 1;
+         for (int i = 0; i < sList.Length; i++)
+         {
+            GH_DocumentObject.Menu_AppendItem(units.DropDown, sList[i], h, true, n == i);
+         }
+         GH_DocumentObject.Menu_AppendItem(menu, "New Model Each Bake", new EventHandler(NewModelToggle), true, valroLixUtil.NewModel);
+         GH_DocumentObject.Menu_AppendItem(menu, "Tag for Update/Replace", new EventHandler(UpdateTagToggle), true, valroLixUtil.UpdateTag);
+         GH_DocumentObject.Menu_AppendItem(menu, "Suppress License Warnings", new EventHandler(LicenseToggle), true, valroLixUtil.LicenseSuppression);
+
+         GH_DocumentObject.Menu_AppendSeparator(menu);
+         GH_DocumentObject.Menu_AppendItem(menu,"Bake Model", new EventHandler(this.Menu_Clicked), true, false);
+         GH_DocumentObject.Menu_AppendItem(menu, "Bake Model to IFC4", new EventHandler(this.BakeToIFC));
+         GH_DocumentObject.Menu_AppendItem(menu, "Open Model in SAP", new EventHandler(this.OpenMenu_Clicked));
+         GH_DocumentObject.Menu_AppendItem(menu, "New SAP Application", new EventHandler(this.NewMenu_Clicked));
+
+         System.Windows.Forms.ToolStripMenuItem SSI = GH_DocumentObject.Menu_AppendItem(menu, valroLix.mPref + " Components");
+         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Select all " + valroLix.mPref + " Components", new EventHandler(this.SelectSSI));
+         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Enable all " + valroLix.mPref + " Components", new EventHandler(this.EnableSSI));
+         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Disble all " + valroLix.mPref + " Components", new EventHandler(this.DisableSSI));
+         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Enable Preview all " + valroLix.mPref + " Components", new EventHandler(this.EnablePreviewSSI));
+         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Disble Preview all " + valroLix.mPref + " Components", new EventHandler(this.DisablePreviewSSI));
+      }
+      protected void UpdateUnits(Object sender, EventArgs e)
+      {
+         System.Windows.Forms.ToolStripMenuItem sItem = sender as System.Windows.Forms.ToolStripMenuItem;
+         try
+         {
+            valroLixUtil.Units = (DALSALIO.Structure.SAPModel.UNITS)Enum.Parse(typeof(DALSALIO.Structure.SAPModel.UNITS), sItem.Text);
+         }
+         catch (Exception)
+         {
+         }
+      }
+      protected void ClipboardToggle(Object sender, EventArgs e)
+      {
+         valroLixUtil.ClipboardSummary = !valroLixUtil.ClipboardSummary;
+      }
+      protected void NewModelToggle(Object sender, EventArgs e)
+      {
+         valroLixUtil.NewModel = !valroLixUtil.NewModel;
+      }
+      protected void UpdateTagToggle(Object sender, EventArgs e)
+      {
+         valroLixUtil.UpdateTag = !valroLixUtil.UpdateTag;
+      }
+      protected void LicenseToggle(Object sender, EventArgs e)
+      {
+         valroLixUtil.LicenseSuppression = !valroLixUtil.LicenseSuppression;
+      }
+      protected void Menu_Clicked(Object sender, EventArgs e)
+      {
+         bake();
+      }
+      protected void SelectSSI(Object sender, EventArgs e)
+      {
+         valroLixComp.SelectSSI();
+      }
+      protected void DisableSSI(Object sender, EventArgs e)
+      {
+         valroLixComp.enableSSI(false);
+      }
+      protected void EnableSSI(Object sender, EventArgs e)
+      {
+         valroLixComp.enableSSI(true);
+      }
+      protected void DisablePreviewSSI(Object sender, EventArgs e)
+      {
+         valroLixComp.previewStatusSSI(true);
+      }
+      protected void EnablePreviewSSI(Object sender, EventArgs e)
+      {
+         valroLixComp.previewStatusSSI(false);
+      }
+      protected void MinimizeUniqueIDs(Object sender, EventArgs e)
+      {
+         ggGuidComp.MinimizeUniqueIds();
+      }
+      protected void BakeToIFC(Object sender, EventArgs e)
+      {
+         valroLixUtil.BakeToIFC();
+      }
+
+      protected void OpenMenu_Clicked(Object sender, EventArgs e)
+      {
+         valroLixUtil.remoteOpen("");
+      }
+
+      protected void NewMenu_Clicked(Object sender, EventArgs e)
+      {
+         valroLixUtil.comNew();
+      }
+
+      public override bool Read(GH_IO.Serialization.GH_IReader reader)
+      {
+         bool b = false;
+         if (reader.TryGetBoolean("TagReplace", ref b))
+         {
+            valroLixUtil.UpdateTag = b;
+         }
+
+         if (reader.TryGetBoolean("ClipSummary", ref b))
+         {
+            valroLixUtil.ClipboardSummary = b;
+         }
+         if (reader.TryGetBoolean("NewFile", ref b))
+         {
+            valroLixUtil.NewModel = b;
+         }
+         String s="";
+         if (reader.TryGetString("Units", ref s))
+         {
+            try
+            {
+               valroLixUtil.Units = (DALSALIO.Structure.SAPModel.UNITS)Enum.Parse(typeof(DALSALIO.Structure.SAPModel.UNITS), s);
+            }
+            catch
+            {
+            }
+         }
+         else
+         {
+            Rhino.UnitSystem sys = Rhino.RhinoDoc.ActiveDoc.ModelUnitSystem;
+            if (sys == Rhino.UnitSystem.Inches)
+            {
+               valroLixUtil.Units = DALSALIO.Structure.SAPModel.UNITS.kip_in_F;
+            }
+            else if (sys == Rhino.UnitSystem.Feet)
+            {
+               valroLixUtil.Units = DALSALIO.Structure.SAPModel.UNITS.kip_ft_F;
+            }
+            else if (sys == Rhino.UnitSystem.Millimeters)
+            {
+               valroLixUtil.Units = DALSALIO.Structure.SAPModel.UNITS.kN_mm_C;
+            }
+         }
+         return base.Read(reader);
+      }
+
+      public string SaveState()
+      {
+         return false.ToString();
+      }
+
+      public override bool Write(GH_IO.Serialization.GH_IWriter writer)
+      {
+         writer.SetBoolean("TagReplace", valroLixUtil.UpdateTag);
+         writer.SetBoolean("ClipSummary", valroLixUtil.ClipboardSummary);
+         writer.SetBoolean("NewFile", valroLixUtil.NewModel);
+         writer.SetString("Units", valroLixUtil.Units.ToString());
+         return base.Write(writer);
+      }
+   
+   }
+   
+}

@@ -1,0 +1,145 @@
+using Grasshopper.Kernel;
+using System;
+using Grasshopper.Kernel.Types;
+using System.Collections.Generic;
+using Grasshopper;
+using Grasshopper.GUI.Gradient;
+using System.Windows.Forms;
+using DALSALIO.Structure;
+using DALSALIO.Apps;
+
+namespace DALSALIO.GH
+{
+   public class ggGuidComp : valroLixComp
+   {
+      private String mReadCompId = "";
+      private String mList = "";
+      private List<Guid> mIds = new List<Guid>();
+      private int mCount = 0;
+
+
+      protected Guid getGuid()
+      {
+
+         if (mIds.Count == 0)
+         {
+            mReadCompId = this.InstanceGuid.ToString();
+         }
+         if (mCount == mIds.Count)
+         {
+            mIds.Add(System.Guid.NewGuid());
+         }
+         return mIds[mCount++];
+      }
+      internal List<Guid> UnusedIds
+      {
+         get
+         {
+            List<Guid> l = new List<Guid>(mIds);
+            l.RemoveRange(0, mCount);
+            return l;
+         }
+      }
+      public override void ClearData()
+      {
+         if (String.Compare(mReadCompId, this.InstanceGuid.ToString(), true) != 0)
+         {
+            mList = "";
+            mIds.Clear();
+         }
+         mCount = 0;
+         base.ClearData();
+      }
+
+      public ggGuidComp(string sName, string sAbbreviation, string sDescription, string sCategory, string sSubCategory) :
+         base(sName, sAbbreviation, sDescription, sCategory, sSubCategory)
+      {
+      }
+
+      public override bool Read(GH_IO.Serialization.GH_IReader reader)
+      {
+         try
+         {
+            base.Read(reader); // need base call here to make sure to read preview mode
+            String sInstanceId = this.InstanceGuid.ToString();
+
+            if (reader.ChunkExists(valroLix.mGHSubCat))
+            {
+               GH_IO.Serialization.GH_IReader subchunk;
+               subchunk = reader.FindChunk(valroLix.mGHSubCat);
+               if (subchunk.ItemExists("ggIds"))
+               {
+                  String s = subchunk.GetString("ggIds");
+                  String[] sArray = s.Split(";".ToCharArray());
+                  int k = sArray.Length;
+                  this.mReadCompId = sArray[0];
+                  if (String.Compare(sInstanceId, this.mReadCompId, true) == 0)
+                  {
+                     for (int i = 1; i < k; i++)
+                     {
+                        mIds.Add(new Guid(sArray[i]));
+                        mList = mList + (i == 1 ? "" : ";") + sArray[i];
+                     }
+                  }
+               }
+            }
+         }
+         catch (Exception e)
+         {
+            ggBasic.printMessage(e.Message);
+         }
+
+         return true;
+      }
+      public override bool Write(GH_IO.Serialization.GH_IWriter writer)
+      {
+
+         if (mList != "")
+         {
+            GH_IO.Serialization.GH_IWriter subchunk = writer.CreateChunk(valroLix.mGHSubCat);
+            subchunk.SetString("ggIds", this.InstanceGuid.ToString() + ";" + mList);
+         }
+         return base.Write(writer);
+      }
+
+      protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
+      {
+         pManager.AddIntegerParameter("Number", "N", "Number of global ids to generate", GH_ParamAccess.item, 1);
+      }
+
+      protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
+      {
+         pManager.AddTextParameter("Ids", "I", "Ids", GH_ParamAccess.list);
+      }
+
+      public static void MinimizeUniqueIds()
+      {
+
+         List<GH_Component> lComponents=new List<GH_Component>();
+         foreach (IGH_DocumentObject doc in Instances.ActiveCanvas.Document.Objects)
+         {
+            GH_Component sComp = doc as GH_Component;
+            if (sComp != null)
+            {
+               ggGuidComp sGGComp = sComp as ggGuidComp;
+               if (sGGComp != null)
+               {
+                  sGGComp.mIds.RemoveRange(sGGComp.mCount, sGGComp.mIds.Count - sGGComp.mCount);
+                  sGGComp.mList = sGGComp.mCount==0? "":sGGComp.mIds[0].ToString();
+                  for (int i = 1; i < sGGComp.mCount; i++)
+                  {
+                     sGGComp.mList = sGGComp.mList + ";" + sGGComp.mIds[i].ToString();
+                  }
+               }
+            }
+         }
+         Instances.ActiveCanvas.Refresh();
+      }
+
+      public override Guid ComponentGuid
+      {
+         get { return new Guid("{2B519F72-CA13-41A5-B7EC-7D54DCDA19C4}"); }
+      }
+
+   }
+}

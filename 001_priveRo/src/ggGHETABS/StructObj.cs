@@ -1,0 +1,100 @@
+using System;
+using System.Windows.Forms;
+using Rhino;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+using GH_IO.Serialization;
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
+using GgApplicationLib.Extensions;
+using DALSALIO.Forms;
+using DALSALIO.Structure;
+using DALSALIO.MathLibrary;
+using Rhino.DocObjects.Custom;
+using DALSALIO.Serialization;
+using System.Runtime.CompilerServices;
+using Units;
+using resourceLibrary;
+using GgApplicationLib;
+using GgApplicationLib.DocObjModel;
+using DALSALIO.Structural;
+
+
+namespace DALSALIO.GH.Structure {
+    public class GH_StructObj :Grasshopper.Kernel.Types.GH_Goo<StructObj> , IGH_Goo {
+        public GH_StructObj()
+        : base() {
+            Value = null;
+        }
+
+        internal GH_StructObj(StructObj restr)
+        : base(restr) {
+            Value = restr;
+        }
+        internal GH_StructObj(GH_StructObj r)
+        : base(r.Value) {
+            Value = r.Value;
+        }
+
+        public override bool CastTo<T>(ref T target) {
+            if (typeof(T).IsAssignableFrom(typeof(GH_Integer))) {
+                object objT = (object)(new GH_Integer(Value.ID));
+                target = (T)objT;
+                return true;
+            } else if (typeof(T).IsAssignableFrom(typeof(Int16))) {
+                object objT = (object)(Value.ID);
+                target = (T)objT;
+                return true;
+            } else if (typeof(T).IsAssignableFrom(typeof(Int32))) {
+                object objT = (object)(Value.ID);
+                target = (T)objT;
+                return true;
+            } else if (typeof(T).IsAssignableFrom(typeof(Int64))) {
+                object objT = (object)(Value.ID);
+                target = (T)objT;
+                return true;
+            } else {
+                target = default(T);
+                return false;
+            }
+        }
+        public override string ToString() {
+            return ((Value != null) ? (Value.ToString()) : ("")); ;
+        }
+        public override IGH_Goo Duplicate() {
+            return new GH_StructObj(this); ;
+        }
+
+        public override bool IsValid {
+            get {
+                if (Value != null) {
+                    return true;
+                } else {
+                    return false;
+                }
+            }
+        }
+        public override string TypeDescription {
+            get { return "Structural Object"; }
+        }
+        public override string TypeName {
+            get { return "StrObj"; }
+        }
+        public override bool Read(GH_IO.Serialization.GH_IReader reader) {
+            return false;
+        }
+        public override bool Write(GH_IO.Serialization.GH_IWriter writer) {
+            GH_IO.Serialization.GH_IWriter child = writer.CreateChunk("ReferenceData");
+            child.SetString("SectionObj", ToString());
+            return true;
+        }
+    }
+    public class GH_StructProp :GH_StructObj {
+        internal GH_StructProp(StructObj o)
+            : base(o) {
+        }
+        internal GH_StructProp()
+            : base() {
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using Grasshopper;
+using Grasshopper.Kernel.Types;
+using Grasshopper.GUI.Gradient;
+using Grasshopper.GUI;
+
+using Rhino.Display;
+using GH_IO.Types;
+using GH_IO.Serialization;
+
+using Rhino.Geometry;
+using System.Drawing.Drawing2D;
+using System.Drawing.Text;
+using System.Windows.Forms;
+
+using dalsaLio.StatGeo;
+
+using DALSALIO.Structure;
+using DALSALIO.Structure.ETABS.Area;
+using DALSALIO.Structure.ETABS.Point;
+using DALSALIO.Structure.StructLoads;
+using DALSALIO.Structure.ETABS.Frame;
+using DALSALIO.Structure.ETABS.Load;
+using DALSALIO.Structure.ETABS.Children;
+
+using DALSALIO.Structure.StructArea;
+using DALSALIO.Structure.Library;
+
+namespace DALSALIO.GH.Structure
+{
+  public class GH_AreaAtts: GH_Goo<StructAreaAtts>
+  {
+    public GH_AreaAtts()
+      : base(new StructAreaAtts())
+    {
+    }
+
+    public GH_AreaAtts(GH_AreaAtts ba)
+      : base(ba.Value)
+    {
+    }
+
+    public GH_AreaAtts(StructAreaAtts ba)
+      : base(ba)
+    {
+
+    }
+
+    public override string ToString()
+    {
+      return "MelmeBex Area Atts";
+    }
+
+    public override IGH_Goo Duplicate()
+    {
+      return new GH_AreaAtts(this);
+    }
+
+    public override bool IsValid
+    {
+      get { return true; }
+    }
+
+    public override string TypeDescription
+    {
+      get { return "Structural Area Attributes"; }
+    }
+
+    public override string TypeName
+    {
+      get { return "StrAreaAtts"; }
+    }
+  }
+}

@@ -1,0 +1,12 @@
+using Rhino.Geometry;
+using System;
+using System.Runtime.Serialization;
+
+namespace DALRONEX.Structure
+{
+    public interface IStructArea : IStructObj, ISerializable, IDisposable
+    {
+        Brep Face { get; }
+
+    }
+}

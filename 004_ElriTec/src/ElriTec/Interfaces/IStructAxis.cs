@@ -1,0 +1,13 @@
+using Rhino.Geometry;
+using System;
+using System.Runtime.Serialization;
+
+
+namespace DALRONEX.Structure
+{
+    public interface IStructAxis : IStructObj,  ISerializable, IDisposable
+    {
+        Plane Axis { get; }
+
+    }
+}

@@ -1,0 +1,14 @@
+using Rhino.Geometry;
+using System;
+using System.Runtime.Serialization;
+using System.Security.AccessControl;
+
+namespace DALRONEX.Structure.Elements
+{
+    public interface IStructBeam : IStructElement, IStructObj, ISerializable, IDisposable
+    {
+        Curve Curve { get; }
+        Rhino.Geometry.Mesh MeshRep { get; }
+        Vector3d OrientZ { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace DALRONEX.Structure.Props
+{
+    public interface IStructCrossSectProfile : IStructProperty, IStructObj, ISerializable, IDisposable
+    {
+        bool IsCatalogue { get;}
+        IStructCrossSectGeom Geometry { get; }
+        string Def { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using DALRONEX.Structure.Props;
+using System;
+using System.Runtime.Serialization;
+
+namespace DALRONEX.Structure.Elements
+{
+    public interface IStructElement : IStructObj, ISerializable, IDisposable
+    {
+        int PropID { get; }
+        int NodeA { get; }
+        int NodeB { get; }
+
+    }
+}

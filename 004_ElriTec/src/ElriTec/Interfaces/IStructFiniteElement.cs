@@ -1,0 +1,13 @@
+using Rhino.Geometry;
+using System;
+using System.Runtime.Serialization;
+
+namespace DALRONEX.Structure.Elements
+{
+    public interface IStructFiniteElement : IStructElement, IStructObj, ISerializable, IDisposable
+    {
+        Mesh Face { get;}
+        int NodeC { get; }
+        int NodeD { get; }
+    }
+}

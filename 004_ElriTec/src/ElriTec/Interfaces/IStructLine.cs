@@ -1,0 +1,11 @@
+using Rhino.Geometry;
+using System;
+using System.Runtime.Serialization;
+
+namespace DALRONEX.Structure
+{
+    public interface IStructLine : IStructObj, ISerializable, IDisposable
+    {
+        Curve CentLine { get; }
+    }
+}

@@ -1,0 +1,13 @@
+using Rhino.Geometry;
+using System;
+using System.Drawing;
+using System.Runtime.Serialization;
+
+namespace DALRONEX.Structure
+{
+    public interface IStructNode:IStructObj, ISerializable, IDisposable
+    {
+        Point3d Point { get; set; }
+
+    }
+}

@@ -1,0 +1,17 @@
+using DALRONEX.Structure.StructLists;
+using System;
+using System.Runtime.Serialization;
+
+namespace DALRONEX.Structure
+{
+    [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = true)]
+    public interface IStructObj :ISerializable, IDisposable
+    {
+        int ID { get; set; }
+        bool deleteObj();
+        bool deleteObj(bool removeHigher);
+        Guid Uuid { get; set; }
+        string Name { get; set; }
+        bool Dummy { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace DALRONEX.Structure.Elements
+{
+    [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = true)]
+    public enum ORIENTLOCALAXIS
+    {
+        y, z
+    }
+}

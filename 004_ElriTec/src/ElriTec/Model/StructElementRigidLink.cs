@@ -1,0 +1,12 @@
+using Rhino.Geometry;
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace DALRONEX.Structure.Elements
+{
+    public interface IStructRigidLink : IStructObj, ISerializable, IDisposable
+    {
+        List<Line> LinkLines { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DALRONEX.Structure.Props
+{
+    public interface IStructRHSProfile : IStructProfileTypPerim, IStructProfileTyp, IStructProfile
+    {
+        double r { get; }
+    }
+}

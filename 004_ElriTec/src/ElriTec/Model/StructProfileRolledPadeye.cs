@@ -1,0 +1,8 @@
+namespace DALRONEX.Structure.Props
+{
+    public interface IStructTypFillet : IStructProfileTypPerim, IStructProfileTyp, IStructProfile
+    {
+        double r { get; }
+        double er { get; }
+    }
+}
