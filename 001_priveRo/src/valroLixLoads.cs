@@ -1,11 +1,9 @@
 using Grasshopper;
 using Grasshopper.Kernel.Types;
-using Grasshopper.GUI.Gradient;
 using Grasshopper.GUI;
 
 using System.Drawing;
 using Rhino.Display;
-using GH_IO.Types;
 using GH_IO.Serialization;
 
 using Rhino.Geometry;
@@ -14,16 +12,9 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Windows.Forms;
 
-using dalsaLio.StatGeo;
 
 using DALSALIO.Structure;
-using DALSALIO.Structure.ETABS.Area;
-using DALSALIO.Structure.ETABS.Point;
 using DALSALIO.Structure.StructLoads;
-using DALSALIO.Structure.ETABS.Frame;
-using DALSALIO.Structure.ETABS.Load;
-using DALSALIO.Structure.ETABS.Children;
-using ggRhETABS.IO;
 using DALSALIO.Structure.StructLists;
 
 namespace DALSALIO.GH.Structure

@@ -2,11 +2,9 @@ using System;
 
 using Grasshopper;
 using Grasshopper.Kernel.Types;
-using Grasshopper.GUI.Gradient;
 using Grasshopper.GUI;
 
 using Rhino.Display;
-using GH_IO.Types;
 using GH_IO.Serialization;
 
 using Rhino.Geometry;
@@ -16,13 +14,7 @@ using System.Windows.Forms;
 
 using DALSALIO.Structure;
 using DALSALIO.Structure.SAP;
-using DALSALIO.Structure.ETABS.Area;
-using DALSALIO.Structure.ETABS.Point;
 using DALSALIO.Structure.StructLoads;
-using DALSALIO.Structure.ETABS.Frame;
-using DALSALIO.Structure.ETABS.Load;
-using DALSALIO.Structure.ETABS.Children;
-using DALSALIO.Structure.SAP.Load;
 
 namespace DALSALIO.GH.Structure
 {

@@ -4,15 +4,8 @@ using Grasshopper.Kernel.Types;
 using Grasshopper.Kernel;
 
 using DALSALIO.Structure;
-using DALSALIO.Structure.ETABS.Area;
-using DALSALIO.Structure.ETABS.Children;
-using DALSALIO.Structure.ETABS.Frame;
-using DALSALIO.Structure.ETABS.Point;
-using DALSALIO.Structure.ETABS.Load;
 using DALSALIO.Structure.StructLoads;
-using DALSALIO.Structure.Sections;
 using DALSALIO.Structure.StructLists;
-using DALSALIO.Structure.SAP.Load;
 
 namespace DALSALIO.GH.Structure
 {

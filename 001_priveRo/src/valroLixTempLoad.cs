@@ -1,10 +1,8 @@
 using Grasshopper;
 using Grasshopper.Kernel.Types;
-using Grasshopper.GUI.Gradient;
 using Grasshopper.GUI;
 
 using Rhino.Display;
-using GH_IO.Types;
 using GH_IO.Serialization;
 
 using Rhino.Geometry;
@@ -12,14 +10,10 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Windows.Forms;
 
-using dalsaLio.StatGeo;
 
 using DALSALIO.Structure;
-using DALSALIO.Structure.ETABS.Load;
-using DALSALIO.Structure.ETABS.Children;
 
 using DALSALIO.Structure.StructLoads;
-using DALSALIO.Structure.ETABS.Frame;
 using DALSALIO.Structure.StructLists;
 
 namespace DALSALIO.GH.Structure

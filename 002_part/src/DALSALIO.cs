@@ -1,19 +1,14 @@
 using System;
 using Rhino.PlugIns;
-using Rhino.Runtime;
 using Rhino.Commands;
-using ggInterface.Structure;
-using ggInterface;
 using Rhino.FileIO;
 using Rhino.DocObjects;
 using Rhino;
 using RhinoCommon = Rhino;
-using Rhino.UI;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Rhino.Input.Custom;
-using Rhino.ApplicationSettings;
 using Rhino.Geometry;
 using Rhino.DocObjects.Tables;
 
@@ -71,7 +66,7 @@ namespace DALSALIO
             string description = "";
 
             ext = GGRhinoUtil.AddFileType(ref description);
-            list.AddFileType(ext, description);
+            list.AddFileType(description, ext);
 
             return list;
         }

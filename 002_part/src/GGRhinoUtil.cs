@@ -1,20 +1,14 @@
 using System;
 using Rhino.PlugIns;
-using Rhino.Runtime;
 using Rhino.Commands;
-using ggInterface.Structure;
-using ggInterface;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Input.Custom;
-using ggRhinoPlugIn.DALSALIORhino;
 using RhinoCommon = Rhino;
 using DALSALIO.Structure;
 using Rhino.DocObjects.Tables;
 using Rhino.Input;
 using Rhino;
-using Rhino.Render;
-using Rhino.Geometry.Collections;
 
 ///=============generateElementsFromCurvesAndPoints=============
 namespace DALSALIO.Structure

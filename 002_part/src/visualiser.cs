@@ -1,10 +1,8 @@
 using System;
 using Rhino;
-using ggRhinoPlugIn.DALSALIORhino;
 using Rhino.Commands;
 using DALSALIO.Structure;
 using Rhino.Geometry;
-using ggInterface;
 
 namespace DALSALIO.Structure
 {

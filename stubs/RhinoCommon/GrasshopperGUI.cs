@@ -19,7 +19,12 @@ namespace Grasshopper.GUI
             control.Enabled = enabled;
             Item = new ToolStripControlHost(control);
             menu.Items.Add(Item);
-            if (keydown != null) control.KeyDown += (s, e) => keydown(this, e);
+            if (keydown != null) hook(control, keydown);
+        }
+        void hook(Control c, KeyDownEventHandler keydown)
+        {
+            c.KeyDown += (s, e) => keydown(this, e);
+            foreach (Control child in c.Controls) hook(child, keydown);
         }
         public Control Control { get; private set; }
         public ToolStripControlHost Item { get; private set; }

@@ -254,7 +254,6 @@ namespace Grasshopper.Kernel
         public virtual void ClearData() { ClearRuntimeMessages(); }
         internal void Expire()
         {
-            if (Phase == GH_SolutionPhase.Blank && RuntimeMessageLevel == GH_RuntimeMessageLevel.Blank) { ClearData(); return; }
             Phase = GH_SolutionPhase.Blank;
             ClearData();
             foreach (GH_ActiveObject r in Downstream()) r.Expire();

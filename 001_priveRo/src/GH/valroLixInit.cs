@@ -23,7 +23,7 @@ namespace DALSALIO.GH
                 Instances.DocumentServer.DocumentAdded += new GH_DocumentServer.DocumentAddedEventHandler(mEH.OnDocumentAdded);
                 Instances.DocumentServer.DocumentRemoved += new GH_DocumentServer.DocumentRemovedEventHandler(mEH.OnDocumentRemoved);
                 
-                Guid source = ggPluginBasic.mPlugInID;
+                Guid source = ggPluginAssembly.mPlugInID;
 
                 if (RhinoApp.GetPlugInObject(source) == null)
                 {

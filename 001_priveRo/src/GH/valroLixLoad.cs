@@ -11,7 +11,6 @@ using Rhino.Geometry;
 
 using Grasshopper.Kernel.Types;
 using System.Collections.Generic;
-using Grasshopper.Kernel.Special;
 using System.Drawing;
 
 namespace DALSALIO.GH.Structure

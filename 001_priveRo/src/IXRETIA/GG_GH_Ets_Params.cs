@@ -12,9 +12,8 @@ using Rhino.Geometry;
 
 using DALSALIO.DALSALIORhino;
 using DALSALIO.GH;
-using DALSALIO.Util;
 using DALSALIO.Structure.Elements;
-using Units;
+using static Units;
 using System.Windows.Forms;
 using DALSALIO.Forms;
 

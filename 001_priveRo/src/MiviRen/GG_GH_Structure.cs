@@ -11,10 +11,8 @@ using Rhino.Geometry;
 
 using DALSALIO.DALSALIORhino;
 using DALSALIO.GH;
-using DALSALIO.GH.Attributes;
 using resourceLibrary.Properties;
 
-using DALSALIO.Util;
 using DALSALIO.Forms;
 
 using DALSALIO.Structure;

@@ -3,7 +3,7 @@ using System.Text;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using GH_IO.Serialization;
-using Units;
+using static Units;
 using resourceLibrary;
 namespace DALSALIO.GH.Structure {
     public abstract class GH_SSIEnum<T> :GH_Goo<T> {

@@ -4,7 +4,7 @@ using System.Linq;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using GH_IO.Serialization;
-using Units;
+using static Units;
 using resourceLibrary;
 using System.Drawing;
 using System.Windows.Forms;

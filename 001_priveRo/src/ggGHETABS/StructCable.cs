@@ -8,7 +8,6 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using GH_IO.Serialization;
 using DALSALIO.Structure;
-using DALSALIO.Structure.Elements.Curves;
 using DALSALIO.Structure.Props;
 using DALSALIO.Structure.Elements;
 using DALSALIO.Forms;

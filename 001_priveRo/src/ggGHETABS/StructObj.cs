@@ -6,18 +6,11 @@ using Rhino.Geometry;
 using GH_IO.Serialization;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
-using GgApplicationLib.Extensions;
 using DALSALIO.Forms;
 using DALSALIO.Structure;
-using DALSALIO.MathLibrary;
-using Rhino.DocObjects.Custom;
-using DALSALIO.Serialization;
 using System.Runtime.CompilerServices;
-using Units;
+using static Units;
 using resourceLibrary;
-using GgApplicationLib;
-using GgApplicationLib.DocObjModel;
-using DALSALIO.Structural;
 
 
 namespace DALSALIO.GH.Structure {

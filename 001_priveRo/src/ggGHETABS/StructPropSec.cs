@@ -6,7 +6,7 @@ using Rhino.Geometry;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using GH_IO.Serialization;
-using Units;
+using static Units;
 using DALSALIO.Structure;
 using DALSALIO.Structure.Props;
 using DALSALIO.Structure.SAP;

@@ -5,7 +5,6 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 using Rhino.DocObjects;
-using Rhino.Collections;
 using Grasshopper.GUI.Canvas;
 using System.Drawing;
 using Grasshopper.GUI;
@@ -23,8 +22,7 @@ using DALSALIO.Structure.StructLoads;
 using DALSALIO.Structure.Props;
 
 using DALSALIO.Structure.SAP;
-using DALSALIO.Structure.SAP.SAPAutoSelect;
-using DALSALIO.Structure.SAP.SapShell;
+using static DALSALIO.Structure.SAP.SapShell;
 
 namespace DALSALIO.GH.Structure
 {
@@ -606,7 +604,7 @@ namespace DALSALIO.GH.Structure
         {
             mBRep = b.Brep;
             if (mBRep != null)
-                mBRep.Scale(SolviFen.mScaleToCAD);
+                mBRep.Scale(GGRhino.mScaleToCAD);
         }
         internal GH_SAPArea()
         {

@@ -7,20 +7,13 @@ using Rhino.Geometry;
 using DALSALIO.GH;
 using DALSALIO.DALSALIORhino;
 
-using DALSALIO.GH.Component;
 using DALSALIO.Structure;
 
-using ggDSL.Enumerate;
 
 using System.Windows.Forms;
-using DALSALIO.GH.Type;
-using DALSALIO.GH.Type.Message;
 using System.Drawing;
 using DALSALIO.Structure.Elements;
-using DALSALIO.GH.Type.StructElem;
 using DALSALIO.Structure.Props;
-using DALSALIO.GH.Type.StructMessage;
-using IGG;
 
 namespace DALSALIO.GH.Structure
 {

@@ -7,18 +7,14 @@ using Grasshopper.Kernel.Types;
 using GH_IO.Serialization;
 using Rhino.Geometry;
 using DALSALIO.DALSALIORhino;
-using IGG;
 
 using DALSALIO.GH;
-using DALSALIO.GH.Component;
-using DALSALIO.GH.Type.StructProp;
 
 //structure element
 using DALSALIO.Structure;
 using DALSALIO.Structure.Props;
 using DALSALIO.Structure.Elements;
 using DALSALIO.Structure.SAP;
-using ggDSL.Enumerate;
 //structure end
 
 namespace DALSALIO.GH.Structure

@@ -8,15 +8,12 @@ using DALSALIO.DALSALIORhino;
 using System.Drawing;
 
 using DALSALIO.GH;
-using DALSALIO.GH.Component;
-using DALSALIO.GH.Type.StructProp;
 
 //structure element
 using DALSALIO.Structure;
 using DALSALIO.Structure.SAP;
 using DALSALIO.Structure.Elements;
 using DALSALIO.Structure.Props;
-using ggDSL.Enumerate;
 
 //structure end
 namespace DALSALIO.GH.Structure

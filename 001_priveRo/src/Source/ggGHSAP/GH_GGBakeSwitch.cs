@@ -4,7 +4,6 @@ using Grasshopper;
 using Grasshopper.GUI;
 using Grasshopper.GUI.Canvas;
 using System.Drawing;
-using Grasshopper.Kernel.Special;
 
 namespace DALSALIO.GH
 {

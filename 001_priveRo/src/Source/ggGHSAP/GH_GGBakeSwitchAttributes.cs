@@ -7,7 +7,6 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Attributes;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.GUI;
-using Grasshopper.Kernel.Orientation;
 
 
 namespace DALSALIO.GH

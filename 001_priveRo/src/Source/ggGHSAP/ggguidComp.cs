@@ -3,10 +3,8 @@ using System;
 using Grasshopper.Kernel.Types;
 using System.Collections.Generic;
 using Grasshopper;
-using Grasshopper.GUI.Gradient;
 using System.Windows.Forms;
 using DALSALIO.Structure;
-using DALSALIO.Apps;
 
 namespace DALSALIO.GH
 {

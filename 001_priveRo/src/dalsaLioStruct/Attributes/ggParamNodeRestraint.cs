@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using System.Xml.Serialization;
 using System.Windows.Forms;
-using Grasshopper.GUI.Gradient;
 using Grasshopper.GUI;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Units;
+using static Units;
 
 namespace DALSALIO.Forms {
     public class ForceUnitUI : SSIenumUI {

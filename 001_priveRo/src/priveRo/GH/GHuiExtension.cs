@@ -54,6 +54,7 @@ namespace DALSALIO.GH
     internal static Bitmap mBake = resourceLibrary.Properties.Resources.BakeStructure;
     internal static Bitmap mTribLoad = resourceLibrary.Properties.Resources.TributoryLoad;
     internal static string mPref = "ggETABS";
+    internal static string mAbrev = "gg";
     internal static string mGHSubCat = "ggETABS";
 
   }

@@ -6,7 +6,6 @@ using Grasshopper.Kernel.Types;
 using DALSALIO.DALSALIORhino;
 using DALSALIO.Structure.StructLoads;
 using DALSALIO.Structure;
-using DALSALIO.GH.valroLixType;
 using resourceLibrary;
 using Grasshopper.Kernel.Parameters;
 
@@ -91,7 +90,7 @@ namespace DALSALIO.GH.Structure
         DA.GetData<GH_Pressure>(6, ref lunit);
 
         double load_unit_factor = 1.0;
-        if (lunit.Value != Units.Stress.UNKNOWN)
+        if (lunit.Value != Units.Stress.None)
         {
           load_unit_factor = 1.0 / Units.GetPressureUnitFactor(lunit.Value);
         }

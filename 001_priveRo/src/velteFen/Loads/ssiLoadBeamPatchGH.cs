@@ -9,7 +9,6 @@ using Rhino.Geometry;
 using GH_IO;
 using GH_IO.Serialization;
 using Grasshopper.Kernel.Data;
-using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Types;
 using Grasshopper.Kernel.Parameters;
 
@@ -113,7 +112,7 @@ namespace DALSALIO.GH.Structure
                 DA.GetData<GH_ForcePerLength>(idx++, ref lunit);
 
                 double load_unit_factor = 1.0;
-                if (lunit.Value != Units.ForcePerLength.NONE)
+                if (lunit.Value != Units.ForcePerLength.None)
                 {
                     load_unit_factor = Units.getForcePerLengthUnitFactor(lunit.Value);
                 }

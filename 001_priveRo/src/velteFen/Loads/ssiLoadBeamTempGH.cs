@@ -9,10 +9,7 @@ using DALSALIO.Structure;
 using GH_IO;
 using GH_IO.Serialization;
 using Grasshopper.Kernel.Data;
-using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Types;
-using DALSALIO.Structure.ETABS;
-using DALSALIO.GH.valroLixType;
 
 namespace DALSALIO.GH.Structure
 {

@@ -12,7 +12,6 @@ using resourceLibrary;
 using GH_IO;
 using GH_IO.Serialization;
 using Grasshopper.Kernel.Data;
-using Grasshopper.Kernel.Special;
 using Rhino.Geometry;
 using DALSALIO.DALSALIORhino;
 

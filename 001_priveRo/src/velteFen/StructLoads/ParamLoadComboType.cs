@@ -6,8 +6,6 @@ using Grasshopper;
 using Grasshopper.GUI;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Expressions;
-using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Parameters;
 using Grasshopper.Kernel.Types;
 using Rhino;
@@ -16,7 +14,6 @@ using Rhino.Geometry;
 using DALSALIO.Structure.SAP;
 using System.Drawing;
 
-using DALSALIO.GH.valroLixType;
 using DALSALIO.Forms;
 using DALSALIO.Structure.StructLoads;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using DALRONEX.Structure.Props;
+using DALSALIO.Structure.Props;
 
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
@@ -9,7 +9,7 @@ using Rhino;
 using Rhino.Geometry;
 using Rhino.DocObjects;
  
-namespace DALRONEX {
+namespace DALSALIO {
     public class GH_StructProfile : GH_GeometricGoo<IStructProfile>, IGH_BakeAwareData, IGH_PreviewData {
 
         public Curve mCurve;
@@ -20,12 +20,12 @@ namespace DALRONEX {
 
         public GH_StructProfile(IStructProfile v):base(v) {
 
-            mBrep = v.Face(RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, InsertPoint.Centro, true);
+            mBrep = v.Face(RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, InsertPoint.CENTROID, true);
             if (mBrep != null) {
                 mMesh = Mesh.CreateFromBrep(mBrep, MeshingParameters.Minimal)[0]; 
             }
             
-            mCurve = v.Profile(RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, InsertPoint.Centro, true);
+            mCurve = v.Profile(RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, InsertPoint.CENTROID, true);
             
 
         }

@@ -3,7 +3,7 @@ using System;
 using System.Runtime.Serialization;
 
 
-namespace DALRONEX.Structure
+namespace DALSALIO.Structure
 {
     public interface IStructAxis : IStructObj,  ISerializable, IDisposable
     {

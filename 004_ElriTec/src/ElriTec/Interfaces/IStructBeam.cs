@@ -3,7 +3,7 @@ using System;
 using System.Runtime.Serialization;
 using System.Security.AccessControl;
 
-namespace DALRONEX.Structure.Elements
+namespace DALSALIO.Structure.Elements
 {
     public interface IStructBeam : IStructElement, IStructObj, ISerializable, IDisposable
     {

@@ -1,7 +1,7 @@
 using System.Drawing;
 
 
-namespace DALRONEX.Structure.Elements
+namespace DALSALIO.Structure.Elements
 {
     public interface IStructBeamAtts
     {

@@ -1,7 +1,7 @@
 using Rhino.Geometry;
 using System.Collections.Generic;
 
-namespace DALRONEX.Structure.Props
+namespace DALSALIO.Structure.Props
 {
     public interface IStructCrossSectGeom
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace DALRONEX.Structure.Props
+namespace DALSALIO.Structure.Props
 {
     public interface IStructCrossSectProfile : IStructProperty, IStructObj, ISerializable, IDisposable
     {

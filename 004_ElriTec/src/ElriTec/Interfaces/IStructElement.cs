@@ -1,8 +1,8 @@
-using DALRONEX.Structure.Props;
+using DALSALIO.Structure.Props;
 using System;
 using System.Runtime.Serialization;
 
-namespace DALRONEX.Structure.Elements
+namespace DALSALIO.Structure.Elements
 {
     public interface IStructElement : IStructObj, ISerializable, IDisposable
     {

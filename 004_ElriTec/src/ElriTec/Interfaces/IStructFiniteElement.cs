@@ -2,7 +2,7 @@ using Rhino.Geometry;
 using System;
 using System.Runtime.Serialization;
 
-namespace DALRONEX.Structure.Elements
+namespace DALSALIO.Structure.Elements
 {
     public interface IStructFiniteElement : IStructElement, IStructObj, ISerializable, IDisposable
     {

@@ -2,7 +2,7 @@ using Rhino.Geometry;
 using System;
 using System.Runtime.Serialization;
 
-namespace DALRONEX.Structure
+namespace DALSALIO.Structure
 {
     public interface IStructLine : IStructObj, ISerializable, IDisposable
     {

@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace DALRONEX.Structure.StructLists
+namespace DALSALIO.Structure.StructLists
 {
     [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = true)]
     public enum StructListType
     {
-        NODE, ELEMENT, MEMBER, CASE, LINE, AREA, REGION
+        NODE, ELEMENT, MEMBER, CASE, LINE, AREA, REGION, SAPareas
     }
 
     [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = true)]

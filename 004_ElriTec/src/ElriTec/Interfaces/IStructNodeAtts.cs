@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace DALRONEX.Structure
+namespace DALSALIO.Structure
 {
     public interface IStructNodeAtts
     {

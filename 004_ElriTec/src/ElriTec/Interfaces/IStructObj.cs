@@ -1,8 +1,8 @@
-using DALRONEX.Structure.StructLists;
+using DALSALIO.Structure.StructLists;
 using System;
 using System.Runtime.Serialization;
 
-namespace DALRONEX.Structure
+namespace DALSALIO.Structure
 {
     [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = true)]
     public interface IStructObj :ISerializable, IDisposable

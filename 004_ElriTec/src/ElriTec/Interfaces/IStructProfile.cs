@@ -1,6 +1,6 @@
 using Rhino.Geometry;
 
-namespace DALRONEX.Structure.Props
+namespace DALSALIO.Structure.Props
 {
     [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = true)]
     public enum InsertPoint

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace DALRONEX.Structure.Props
+namespace DALSALIO.Structure.Props
 {
     [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = true)]
     public interface IStructProperty : IStructObj, ISerializable, IDisposable

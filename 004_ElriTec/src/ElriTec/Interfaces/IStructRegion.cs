@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace DALRONEX.Structure
+namespace DALSALIO.Structure
 {
     public interface IStructRegion : IStructObj, ISerializable, IDisposable 
     {

@@ -1,7 +1,7 @@
-using DALRONEX.Structure.Props;
+using DALSALIO.Structure.Props;
 using Rhino.Geometry;
 
-namespace DALRONEX.Structure.Elements
+namespace DALSALIO.Structure.Elements
 {
     public struct StructElementRelease
     {

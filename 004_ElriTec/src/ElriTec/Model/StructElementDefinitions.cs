@@ -1,4 +1,4 @@
-namespace DALRONEX.Structure.Elements
+namespace DALSALIO.Structure.Elements
 {
     [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = true)]
     public enum ORIENTLOCALAXIS

@@ -1,6 +1,6 @@
 using Rhino.Geometry;
 
-namespace DALRONEX.Structure
+namespace DALSALIO.Structure
 {
     [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = false)]
     public class StructNodeRestraint

@@ -1,4 +1,4 @@
-namespace DALRONEX.Structure.Props
+namespace DALSALIO.Structure.Props
 {
     public interface IStructCHSProfile : IStructCircProfile, IStructProfile
     {

@@ -1,4 +1,4 @@
-namespace DALRONEX.Structure
+namespace DALSALIO.Structure
 {
     [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = true)]
     public enum UNITFORCE

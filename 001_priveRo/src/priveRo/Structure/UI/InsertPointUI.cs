@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using DALSALIO;
 using DALSALIO.Structure;
 using DALSALIO.Structure.SAP;
-using DALSALIO.Structure.SAP.SAPSect;
+using static DALSALIO.Structure.SAP.SAPSect;
 using DALSALIO.Forms;
 
 namespace DALSALIO.Forms

@@ -9,8 +9,6 @@ using System.Drawing;
 using DALSALIO.Forms;
 using DALSALIO.Structure;
 
-using resourceLibrary.Helpers;
-using DALSALIO.Rhino;
 using resourceLibrary.Properties;
 using Grasshopper.GUI;
 using Grasshopper.GUI.Canvas;

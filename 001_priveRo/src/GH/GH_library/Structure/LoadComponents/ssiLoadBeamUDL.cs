@@ -76,14 +76,14 @@ namespace DALSALIO.GH.Structure
             GH_List elementList = goo as GH_List;
             if (elementList != null && elementList.Value != null)
             {
-                if (elementList.Value.Type != StructLists.StructListType.Element)
+                if (elementList.Value.Type != StructLists.StructListType.ELEMENT)
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "List must comprise of elements");
                     return;
                 }
 
                 //Create Output
-                List<StructLoad> newLoad = valroLixUtil.allocateLoadBeamUDL(elementList.Value, (StructLoadCase)occLoadCase.Value, ghLocal.Value ? AxisReference.Local : AxisReference.Global, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
+                List<StructLoad> newLoad = valroLixUtil.allocateLoadBeamUDL(elementList.Value, (StructLoadCase)occLoadCase.Value, ghLocal.Value ? AxisReference.LOCAL : AxisReference.GLOBAL, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
 
                 //Book keep
                 List<GH_StructLoad> ghData = new List<GH_StructLoad>(newLoad.Count);
@@ -104,7 +104,7 @@ namespace DALSALIO.GH.Structure
             if (elementBeam != null && elementBeam.IsValid == true)
             {
                 //Create Output
-                StructLoad newLoad = valroLixUtil.allocateLoadBeamUDL(elementBeam.Value, (StructLoadCase)occLoadCase.Value, ghLocal.Value ? AxisReference.Local : AxisReference.Global, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
+                StructLoad newLoad = valroLixUtil.allocateLoadBeamUDL(elementBeam.Value, (StructLoadCase)occLoadCase.Value, ghLocal.Value ? AxisReference.LOCAL : AxisReference.GLOBAL, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
                 GH_StructLoad ghData = new GH_StructLoad(newLoad);
 
                 mExistData.Add(newLoad.ID);

@@ -68,7 +68,7 @@ namespace DALSALIO.GH.Structure
             GH_List loadedNodesList = goo as GH_List;
             if (loadedNodesList != null && loadedNodesList.Value != null)
             {
-                if (loadedNodesList.Value.Type != StructLists.StructListType.Node)
+                if (loadedNodesList.Value.Type != StructLists.StructListType.NODE)
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Structural List must comprise of nodes");
                     return;

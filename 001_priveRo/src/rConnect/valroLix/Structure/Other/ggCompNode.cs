@@ -8,10 +8,7 @@ using System.Windows.Forms;
 using DALSALIO.Forms;
 using DALSALIO.Structure;
 
-using DALSALIO.GH.Structure.Special;
 
-using resourceLibrary.Helpers;
-using DALSALIO.Rhino;
 
 namespace DALSALIO.GH.Structure
 {

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using DALSALIO.Forms;
 using DALSALIO.Structure;
 
-using resourceLibrary.Helpers;
 
 namespace DALSALIO.GH.Structure
 {

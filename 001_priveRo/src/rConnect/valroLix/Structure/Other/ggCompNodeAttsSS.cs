@@ -7,9 +7,7 @@ using System.Windows.Forms;
 using DALSALIO.Forms;
 using DALSALIO.Structure;
 
-using DALSALIO.GH.Structure.Special;
 
-using resourceLibrary.Helpers;
 
 namespace DALSALIO.GH.Structure
 {

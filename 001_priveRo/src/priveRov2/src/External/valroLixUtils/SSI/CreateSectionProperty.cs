@@ -3,7 +3,6 @@ using System.Drawing;
 using DALSALIO.Structure;
 using DALSALIO.Structure.Props;
 using DALSALIO.Structure.SAP;
-using IGGGH;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
@@ -95,7 +94,7 @@ namespace DALSALIO.GH.Structure
             //handle profiles & strings
 
             StructPropSec s = null;
-            DALRONEX.GH_StructProfile P = pProf as DALRONEX.GH_StructProfile;
+            DALSALIO.GH_StructProfile P = pProf as DALSALIO.GH_StructProfile;
             if (P != null)
             {
                 s = valroLixUtil.allocateSection(P.Value, strName, mat, strFile, hout.Value);

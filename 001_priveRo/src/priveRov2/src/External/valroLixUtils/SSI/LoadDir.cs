@@ -3,7 +3,6 @@ using System;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
 
-using IGGGH;
 using Rhino.FileIO;
 
 using Grasshopper.Kernel.Types;
@@ -18,7 +17,7 @@ namespace DALSALIO.GH.Structure
     public class GH_LoadDir : GH_Goo<StructLoadDirection>
     {
         public GH_LoadDir() : base(new StructLoadDirection
-            (AxisReference.Global, DIRECTION.Z)) { }
+            (AxisReference.GLOBAL, DIRECTION.Z)) { }
         public GH_LoadDir(StructLoadDirection a) : base(a) { }
         public GH_LoadDir(GH_LoadDir a) : base(a.Value) { }
 

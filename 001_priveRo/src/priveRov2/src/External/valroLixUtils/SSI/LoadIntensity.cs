@@ -1,6 +1,5 @@
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
-using IGGGH;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.FileIO;

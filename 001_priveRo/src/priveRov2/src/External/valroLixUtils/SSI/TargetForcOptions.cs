@@ -1,7 +1,6 @@
 using Grasshopper.Kernel;
 using Rhino.Geometry;
 
-using IGGGH;
 using Rhino.FileIO;
 
 using Grasshopper.Kernel.Types;

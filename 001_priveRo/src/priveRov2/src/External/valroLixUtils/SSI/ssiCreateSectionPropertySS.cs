@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using DALSALIO.Structure.Props;
 using DALSALIO.Structure.SAP;
-using IGGGH;
 
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Parameters;
@@ -71,7 +70,7 @@ namespace DALSALIO.GH.Structure
                     Color.Empty, SAPSect.Cardinal.Middle9);
 
                 StructPropSec S = null;
-                DALRONEX.GH_StructProfile P = pProf as DALRONEX.GH_StructProfile;
+                DALSALIO.GH_StructProfile P = pProf as DALSALIO.GH_StructProfile;
                 if (P != null)
                 {
                     S = valroLixUtil.allocateSection(P.Value, name.Value, new SapMaterial(0, matname.Value, 0, 0, 0, 0, 0, 0), "", propparams);

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using DALSALIO.Structure.Props;
 using DALSALIO.Structure.SAP;
-using IGGGH;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 

@@ -1,13 +1,12 @@
 using System;
 using System.Drawing;
 
-using DALRONEX;
-using DALRONEX.Structure.Props;
+using DALSALIO;
+using DALSALIO.Structure.Props;
 using DALSALIO.Structure;
 using DALSALIO.Structure.Props;
 using DALSALIO.Structure.SAP;
 
-using IGGGH;
 
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
@@ -89,7 +88,7 @@ namespace DALSALIO.GH.Structure
             //handle profiles & strings
 
             StructPropSec s = null;
-            DALRONEX.GH_StructProfile P = pProf as DALRONEX.GH_StructProfile;
+            DALSALIO.GH_StructProfile P = pProf as DALSALIO.GH_StructProfile;
             if (P != null)
             {
                 s = valroLixUtil.allocateSection(P.Value, strName, mat, "", hout.Value);

@@ -13,9 +13,7 @@ using Grasshopper;
 using DALSALIO.DALSALIORhino;
 using DALSALIO.Structure.SAP;
 using System.Drawing;
-using IGGGH;
 using DALSALIO.Structure.Props;
-using Rhino.Collections;
 using System.Windows.Forms;
 
 namespace DALSALIO.GH.Structure

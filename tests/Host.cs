@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Grasshopper;
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
+using Rhino;
+using Rhino.PlugIns;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Does the hosts' part for the tests: loads the plug-ins once, makes documents, sets inputs, reads outputs.</summary>
+static class Host
+{
+    static bool sLoaded;
+    public static Guid PlugInId;
+    public static string PlugInPath { get { return typeof(DALSALIO.ggPluginAssembly).Assembly.Location; } }
+
+    public static void Load()
+    {
+        if (sLoaded) return;
+        PlugIn.LoadPlugIn(PlugInPath, out PlugInId);
+        Assert.True(Instances.ComponentServer.LoadGHA(PlugInPath));
+        sLoaded = true;
+    }
+
+    /// <summary>A new Rhino document (in metres unless told) and a new Grasshopper document on the canvas.</summary>
+    public static GH_Document NewDocument(UnitSystem units = UnitSystem.Meters)
+    {
+        Load();
+        RhinoDoc.Create(units);
+        GH_Document doc = new GH_Document();
+        Instances.DocumentServer.AddDocument(doc);
+        Instances.ActiveCanvas.Document = doc;
+        return doc;
+    }
+
+    public static T Add<T>(this GH_Document doc, T obj) where T : IGH_DocumentObject
+    {
+        doc.AddObject(obj, false);
+        return obj;
+    }
+
+    public static void Set<T>(this GH_Component c, int input, params object[] values) where T : class, IGH_Goo
+    {
+        ((GH_PersistentParam<T>)c.Params.Input[input]).SetPersistentData(values);
+    }
+
+    public static void Wire(this GH_Component c, int input, GH_Component source, int output = 0)
+    {
+        c.Params.Input[input].AddSource(source.Params.Output[output]);
+    }
+
+    public static List<IGH_Goo> Out(this GH_Component c, int output = 0)
+    {
+        return c.Params.Output[output].VolatileData.AllData(true).ToList();
+    }
+
+    public static T Out<T>(this GH_Component c, int output = 0)
+    {
+        return c.Out(output).OfType<T>().First();
+    }
+
+    public static IList<string> Errors(this GH_ActiveObject o)
+    {
+        return o.RuntimeMessages(GH_RuntimeMessageLevel.Error);
+    }
+
+    /// <summary>Runs a command line as Rhino does and returns what it printed.</summary>
+    public static string Run(string script)
+    {
+        Load();
+        TextWriter old = Console.Out;
+        StringWriter w = new StringWriter();
+        Console.SetOut(w);
+        try { RhinoApp.RunScript(script, false); }
+        finally { Console.SetOut(old); }
+        return w.ToString();
+    }
+}
