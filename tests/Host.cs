@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Grasshopper;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
@@ -66,6 +68,26 @@ static class Host
     public static IList<string> Errors(this GH_ActiveObject o)
     {
         return o.RuntimeMessages(GH_RuntimeMessageLevel.Error);
+    }
+
+    /// <summary>Opens a parameter's context menu and returns its value picker control.</summary>
+    public static Control OpenPicker(GH_DocumentObject param)
+    {
+        ToolStripDropDownMenu menu = new ToolStripDropDownMenu();
+        param.AppendMenuItems(menu);
+        ToolStripMenuItem item = menu.Items.OfType<ToolStripMenuItem>().First(i => i.DropDown.Items.OfType<ToolStripControlHost>().Any());
+        return item.DropDown.Items.OfType<ToolStripControlHost>().First().Control;
+    }
+
+    /// <summary>A key pressed in a control, as Windows Forms delivers it.</summary>
+    public static void Press(Control control, Keys key)
+    {
+        typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new KeyEventArgs(key) });
+    }
+
+    public static ListBox List(Control picker)
+    {
+        return picker.Controls.OfType<ListBox>().First();
     }
 
     /// <summary>Runs a command line as Rhino does and returns what it printed.</summary>

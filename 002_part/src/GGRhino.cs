@@ -55,10 +55,17 @@ namespace DALSALIO
         internal static void init(ggPluginAssembly plugin)
         {
             GGRhino.setScales();
+            RhinoDoc.DocumentPropertiesChanged += onDocumentProperties;
+        }
+
+        static void onDocumentProperties(object sender, DocumentEventArgs e)
+        {
+            GGRhino.setScales();
         }
 
         internal static void unload()
         {
+            RhinoDoc.DocumentPropertiesChanged -= onDocumentProperties;
         }
 
         internal static string AddFileType(ref string description)

@@ -200,7 +200,8 @@ namespace Grasshopper.Kernel
         public Bitmap Icon_24x24 { get { return Icon; } }
         public IGH_Attributes Attributes { get { return m_attributes; } }
         public abstract void CreateAttributes();
-        public GH_Document OnPingDocument() { return mDocument; }
+        public GH_Document OnPingDocument() { return Document(); }
+        internal virtual GH_Document Document() { return mDocument; }
         public virtual void ExpireSolution(bool recompute) { }
         public virtual void ExpirePreview(bool redraw) { }
         /// <summary>Builds the object's context menu.</summary>
@@ -317,7 +318,11 @@ namespace Grasshopper.Kernel
         public override void CreateAttributes() { m_attributes = new Attributes.GH_FloatingParamAttributes(this); }
         public override void ClearData() { m_data.Clear(); base.ClearData(); }
         internal override IEnumerable<IGH_Param> Upstream() { return mSources; }
-        internal override IEnumerable<GH_ActiveObject> Downstream() { return RecipientsOf(new[] { this }); }
+        internal override IEnumerable<GH_ActiveObject> Downstream()
+        {
+            return mOwner != null && mOwner.Params.Input.Contains(this) ? new GH_ActiveObject[] { mOwner } : RecipientsOf(new[] { this });
+        }
+        internal override GH_Document Document() { return mOwner != null ? mOwner.OnPingDocument() : mDocument; }
         /// <summary>Collects the data from the sources, else from CollectVolatileData_Custom.</summary>
         internal void CollectData()
         {

@@ -28,7 +28,8 @@ namespace Rhino
         /// <summary>Starts a new, empty active document.</summary>
         public static RhinoDoc Create(UnitSystem units)
         {
-            sActive = new RhinoDoc { ModelUnitSystem = units };
+            sActive = new RhinoDoc();
+            sActive.ModelUnitSystem = units;
             return sActive;
         }
         public RhinoDoc() { Objects = new ObjectTable(this); ModelAbsoluteTolerance = 0.001; ModelUnitSystem = UnitSystem.Meters; }

@@ -117,7 +117,7 @@ namespace DALSALIO.GH.Structure
                             IStructFiniteElement tmpFE = valroLixUtil.allocateFE(tmpName, 1, nID, nID2, nID3, nID4,
                                                tmpPt, tmpPt2, tmpPt3, tmpPt4, null,
                                                mAngle.Value,
-                                               ref outFE, 1, 1, true, outerRegion.Value);
+                                               ref outFE, 1, 1, splitQuad.Value, outerRegion.Value);
                             if (tmpFE != null)
                             {
                                 List<GH_FiniteElem> tmpReturn = new List<GH_FiniteElem>();

@@ -26,8 +26,8 @@ namespace DALSALIO.GH.Structure
             GH_Boolean mMerge = new GH_Boolean(false);
             GH_Boolean mQuads = null;
             DA.GetData(1, ref mQuads);
-            GH_Integer mLNodes = null;
-            GH_Integer mLElem = null;
+            GH_Integer mLNodes = new GH_Integer(1);
+            GH_Integer mLElem = new GH_Integer(1);
             #endregion
             GH_FiniteElemOptions mOut = new GH_FiniteElemOptions(new FiniteElementOptions(mQuads.Value,
                                                                                           Math.Min(0,mTolerance.Value) * GGRhino.mScaleFromCAD,
