@@ -846,3 +846,27 @@ namespace Rhino.Geometry
         public override GeometryBase Duplicate() { return new PlaneSurface(mPlane, mU, mV); }
     }
 }
+
+namespace Rhino.Geometry.Intersect
+{
+    public static class Intersection
+    {
+        /// <summary>Points where a (polyline-based) curve crosses the planar faces of a brep.</summary>
+        public static bool CurveBrep(Curve curve, Brep brep, double tolerance, out Curve[] overlapCurves, out Point3d[] intersectionPoints)
+        {
+            overlapCurves = new Curve[0];
+            List<Point3d> hits = new List<Point3d>();
+            Polyline p = curve.Points;
+            foreach (BrepFace f in brep.Faces)
+                for (int i = 0; i + 1 < p.Count; i++)
+                {
+                    double d0 = f.Plane.DistanceTo(p[i]), d1 = f.Plane.DistanceTo(p[i + 1]);
+                    if ((d0 > tolerance && d1 > tolerance) || (d0 < -tolerance && d1 < -tolerance) || d0 == d1) continue;
+                    Point3d x = p[i] + (p[i + 1] - p[i]) * (d0 / (d0 - d1));
+                    if (Brep.InsideLoop(f, x)) hits.Add(x);
+                }
+            intersectionPoints = hits.ToArray();
+            return true;
+        }
+    }
+}

@@ -477,7 +477,44 @@ namespace DALSALIO.GH
         internal static List<StructLoad> tribAreaLoads(List<IStructBeam> beams, List<Brep> intensities, List<StructLoadCase> cases, Plane structPlane,
             Plane loadPlane, int maxEdges, double loadFactor, Vector3d direction, bool projected, List<double> areas, List<Curve> perimeters)
         {
-            throw new NotImplementedException("Tributary area loads (issue 5)");
+            Dictionary<int, Point3d> points = new Dictionary<int, Point3d>();
+            List<int[]> edges = new List<int[]>();
+            foreach (IStructBeam b in beams)
+            {
+                points[b.NodeA] = mModel.Nodes[b.NodeA].Point;
+                points[b.NodeB] = mModel.Nodes[b.NodeB].Point;
+                edges.Add(new[] { b.NodeA, b.NodeB });
+            }
+            Vector3d d = direction.IsValid && !direction.IsTiny(1e-12) ? direction : structPlane.ZAxis;
+            d.Unitize();
+            List<StructTributary.Area> tributary = StructTributary.areas(points, edges, structPlane, maxEdges, projected ? d : Vector3d.Unset);
+            Transform map = Transform.PlaneToPlane(structPlane, loadPlane);
+            List<double> pressures = tributary.Select(a => loadFactor * intensity(map * points[a.Node], intensities, loadPlane)).ToList();
+            double m2 = GGRhino.mScaleFromCAD * GGRhino.mScaleFromCAD;
+            List<StructLoad> loads = new List<StructLoad>();
+            foreach (StructLoadCase lc in cases)
+                for (int i = 0; i < tributary.Count; i++)
+                    loads.Add(mModel.allocateLoad(new StructLoadNode { Force = d * (pressures[i] * tributary[i].Value * m2) }, lc, tributary[i].Node));
+            areas.AddRange(tributary.Select(a => a.Value));
+            perimeters.AddRange(tributary.Select(a => (Curve)a.Perimeter.ToPolylineCurve()));
+            return loads;
+        }
+
+        /// <summary>The height of the intensity breps above the loading plane at a point of it.</summary>
+        static double intensity(Point3d p, List<Brep> breps, Plane plane)
+        {
+            foreach (Brep b in breps)
+            {
+                BoundingBox bb = b.GetBoundingBox(false);
+                double l = 2 * (bb.Diagonal.Length + p.DistanceTo(bb.Center)) + 1;
+                Curve[] overlaps;
+                Point3d[] hits;
+                Rhino.Geometry.Intersect.Intersection.CurveBrep(new LineCurve(p - plane.ZAxis * l, p + plane.ZAxis * l), b,
+                    RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, out overlaps, out hits);
+                if (hits.Length > 0)
+                    return (hits[0] - plane.Origin) * plane.ZAxis;
+            }
+            return 0;
         }
 
         #endregion

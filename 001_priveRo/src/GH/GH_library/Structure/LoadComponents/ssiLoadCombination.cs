@@ -32,7 +32,7 @@ namespace DALSALIO.GH.Structure
             pManager[2].Optional = true;
 
             ParamLoadComboType paramType = new ParamLoadComboType();
-            paramType.SetPersistentData(new GH_LoadCaseType());
+            paramType.SetPersistentData(new GH_LoadComboType());
             pManager.AddParameter(paramType, "Load Combo Type", "T", "Load Combo Type", GH_ParamAccess.item);
             pManager.AddTextParameter("Notes", "N", "Notes", GH_ParamAccess.item, "");
             pManager[4].Optional = true;
@@ -92,6 +92,11 @@ namespace DALSALIO.GH.Structure
                         {
                             caseFactors.Add(Factors[i].Value);
                         }
+                    }
+                    else if (inputs[i] is GH_LoadCase)
+                    {
+                        cases.Add(((GH_LoadCase)inputs[i]).Value);
+                        if (i < Factors.Count) caseFactors.Add(Factors[i].Value);
                     }
                     else
                     {

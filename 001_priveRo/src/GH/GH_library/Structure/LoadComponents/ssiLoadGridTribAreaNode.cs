@@ -150,7 +150,7 @@ namespace DALSALIO.GH.Structure
 
             //Output Areas and Curves
             List<GH_Curve> tribAreaGHCurves = new List<GH_Curve>(tribAreaCurves.Count);
-            for (int i = 1; i < tribAreaCurves.Count; i++)
+            for (int i = 0; i < tribAreaCurves.Count; i++)
             {
                 Curve tempCurve = tribAreaCurves[i];
                 if (tempCurve == null)
