@@ -94,11 +94,25 @@ static class Host
     public static string Run(string script)
     {
         Load();
+        return Capture(() => RhinoApp.RunScript(script, false));
+    }
+
+    /// <summary>What an action printed on the command line.</summary>
+    public static string Capture(Action action)
+    {
         TextWriter old = Console.Out;
         StringWriter w = new StringWriter();
         Console.SetOut(w);
-        try { RhinoApp.RunScript(script, false); }
+        try { action(); }
         finally { Console.SetOut(old); }
         return w.ToString();
+    }
+
+    /// <summary>A new empty folder for a test's files.</summary>
+    public static string TempFolder()
+    {
+        string d = Path.Combine(Path.GetTempPath(), "ggETABS-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(d);
+        return d;
     }
 }

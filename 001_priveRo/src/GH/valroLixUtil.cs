@@ -4,6 +4,7 @@ global using StructLists = DALSALIO.Structure.StructLists;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using Rhino;
 using Rhino.Geometry;
@@ -521,24 +522,78 @@ namespace DALSALIO.GH
 
         #region bake
 
+        /// <summary>The file last baked, opened by "Open Model in SAP".</summary>
+        internal static string mLastBake;
+
+        /// <summary>Beside the Grasshopper document's file (in the temp folder when unsaved); a new file each bake with NewModel.</summary>
+        static string bakeFile(string ext)
+        {
+            Grasshopper.Kernel.GH_Document doc = Grasshopper.Instances.ActiveCanvas.Document;
+            string gh = doc != null ? doc.FilePath : null;
+            string dir = string.IsNullOrEmpty(gh) ? Path.GetTempPath() : Path.GetDirectoryName(gh);
+            string name = string.IsNullOrEmpty(gh) ? ggPluginBasic.strCmdPref : Path.GetFileNameWithoutExtension(gh);
+            string file = Path.Combine(dir, name + ext);
+            for (int i = 1; NewModel && File.Exists(file); i++)
+                file = Path.Combine(dir, name + "_" + i + ext);
+            return file;
+        }
+
+        static void licenseWarning()
+        {
+            string answer;
+            if (!LicenseSuppression && !LicenseServer.LicenseClient.Request(ggPluginBasic.mStrModelType, Environment.MachineName, out answer))
+                RhinoApp.WriteLine("License warning: " + answer);
+        }
+
+        /// <summary>Writes the document's model as an ETABS text file in the chosen units.</summary>
         internal static void bakeVirtual()
         {
-            throw new NotImplementedException("Bake (issue 6)");
+            string file = bakeFile(ggPluginBasic.mExt);
+            File.WriteAllText(file, E2K.write(mModel, Units, UpdateTag, file));
+            mLastBake = file;
+            string summary = file + ": " + E2K.summary(mModel);
+            RhinoApp.WriteLine(ggAssembly.mName + " baked " + summary);
+            licenseWarning();
+            if (ClipboardSummary)
+                System.Windows.Forms.Clipboard.SetText(summary);
         }
 
         internal static void BakeToIFC()
         {
-            throw new NotImplementedException("Bake to IFC4 (issue 6)");
+            string file = bakeFile(".ifc");
+            File.WriteAllText(file, IFC4.write(mModel, Path.GetFileName(file)));
+            RhinoApp.WriteLine(ggAssembly.mName + " baked " + file + ": " + E2K.summary(mModel));
+            licenseWarning();
         }
 
+        /// <summary>Starts the analysis program named by the setting GGETABS_ANALYSIS_PROGRAM, on a file or none.</summary>
+        static void startAnalysis(string file)
+        {
+            string program = Environment.GetEnvironmentVariable("GGETABS_ANALYSIS_PROGRAM");
+            if (string.IsNullOrEmpty(program) || !File.Exists(program))
+            {
+                RhinoApp.WriteLine("The analysis program is not found: set GGETABS_ANALYSIS_PROGRAM to its path.");
+                return;
+            }
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(program, file == null ? "" : "\"" + file + "\"") { UseShellExecute = false });
+        }
+
+        /// <summary>Opens a model file in the analysis program; an empty name opens the file last baked.</summary>
         internal static void remoteOpen(string file)
         {
-            throw new NotImplementedException("Open Model in SAP (issue 6)");
+            if (string.IsNullOrEmpty(file))
+                file = mLastBake;
+            if (string.IsNullOrEmpty(file))
+            {
+                RhinoApp.WriteLine("Bake the model before opening it.");
+                return;
+            }
+            startAnalysis(file);
         }
 
         internal static void comNew()
         {
-            throw new NotImplementedException("New SAP Application (issue 6)");
+            startAnalysis(null);
         }
 
         internal static Guid bakeNode(IStructNode node)
