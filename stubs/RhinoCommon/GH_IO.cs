@@ -39,7 +39,13 @@ namespace GH_IO.Serialization
         public string Name { get; private set; }
         public int ChunkCount { get { return mChunks.Count; } }
         public int ItemCount { get { return mItems.Count; } }
-        public GH_IWriter CreateChunk(string name) { GH_Chunk c = new GH_Chunk(name); mChunks.Add(c); return c; }
+        /// <summary>A child chunk of that name, the existing one if any.</summary>
+        public GH_IWriter CreateChunk(string name)
+        {
+            GH_Chunk c = mChunks.FirstOrDefault(x => x.Name == name);
+            if (c == null) { c = new GH_Chunk(name); mChunks.Add(c); }
+            return c;
+        }
         public void SetString(string itemName, string itemValue) { mItems[itemName] = itemValue; }
         public void SetBoolean(string itemName, bool itemValue) { mItems[itemName] = itemValue; }
         public void SetInt32(string itemName, int itemValue) { mItems[itemName] = itemValue; }

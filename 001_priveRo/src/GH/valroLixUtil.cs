@@ -598,27 +598,27 @@ namespace DALSALIO.GH
 
         internal static Guid bakeNode(IStructNode node)
         {
-            throw new NotImplementedException("Bake objects to Rhino (issue 7)");
+            return RhinoDoc.ActiveDoc.Objects.AddPoint(node.Point, StructTag.attributes("NODE", node.ID));
         }
 
         internal static Guid bakeElement(IStructBeam beam)
         {
-            throw new NotImplementedException("Bake objects to Rhino (issue 7)");
+            return RhinoDoc.ActiveDoc.Objects.AddCurve(beam.Curve, StructTag.attributes("FRAME", beam.ID));
         }
 
         internal static Guid bakeLine(IStructLine line)
         {
-            throw new NotImplementedException("Bake objects to Rhino (issue 7)");
+            return RhinoDoc.ActiveDoc.Objects.AddCurve(line.CentLine, StructTag.attributes("LINE", line.ID));
         }
 
         internal static Guid bakeFE(IStructFiniteElement fe)
         {
-            throw new NotImplementedException("Bake objects to Rhino (issue 7)");
+            return RhinoDoc.ActiveDoc.Objects.AddMesh(fe.Face, StructTag.attributes("AREA", fe.ID));
         }
 
         internal static void deleteRhinoStructureElement(Guid id)
         {
-            throw new NotImplementedException("Bake objects to Rhino (issue 7)");
+            RhinoDoc.ActiveDoc.Objects.Delete(id, true);
         }
 
         #endregion

@@ -78,6 +78,7 @@ namespace DALSALIO.GH
          GH_DocumentObject.Menu_AppendItem(menu, "New Model Each Bake", new EventHandler(NewModelToggle), true, valroLixUtil.NewModel);
          GH_DocumentObject.Menu_AppendItem(menu, "Tag for Update/Replace", new EventHandler(UpdateTagToggle), true, valroLixUtil.UpdateTag);
          GH_DocumentObject.Menu_AppendItem(menu, "Suppress License Warnings", new EventHandler(LicenseToggle), true, valroLixUtil.LicenseSuppression);
+         GH_DocumentObject.Menu_AppendItem(menu, "Clipboard Summary", new EventHandler(ClipboardToggle), true, valroLixUtil.ClipboardSummary);
 
          GH_DocumentObject.Menu_AppendSeparator(menu);
          GH_DocumentObject.Menu_AppendItem(menu,"Bake Model", new EventHandler(this.Menu_Clicked), true, false);
@@ -91,6 +92,7 @@ namespace DALSALIO.GH
          GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Disble all " + valroLix.mPref + " Components", new EventHandler(this.DisableSSI));
          GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Enable Preview all " + valroLix.mPref + " Components", new EventHandler(this.EnablePreviewSSI));
          GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Disble Preview all " + valroLix.mPref + " Components", new EventHandler(this.DisablePreviewSSI));
+         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Minimize Unique Ids", new EventHandler(this.MinimizeUniqueIDs));
       }
       protected void UpdateUnits(Object sender, EventArgs e)
       {

@@ -26,6 +26,7 @@ namespace DALSALIO.GH
          if (mCount == mIds.Count)
          {
             mIds.Add(System.Guid.NewGuid());
+            mList = mList + (mList == "" ? "" : ";") + mIds[mCount].ToString();
          }
          return mIds[mCount++];
       }

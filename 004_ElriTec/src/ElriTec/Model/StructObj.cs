@@ -134,3 +134,32 @@ namespace DALSALIO.Structure
         }
     }
 }
+
+namespace DALSALIO.Structure
+{
+    /// <summary>Ties a Rhino object to its model object: named by the object's label, with the user string "ggETABS" = "KIND id".</summary>
+    public static class StructTag
+    {
+        public const string Key = "ggETABS";
+
+        public static Rhino.DocObjects.ObjectAttributes attributes(string kind, int id)
+        {
+            Rhino.DocObjects.ObjectAttributes a = new Rhino.DocObjects.ObjectAttributes { Name = id.ToString() };
+            a.SetUserString(Key, kind + " " + id);
+            return a;
+        }
+
+        /// <summary>The kind and ID a Rhino object is tied to; false when it is not tied to the model.</summary>
+        public static bool parse(Rhino.DocObjects.RhinoObject o, out string kind, out int id)
+        {
+            kind = null;
+            id = 0;
+            string v = o == null ? null : o.Attributes.GetUserString(Key);
+            string[] w = v == null ? new string[0] : v.Split(' ');
+            if (w.Length != 2 || !int.TryParse(w[1], out id))
+                return false;
+            kind = w[0];
+            return true;
+        }
+    }
+}
