@@ -314,6 +314,7 @@ namespace Rhino.PlugIns
     {
         internal static Dictionary<Guid, PlugIn> sLoaded = new Dictionary<Guid, PlugIn>();
         public Guid Id { get; private set; }
+        public static PlugIn Find(Guid plugInId) { PlugIn p; return sLoaded.TryGetValue(plugInId, out p) ? p : null; }
         public virtual PlugInLoadTime LoadTime { get { return PlugInLoadTime.WhenNeeded; } }
         protected virtual LoadReturnCode OnLoad(ref string errorMessage) { return LoadReturnCode.Success; }
         protected virtual void OnShutdown() { }

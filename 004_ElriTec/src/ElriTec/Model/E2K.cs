@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using Rhino.Geometry;
 using DALSALIO.Structure.Elements;
+using DALSALIO.Structure.Elements.StructElem;
 using DALSALIO.Structure.Props;
 using DALSALIO.Structure.SAP;
 using DALSALIO.Structure.StructLoads;
@@ -360,5 +361,322 @@ namespace DALSALIO.Structure
             w("$ END OF MODEL FILE");
             return sb.ToString();
         }
+    
+        /// <summary>The words of a record; quoted text is one word.</summary>
+        static List<string> words(string line)
+        {
+            List<string> w = new List<string>();
+            StringBuilder sb = new StringBuilder();
+            bool quoted = false, any = false;
+            foreach (char c in line)
+            {
+                if (c == '"') { quoted = !quoted; any = true; continue; }
+                if (char.IsWhiteSpace(c) && !quoted)
+                {
+                    if (any) w.Add(sb.ToString());
+                    sb.Clear();
+                    any = false;
+                    continue;
+                }
+                sb.Append(c);
+                any = true;
+            }
+            if (any) w.Add(sb.ToString());
+            return w;
+        }
+
+        static double dbl(string s)
+        {
+            return double.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The value after a keyword of a record, or the default.</summary>
+        static double val(List<string> w, string key, double def = 0)
+        {
+            int i = w.IndexOf(key);
+            return i >= 0 && i + 1 < w.Count ? dbl(w[i + 1]) : def;
+        }
+
+        static string txt(List<string> w, string key)
+        {
+            int i = w.IndexOf(key);
+            return i >= 0 && i + 1 < w.Count ? w[i + 1] : null;
+        }
+
+        static int low(string label)
+        {
+            int id;
+            return int.TryParse(label, out id) && id > 0 ? id : 1;
+        }
+
+        static StructElementRelease release(string text, string end)
+        {
+            string[] t = (text ?? "").Split(' ');
+            Func<string, bool> on = n => t.Contains(n + end);
+            return new StructElementRelease(on("P"), on("V2"), on("V3"), on("T"), on("M2"), on("M3"));
+        }
+
+        static void direction(string dir, out AxisReference axis, out DIRECTION d, out bool projected)
+        {
+            axis = AxisReference.GLOBAL;
+            projected = false;
+            switch (dir)
+            {
+                case "1": case "2": case "3": axis = AxisReference.LOCAL; d = (DIRECTION)(int.Parse(dir) - 1); return;
+                case "X": case "Y": case "Z": d = (DIRECTION)(dir[0] - 'X'); return;
+                case "XPROJ": case "YPROJ": case "ZPROJ": d = (DIRECTION)(dir[0] - 'X' + 3); return;
+                default: d = DIRECTION.GRAVITY; return;
+            }
+        }
+
+        /// <summary>Reads e2k text into the model (cleared first), converting to SI. Records it does not know are skipped.</summary>
+        public static void read(string text, StructModel m)
+        {
+            m.clear();
+            double N = 1000, M = 1, A = 1;
+            List<KeyValuePair<string, string>> stories = new List<KeyValuePair<string, string>>();
+            Dictionary<string, Point3d> plan = new Dictionary<string, Point3d>();
+            Dictionary<string, StructMaterial> mats = new Dictionary<string, StructMaterial>();
+            Dictionary<string, List<string>> lines = new Dictionary<string, List<string>>(), areas = new Dictionary<string, List<string>>();
+            Dictionary<string, List<string>> lineAssign = new Dictionary<string, List<string>>(), areaAssign = new Dictionary<string, List<string>>();
+            List<List<string>> records = new List<List<string>>();
+            foreach (string raw in text.Split('\n'))
+            {
+                string line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("$"))
+                    continue;
+                List<string> w = words(line);
+                records.Add(w);
+                switch (w[0])
+                {
+                    case "UNITS":
+                        N = forceSize(w[1].ToUpperInvariant());
+                        M = lengthSize(w[2].ToUpperInvariant());
+                        A = w.Count > 3 && w[3] == "F" ? 1 / 1.8 : 1;
+                        break;
+                    case "STORY": stories.Add(new KeyValuePair<string, string>(w[1], w[2] + " " + w[3])); break;
+                    case "POINT": plan[w[1]] = new Point3d(dbl(w[2]) * M, dbl(w[3]) * M, 0); break;
+                    case "LINE": lines[w[1]] = w; break;
+                    case "AREA": areas[w[1]] = w; break;
+                    case "LINEASSIGN": lineAssign[w[1]] = w; break;
+                    case "AREAASSIGN": areaAssign[w[1]] = w; break;
+                }
+            }
+            double P = N / (M * M);
+
+            // stories are listed from the top: the last holds the base elevation
+            stories.Reverse();
+            Dictionary<string, double> elevation = new Dictionary<string, double>();
+            List<string> order = new List<string>();
+            double z = 0;
+            foreach (var st in stories)
+            {
+                string[] kv = st.Value.Split(' ');
+                z = kv[0] == "ELEV" ? dbl(kv[1]) * M : z + dbl(kv[1]) * M;
+                elevation[st.Key] = z;
+                order.Add(st.Key);
+                m.Storeys.allocate(new StructStorey(st.Key, z), 1);
+            }
+            Dictionary<string, StructNode> nodes = new Dictionary<string, StructNode>();
+            Func<string, string, StructNode> node = (label, story) =>
+            {
+                StructNode n;
+                if (!nodes.TryGetValue(label + "@" + story, out n))
+                {
+                    Point3d p = plan[label];
+                    n = new StructNode(new Point3d(p.X, p.Y, elevation[story])) { Axis = Plane.Unset, Name = label };
+                    m.Nodes.allocate(n, low(label));
+                    nodes[label + "@" + story] = n;
+                }
+                return n;
+            };
+            Func<string, int, string> below = (story, k) => order[Math.Max(0, order.IndexOf(story) - k)];
+            Func<List<string>, Guid> guid = w => txt(w, "GUID") != null ? new Guid(txt(w, "GUID")) : Guid.NewGuid();
+
+            Dictionary<string, double> density = new Dictionary<string, double>();
+            foreach (List<string> w in records.Where(r => r[0] == "MATERIAL"))
+            {
+                if (w.Contains("MASSPERVOLUME"))
+                    density[w[1]] = val(w, "MASSPERVOLUME") * N / (M * M * M * M);
+                else if (txt(w, "SYMTYPE") == "Orthotropic")
+                    mats[w[1]] = new SapMaterialOrtho(0, w[1], val(w, "E1") * P, val(w, "E2") * P, val(w, "E3") * P, val(w, "U12"), val(w, "U13"), val(w, "U23"),
+                        0, val(w, "A1") / A, val(w, "A2") / A, val(w, "A3") / A, val(w, "G12") * P, val(w, "G13") * P, val(w, "G23") * P);
+                else if (w.Contains("E"))
+                    mats[w[1]] = new SapMaterial(0, w[1], val(w, "E") * P, val(w, "U"), val(w, "E") * P / (2 * (1 + val(w, "U"))), 0, val(w, "A") / A, val(w, "DAMPRATIO"));
+            }
+            foreach (var kv in mats.Where(x => x.Value != null).ToList())
+            {
+                double d;
+                if (density.TryGetValue(kv.Key, out d))
+                    kv.Value.Density = d;
+                m.Materials.allocate(kv.Value, 1);
+            }
+            Func<string, StructMaterial> material = name => name != null && mats.ContainsKey(name) ? mats[name] : null;
+
+            foreach (List<string> w in records.Where(r => r[0] == "FRAMESECTION"))
+            {
+                StructPropSec s = m.findSection(w[1]);
+                if (w.Contains("AMOD"))
+                {
+                    if (s != null)
+                        s.Params.Modifier = new StructPropSec.PROP_SEC_MOD
+                        {
+                            A = val(w, "AMOD"), A2 = val(w, "A2MOD"), A3 = val(w, "A3MOD"), J = val(w, "JMOD"),
+                            I2 = val(w, "I2MOD"), I3 = val(w, "I3MOD"), M = val(w, "MMOD"), W = val(w, "WMOD")
+                        };
+                    continue;
+                }
+                s = new StructPropSec { Name = w[1], Material = material(txt(w, "MATERIAL")), Shape = txt(w, "SHAPE"), File = txt(w, "FILE") ?? "" };
+                foreach (string k in new[] { "D", "B", "TF", "TW", "T" })
+                    if (w.Contains(k))
+                        s.Sizes[k] = val(w, k) * M;
+                s.IsCatalogue = s.Sizes.Count == 0;
+                m.Sections.allocate(s, 1);
+            }
+            foreach (List<string> w in records.Where(r => r[0] == "SHELLPROP"))
+            {
+                ShellType type;
+                if (!Enum.TryParse(txt(w, "MODELINGTYPE"), out type))
+                    type = ShellType.ShellThin;
+                bool wall = txt(w, "PROPTYPE") == "Wall";
+                double t = (wall ? val(w, "WALLTHICKNESS") : val(w, "SLABTHICKNESS")) * M;
+                SapShell sh = new SapShell(w[1], type, false, material(txt(w, "MATERIAL")), 0, t, t, System.Drawing.Color.Empty, null);
+                sh.mAreaType = wall ? SapShell.AreaType.Thick : SapShell.AreaType.Shell;
+                m.Props2D.allocate(sh, 1);
+            }
+
+            Dictionary<string, StructBeam> frames = new Dictionary<string, StructBeam>();
+            foreach (var kv in lines)
+            {
+                List<string> w = kv.Value, a;
+                lineAssign.TryGetValue(kv.Key, out a);
+                string story = a != null ? a[2] : order.Last();
+                StructNode i = node(w[3], below(story, (int)dbl(w[5]))), j = node(w[4], story);
+                StructPropSec s = a != null ? m.findSection(txt(a, "SECTION")) : null;
+                StructCurveElemAtts atts = new StructCurveElemAtts(low(kv.Key), kv.Key, System.Drawing.Color.Empty, false, 1,
+                    release(a != null ? txt(a, "RELEASE") : null, "I"), release(a != null ? txt(a, "RELEASE") : null, "J"), Vector3d.Zero, Vector3d.Zero, -1);
+                atts.mGlobalID = guid(w);
+                StructBeam b = m.allocateBeam(atts, s != null ? s.ID : 0, i.ID, j.ID, Point3d.Unset, Point3d.Unset, null, -1, Point3d.Unset,
+                    a != null ? val(a, "ANG") : 0, -1);
+                if (s != null && a != null && a.Contains("CARDINALPT"))
+                    s.Params.InsertPoint = (SAPSect.Cardinal)(int)val(a, "CARDINALPT");
+                frames[kv.Key] = b;
+            }
+            Dictionary<string, SAPArea> areaObjs = new Dictionary<string, SAPArea>();
+            foreach (var kv in areas)
+            {
+                List<string> w = kv.Value, a;
+                areaAssign.TryGetValue(kv.Key, out a);
+                string story = a != null ? a[2] : order.Last();
+                int n = int.Parse(w[3]);
+                List<StructNode> corners = Enumerable.Range(0, n).Select(k => node(w[4 + k], below(story, (int)dbl(w[4 + n + k])))).ToList();
+                string prop = a != null ? txt(a, "SECTION") : null;
+                SAPArea area = new SAPArea
+                {
+                    Prop = m.Props2D.Items.LastOrDefault(p => p.Name == prop),
+                    Nodes = corners.Select(c => c.ID).ToList(),
+                    Direction = Vector3d.Unset,
+                    Uuid = guid(w),
+                    Name = kv.Key
+                };
+                foreach (StructNode c in corners)
+                {
+                    m.Nodes.share(c.ID);
+                    area.mHeldNodes.Add(c.ID);
+                }
+                m.Areas.allocate(area, low(kv.Key));
+                areaObjs[kv.Key] = area;
+            }
+
+            foreach (List<string> w in records.Where(r => r[0] == "POINTASSIGN"))
+            {
+                StructNode n = node(w[1], w[2]);
+                if (w.Contains("RESTRAINT"))
+                {
+                    string[] r = txt(w, "RESTRAINT").Split(' ');
+                    n.Restraint = new StructNodeRestraint(r.Contains("UX"), r.Contains("UY"), r.Contains("UZ"), r.Contains("RX"), r.Contains("RY"), r.Contains("RZ"));
+                }
+                if (w.Contains("SPRING"))
+                    n.Spring = new StructNodeSupport(val(w, "UX") * N / M, val(w, "UY") * N / M, val(w, "UZ") * N / M,
+                        val(w, "RX") * N * M, val(w, "RY") * N * M, val(w, "RZ") * N * M);
+            }
+
+            Dictionary<string, StructLoadCase> patterns = new Dictionary<string, StructLoadCase>();
+            foreach (List<string> w in records.Where(r => r[0] == "LOADPATTERN"))
+            {
+                int t = Array.IndexOf(mPatternTypes, txt(w, "TYPE"));
+                SAPLoadPattern p = new SAPLoadPattern(0, w[1], t > 0 ? (SAPLoadPattern.LOADTYPE)t : SAPLoadPattern.LOADTYPE.OTHER, val(w, "SELFWEIGHT"));
+                m.Patterns.allocate(p, 1);
+                patterns[w[1]] = p;
+            }
+            Func<List<string>, StructLoadCase> lc = w => patterns.ContainsKey(txt(w, "LC") ?? "") ? patterns[txt(w, "LC")] : null;
+            foreach (List<string> w in records.Where(r => r[0] == "POINTLOAD" && lc(r) != null))
+            {
+                StructNode n = node(w[1], w[2]);
+                if (txt(w, "TYPE") == "GROUNDDISP")
+                    m.allocateLoad(new StructLoadNodeDisp { Displacement = new Vector3d(val(w, "UX"), val(w, "UY"), val(w, "UZ")) * M }, lc(w), n.ID);
+                else
+                    m.allocateLoad(new StructLoadNode
+                    {
+                        Force = new Vector3d(val(w, "FX"), val(w, "FY"), val(w, "FZ")) * N,
+                        Moment = new Vector3d(val(w, "MX"), val(w, "MY"), val(w, "MZ")) * (N * M)
+                    }, lc(w), n.ID);
+            }
+            foreach (List<string> w in records.Where(r => r[0] == "LINELOAD" && lc(r) != null && frames.ContainsKey(r[1])))
+            {
+                StructBeam b = frames[w[1]];
+                AxisReference axis;
+                DIRECTION d;
+                bool proj;
+                direction(txt(w, "DIR"), out axis, out d, out proj);
+                string type = txt(w, "TYPE");
+                if (type == "UNIFF")
+                    m.allocateLoad(new StructLoadBeamUDL { Axis = axis, Direction = d, Projected = proj, Value = val(w, "FVAL") * N / M }, lc(w), b.ID);
+                else if (type == "TRAPF")
+                    m.allocateLoad(new StructLoadBeamPatch
+                    {
+                        Axis = axis, Direction = d, Projected = proj, Pos1 = -val(w, "RDSTART"), Value1 = val(w, "FSTART") * N / M,
+                        Pos2 = -val(w, "RDEND"), Value2 = val(w, "FEND") * N / M
+                    }, lc(w), b.ID);
+                else if (type == "TEMP" || type == "TEMPGRAD2")
+                    m.allocateLoad(new StructLoadBeamTemp { Type = type == "TEMP" ? StructLoadBeamTemp.TYPE.UNIFORM : StructLoadBeamTemp.TYPE.L, Value = val(w, "T") }, lc(w), b.ID);
+            }
+            foreach (List<string> w in records.Where(r => r[0] == "AREALOAD" && lc(r) != null && areaObjs.ContainsKey(r[1])))
+            {
+                SAPArea a = areaObjs[w[1]];
+                AxisReference axis;
+                DIRECTION d;
+                bool proj;
+                direction(txt(w, "DIR"), out axis, out d, out proj);
+                string type = txt(w, "TYPE");
+                double v = val(w, "FVAL") * P;
+                if (type == "UNIFF")
+                    m.allocateLoad(new StructLoadAreaUniform
+                    {
+                        Axis = axis, Projected = proj, Direction = d == DIRECTION.GRAVITY ? CARTAXIS.Z : (CARTAXIS)(int)d, Value = d == DIRECTION.GRAVITY ? -v : v
+                    }, lc(w), a.ID);
+                else if (type == "TEMP" || type == "TEMPGRAD3")
+                    m.allocateLoad(new StructLoadAreaTemp { Gradient = type != "TEMP", Value = val(w, "T") }, lc(w), a.ID);
+            }
+
+            Dictionary<string, StructLoadCaseCombination> combos = new Dictionary<string, StructLoadCaseCombination>();
+            foreach (List<string> w in records.Where(r => r[0] == "COMBO"))
+            {
+                StructLoadCaseCombination c;
+                if (!combos.TryGetValue(w[1], out c))
+                {
+                    c = new StructLoadCaseCombination { Name = w[1] };
+                    m.Combos.allocate(c, 1);
+                    combos[w[1]] = c;
+                }
+                if (w.Contains("TYPE"))
+                    c.ComboType = (StructLoadCaseCombination.Type)Math.Max(0, Array.IndexOf(mComboTypes, txt(w, "TYPE")));
+                else if (w.Contains("LOADCASE") && patterns.ContainsKey(txt(w, "LOADCASE")))
+                    c.Cases.Add(new KeyValuePair<StructAnalysisCase, double>(patterns[txt(w, "LOADCASE")], val(w, "SF", 1)));
+                else if (w.Contains("LOADCOMBO") && combos.ContainsKey(txt(w, "LOADCOMBO")))
+                    c.Combos.Add(new KeyValuePair<StructLoadCaseCombination, double>(combos[txt(w, "LOADCOMBO")], val(w, "SF", 1)));
+            }
+        }
+
     }
 }
