@@ -849,8 +849,50 @@ namespace Rhino.Geometry
 
 namespace Rhino.Geometry.Intersect
 {
+    public class IntersectionEvent
+    {
+        public Point3d PointA { get; internal set; }
+        public Point3d PointB { get; internal set; }
+        public double ParameterA { get; internal set; }
+        public double ParameterB { get; internal set; }
+    }
+
+    public class CurveIntersections : List<IntersectionEvent>
+    {
+    }
+
     public static class Intersection
     {
+        /// <summary>Where two (polyline-based) curves cross within the tolerance.</summary>
+        public static CurveIntersections CurveCurve(Curve curveA, Curve curveB, double tolerance, double overlapTolerance)
+        {
+            CurveIntersections res = new CurveIntersections();
+            Polyline a = curveA.Points, b = curveB.Points;
+            for (int i = 0; i + 1 < a.Count; i++)
+                for (int j = 0; j + 1 < b.Count; j++)
+                {
+                    Point3d pa, pb;
+                    if (!closest(a.SegmentAt(i), b.SegmentAt(j), out pa, out pb) || pa.DistanceTo(pb) > tolerance) continue;
+                    if (res.Any(e => e.PointA.DistanceTo(pa) <= tolerance)) continue;
+                    double ta, tb;
+                    curveA.ClosestPoint(pa, out ta); curveB.ClosestPoint(pb, out tb);
+                    res.Add(new IntersectionEvent { PointA = pa, PointB = pb, ParameterA = ta, ParameterB = tb });
+                }
+            return res;
+        }
+
+        static bool closest(Line p, Line q, out Point3d pa, out Point3d pb)
+        {
+            Vector3d d1 = p.Direction, d2 = q.Direction, r = p.From - q.From;
+            double a = d1 * d1, e = d2 * d2, f = d2 * r, c = d1 * r, b = d1 * d2, den = a * e - b * b;
+            double s = den > 1e-12 ? Math.Max(0, Math.Min(1, (b * f - c * e) / den)) : 0;
+            double t = e > 0 ? (b * s + f) / e : 0;
+            if (t < 0) { t = 0; s = a > 0 ? Math.Max(0, Math.Min(1, -c / a)) : 0; }
+            else if (t > 1) { t = 1; s = a > 0 ? Math.Max(0, Math.Min(1, (b - c) / a)) : 0; }
+            pa = p.PointAt(s); pb = q.PointAt(t);
+            return true;
+        }
+
         /// <summary>Points where a (polyline-based) curve crosses the planar faces of a brep.</summary>
         public static bool CurveBrep(Curve curve, Brep brep, double tolerance, out Curve[] overlapCurves, out Point3d[] intersectionPoints)
         {
