@@ -610,20 +610,24 @@ namespace DALSALIO
 
         #region licence
 
-        internal static Result requestLicense()
+        /// <summary>Asks the licence server; it answers on the command line.</summary>
+        static Result license(bool update)
         {
             string answer;
-            bool ok = LicenseServer.LicenseClient.Request(ggPluginAssembly.mStrModelType, Environment.MachineName, out answer);
+            bool ok = update ? LicenseServer.LicenseClient.Update(ggPluginAssembly.mStrModelType, Environment.MachineName, out answer)
+                : LicenseServer.LicenseClient.Request(ggPluginAssembly.mStrModelType, Environment.MachineName, out answer);
             RhinoApp.WriteLine(answer);
             return ok ? Result.Success : Result.Failure;
         }
 
+        internal static Result requestLicense()
+        {
+            return license(false);
+        }
+
         internal static Result updateLicense()
         {
-            string answer;
-            bool ok = LicenseServer.LicenseClient.Update(ggPluginAssembly.mStrModelType, Environment.MachineName, out answer);
-            RhinoApp.WriteLine(answer);
-            return ok ? Result.Success : Result.Failure;
+            return license(true);
         }
 
         #endregion

@@ -12,7 +12,6 @@ namespace GH_IO.Serialization
         void SetString(string itemName, string itemValue);
         void SetBoolean(string itemName, bool itemValue);
         void SetInt32(string itemName, int itemValue);
-        void SetDouble(string itemName, double itemValue);
         void SetGuid(string itemName, Guid itemValue);
     }
 
@@ -22,13 +21,10 @@ namespace GH_IO.Serialization
         bool ChunkExists(string name);
         bool ItemExists(string itemName);
         string GetString(string itemName);
-        bool GetBoolean(string itemName);
         int GetInt32(string itemName);
-        double GetDouble(string itemName);
         Guid GetGuid(string itemName);
         bool TryGetBoolean(string itemName, ref bool value);
         bool TryGetString(string itemName, ref string value);
-        bool TryGetInt32(string itemName, ref int value);
     }
 
     public class GH_Chunk : GH_IWriter, GH_IReader
@@ -37,8 +33,6 @@ namespace GH_IO.Serialization
         readonly List<GH_Chunk> mChunks = new List<GH_Chunk>();
         public GH_Chunk(string name) { Name = name; }
         public string Name { get; private set; }
-        public int ChunkCount { get { return mChunks.Count; } }
-        public int ItemCount { get { return mItems.Count; } }
         /// <summary>A child chunk of that name, the existing one if any.</summary>
         public GH_IWriter CreateChunk(string name)
         {
@@ -49,7 +43,6 @@ namespace GH_IO.Serialization
         public void SetString(string itemName, string itemValue) { mItems[itemName] = itemValue; }
         public void SetBoolean(string itemName, bool itemValue) { mItems[itemName] = itemValue; }
         public void SetInt32(string itemName, int itemValue) { mItems[itemName] = itemValue; }
-        public void SetDouble(string itemName, double itemValue) { mItems[itemName] = itemValue; }
         public void SetGuid(string itemName, Guid itemValue) { mItems[itemName] = itemValue; }
         public GH_IReader FindChunk(string name) { return mChunks.FirstOrDefault(c => c.Name == name); }
         public bool ChunkExists(string name) { return mChunks.Any(c => c.Name == name); }
@@ -61,9 +54,7 @@ namespace GH_IO.Serialization
             return (T)v;
         }
         public string GetString(string itemName) { return Get<string>(itemName); }
-        public bool GetBoolean(string itemName) { return Get<bool>(itemName); }
         public int GetInt32(string itemName) { return Get<int>(itemName); }
-        public double GetDouble(string itemName) { return Get<double>(itemName); }
         public Guid GetGuid(string itemName) { return Get<Guid>(itemName); }
         bool TryGet<T>(string itemName, ref T value)
         {
@@ -73,6 +64,5 @@ namespace GH_IO.Serialization
         }
         public bool TryGetBoolean(string itemName, ref bool value) { return TryGet(itemName, ref value); }
         public bool TryGetString(string itemName, ref string value) { return TryGet(itemName, ref value); }
-        public bool TryGetInt32(string itemName, ref int value) { return TryGet(itemName, ref value); }
     }
 }

@@ -12,7 +12,6 @@ namespace Rhino
         public const double UnsetValue = -1.23432101234321e+308;
         public const double ZeroTolerance = 2.3283064365386963e-10;
         public static bool IsValidDouble(double x) { return x != UnsetValue && !double.IsNaN(x) && !double.IsInfinity(x); }
-        public static double ToRadians(double degrees) { return degrees * Math.PI / 180.0; }
     }
 }
 
@@ -82,13 +81,6 @@ namespace Rhino.Geometry
             if (!v.Unitize()) return false;
             this = v; return true;
         }
-        public int IsParallelTo(Vector3d other, double angleTolerance = Math.PI / 180)
-        {
-            double a = VectorAngle(this, other);
-            if (a <= angleTolerance) return 1;
-            if (Math.PI - a <= angleTolerance) return -1;
-            return 0;
-        }
         public static Vector3d CrossProduct(Vector3d a, Vector3d b)
         {
             return new Vector3d(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
@@ -123,9 +115,6 @@ namespace Rhino.Geometry
         public double Length { get { return T1 - T0; } }
         public double Min { get { return Math.Min(T0, T1); } }
         public double Max { get { return Math.Max(T0, T1); } }
-        public double ParameterAt(double normalized) { return T0 + normalized * (T1 - T0); }
-        public double NormalizedParameterAt(double t) { return Length == 0 ? 0 : (t - T0) / (T1 - T0); }
-        public bool IncludesParameter(double t) { return t >= Min && t <= Max; }
     }
 
     public struct Plane
@@ -149,8 +138,6 @@ namespace Rhino.Geometry
         }
         public Plane(Point3d origin, Point3d xPoint, Point3d yPoint) : this(origin, xPoint - origin, yPoint - origin) { }
         public static Plane WorldXY { get { return new Plane(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis); } }
-        public static Plane WorldYZ { get { return new Plane(Point3d.Origin, Vector3d.YAxis, Vector3d.ZAxis); } }
-        public static Plane WorldZX { get { return new Plane(Point3d.Origin, Vector3d.ZAxis, Vector3d.XAxis); } }
         public static Plane Unset { get { return new Plane { Origin = Point3d.Unset, XAxis = Vector3d.Unset, YAxis = Vector3d.Unset, ZAxis = Vector3d.Unset }; } }
         public Vector3d Normal { get { return ZAxis; } }
         public bool IsValid
@@ -172,11 +159,6 @@ namespace Rhino.Geometry
             double s, t; ClosestParameter(testPoint, out s, out t); return PointAt(s, t);
         }
         public double DistanceTo(Point3d testPoint) { return (testPoint - Origin) * ZAxis; }
-        public bool RemapToPlaneSpace(Point3d ptSample, out Point3d ptPlane)
-        {
-            Vector3d d = ptSample - Origin;
-            ptPlane = new Point3d(d * XAxis, d * YAxis, d * ZAxis); return true;
-        }
         public bool Rotate(double angle, Vector3d axis)
         {
             Transform x = Geometry.Transform.Rotation(angle, axis, Origin);
@@ -187,7 +169,6 @@ namespace Rhino.Geometry
             Point3d o = xform * Origin, px = xform * (Origin + XAxis), py = xform * (Origin + YAxis);
             this = new Plane(o, px - o, py - o); return true;
         }
-        public void Flip() { Vector3d x = XAxis; XAxis = YAxis; YAxis = x; ZAxis = -ZAxis; }
         public override string ToString() { return "Origin=" + Origin + " XAxis=" + XAxis + " YAxis=" + YAxis + " ZAxis=" + ZAxis; }
     }
 
@@ -301,30 +282,6 @@ namespace Rhino.Geometry
                                 m.M10 * v.X + m.M11 * v.Y + m.M12 * v.Z,
                                 m.M20 * v.X + m.M21 * v.Y + m.M22 * v.Z);
         }
-        public bool TryGetInverse(out Transform inverseTransform)
-        {
-            // Gauss-Jordan elimination with partial pivoting
-            double[,] a = new double[4, 8];
-            for (int i = 0; i < 4; i++) { for (int j = 0; j < 4; j++) a[i, j] = this[i, j]; a[i, i + 4] = 1; }
-            for (int c = 0; c < 4; c++)
-            {
-                int p = c;
-                for (int r = c + 1; r < 4; r++) if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
-                if (Math.Abs(a[p, c]) < 1e-300) { inverseTransform = Unset; return false; }
-                for (int j = 0; j < 8; j++) { double tmp = a[c, j]; a[c, j] = a[p, j]; a[p, j] = tmp; }
-                double d = a[c, c];
-                for (int j = 0; j < 8; j++) a[c, j] /= d;
-                for (int r = 0; r < 4; r++)
-                {
-                    if (r == c) continue;
-                    double f = a[r, c];
-                    for (int j = 0; j < 8; j++) a[r, j] -= f * a[c, j];
-                }
-            }
-            inverseTransform = new Transform();
-            for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) inverseTransform[i, j] = a[i, j + 4];
-            return true;
-        }
     }
 
     public struct BoundingBox
@@ -395,12 +352,10 @@ namespace Rhino.Geometry
         public Polyline(IEnumerable<Point3d> points) : base(points) { }
         public bool IsValid { get { return Count >= 2; } }
         public bool IsClosed { get { return Count > 2 && this[0].DistanceTo(this[Count - 1]) <= RhinoMath.ZeroTolerance; } }
-        public int SegmentCount { get { return Math.Max(0, Count - 1); } }
         public double Length { get { double l = 0; for (int i = 1; i < Count; i++) l += this[i - 1].DistanceTo(this[i]); return l; } }
         public Line SegmentAt(int index) { return new Line(this[index], this[index + 1]); }
         public void Transform(Transform xform) { for (int i = 0; i < Count; i++) this[i] = xform * this[i]; }
         public PolylineCurve ToPolylineCurve() { return new PolylineCurve(this); }
-        public NurbsCurve ToNurbsCurve() { return new NurbsCurve(this); }
         public Polyline Duplicate() { return new Polyline(this); }
     }
 
@@ -412,7 +367,6 @@ namespace Rhino.Geometry
 
     public abstract class SpaceMorph
     {
-        public abstract Point3d MorphPoint(Point3d point);
     }
 
     public abstract class GeometryBase
@@ -420,7 +374,6 @@ namespace Rhino.Geometry
         public abstract bool Transform(Transform xform);
         public abstract BoundingBox GetBoundingBox(bool accurate);
         public bool Scale(double scaleFactor) { return Transform(Geometry.Transform.Scale(scaleFactor)); }
-        public bool Translate(Vector3d translationVector) { return Transform(Geometry.Transform.Translation(translationVector)); }
         public bool Rotate(double angleRadians, Vector3d rotationAxis, Point3d rotationCenter)
         {
             return Transform(Geometry.Transform.Rotation(angleRadians, rotationAxis, rotationCenter));
@@ -440,7 +393,6 @@ namespace Rhino.Geometry
         public Point3d PointAtStart { get { return PointAt(Domain.T0); } }
         public Point3d PointAtEnd { get { return PointAt(Domain.T1); } }
         public Vector3d TangentAtStart { get { return TangentAt(Domain.T0); } }
-        public Vector3d TangentAtEnd { get { return TangentAt(Domain.T1); } }
         public bool IsClosed { get { return PointAtStart.DistanceTo(PointAtEnd) <= RhinoMath.ZeroTolerance && GetLength() > 0; } }
         public virtual bool TryGetPolyline(out Polyline polyline) { polyline = null; return false; }
         /// <summary>Vertices of the curve (its control polygon for the stand-in curve types).</summary>
@@ -486,7 +438,6 @@ namespace Rhino.Geometry
         public Curve[] Split(double t) { return Split(new[] { t }); }
         public abstract Curve Trim(double t0, double t1);
         public override BoundingBox GetBoundingBox(bool accurate) { return new BoundingBox(Points); }
-        public static Curve CreateControlPointCurve(IEnumerable<Point3d> points, int degree) { return new NurbsCurve(new Polyline(points)); }
     }
 
     public class LineCurve : Curve
@@ -510,7 +461,6 @@ namespace Rhino.Geometry
     {
         internal Polyline mPoints;
         public PolylineCurve(IEnumerable<Point3d> points) { mPoints = new Polyline(points); }
-        public int PointCount { get { return mPoints.Count; } }
         public Point3d Point(int index) { return mPoints[index]; }
         public override Interval Domain { get { return new Interval(0, mPoints.Count - 1); } }
         public override Point3d PointAt(double t)
@@ -576,7 +526,6 @@ namespace Rhino.Geometry
         public int A, B, C, D;
         public MeshFace(int a, int b, int c) { A = a; B = b; C = c; D = c; }
         public MeshFace(int a, int b, int c, int d) { A = a; B = b; C = c; D = d; }
-        public bool IsTriangle { get { return C == D; } }
         public bool IsQuad { get { return C != D; } }
         public int this[int index] { get { return index == 0 ? A : index == 1 ? B : index == 2 ? C : D; } }
     }
@@ -592,7 +541,6 @@ namespace Rhino.Geometry
         }
         public int Add(double x, double y, double z) { mList.Add(new Point3d(x, y, z)); return mList.Count - 1; }
         public int Add(Point3d vertex) { mList.Add(vertex); return mList.Count - 1; }
-        public Point3d Point3dAt(int index) { return mList[index]; }
         public IEnumerator<Point3f> GetEnumerator() { for (int i = 0; i < Count; i++) yield return this[i]; }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -775,14 +723,6 @@ namespace Rhino.Geometry
             if (inputLoop == null || !inputLoop.TryGetPolyline(out p) || p.Count < 3) return null;
             Brep b = new Brep(); b.Faces.Add(new BrepFace(p));
             return new[] { b };
-        }
-        public static Brep CreateFromCornerPoints(Point3d a, Point3d b, Point3d c, double tolerance)
-        {
-            return CreatePlanarBreps(new PolylineCurve(new[] { a, b, c, a }), tolerance)[0];
-        }
-        public static Brep CreateFromCornerPoints(Point3d a, Point3d b, Point3d c, Point3d d, double tolerance)
-        {
-            return CreatePlanarBreps(new PolylineCurve(new[] { a, b, c, d, a }), tolerance)[0];
         }
         /// <summary>Closest point on the faces; the normal is that of the face found.</summary>
         public bool ClosestPoint(Point3d testPoint, out Point3d closestPoint, out ComponentIndex ci, out double s, out double t,

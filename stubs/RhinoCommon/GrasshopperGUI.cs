@@ -81,7 +81,6 @@ namespace Grasshopper.GUI.Canvas
         public Bitmap Image { get; private set; }
         public Graphics Graphics { get; private set; }
         public GH_Viewport Viewport { get; private set; }
-        public int RefreshCount { get; private set; }
         public GH_Document Document
         {
             get { return mDoc; }
@@ -93,7 +92,6 @@ namespace Grasshopper.GUI.Canvas
         }
         public void Refresh()
         {
-            RefreshCount++;
             Graphics.Clear(Color.FromArgb(212, 208, 200));
             if (mDoc == null) return;
             foreach (IGH_DocumentObject o in mDoc.Objects)

@@ -84,7 +84,6 @@ namespace Grasshopper.Kernel
         public event DocumentAddedEventHandler DocumentAdded;
         public event DocumentRemovedEventHandler DocumentRemoved;
         readonly List<GH_Document> mDocs = new List<GH_Document>();
-        public int DocumentCount { get { return mDocs.Count; } }
         public void AddDocument(GH_Document doc) { mDocs.Add(doc); if (DocumentAdded != null) DocumentAdded(this, doc); }
         public void RemoveDocument(GH_Document doc) { mDocs.Remove(doc); if (DocumentRemoved != null) DocumentRemoved(this, doc); }
     }
@@ -107,9 +106,7 @@ namespace Grasshopper.Kernel
         public GH_Document() { RuntimeID = sNextId++; }
         public ulong RuntimeID { get; private set; }
         public string FilePath { get; set; }
-        public bool IsFilePathDefined { get { return !string.IsNullOrEmpty(FilePath); } }
         public IList<IGH_DocumentObject> Objects { get { return mObjects.AsReadOnly(); } }
-        public int ObjectCount { get { return mObjects.Count; } }
         public bool AddObject(IGH_DocumentObject obj, bool update) { return AddObject(obj, update, -1); }
         public bool AddObject(IGH_DocumentObject obj, bool update, int index)
         {
@@ -117,12 +114,6 @@ namespace Grasshopper.Kernel
             GH_DocumentObject o = obj as GH_DocumentObject;
             if (o != null) { o.mDocument = this; if (o.Attributes == null) o.CreateAttributes(); }
             return true;
-        }
-        public bool RemoveObject(IGH_DocumentObject obj, bool update)
-        {
-            GH_ActiveObject a = obj as GH_ActiveObject;
-            if (a != null) a.ExpireSolution(false);
-            return mObjects.Remove(obj);
         }
         public void ScheduleSolution(int delay) { mScheduled = true; }
         /// <summary>Raises SolutionStart, solves every expired unlocked object in wire order, raises SolutionEnd,
@@ -197,7 +188,6 @@ namespace Grasshopper.Kernel
         public string SubCategory { get; set; }
         public virtual GH_Exposure Exposure { get { return GH_Exposure.primary; } }
         protected virtual Bitmap Icon { get { return null; } }
-        public Bitmap Icon_24x24 { get { return Icon; } }
         public IGH_Attributes Attributes { get { return m_attributes; } }
         public abstract void CreateAttributes();
         public GH_Document OnPingDocument() { return Document(); }
@@ -250,7 +240,6 @@ namespace Grasshopper.Kernel
         public GH_SolutionPhase Phase { get; set; }
         public void AddRuntimeMessage(GH_RuntimeMessageLevel level, string text) { mMessages.Add(new KeyValuePair<GH_RuntimeMessageLevel, string>(level, text)); }
         public IList<string> RuntimeMessages(GH_RuntimeMessageLevel level) { return mMessages.Where(m => m.Key == level).Select(m => m.Value).ToList(); }
-        public GH_RuntimeMessageLevel RuntimeMessageLevel { get { return mMessages.Count == 0 ? GH_RuntimeMessageLevel.Blank : mMessages.Max(m => m.Key); } }
         public void ClearRuntimeMessages() { mMessages.Clear(); }
         public virtual void ClearData() { ClearRuntimeMessages(); }
         internal void Expire()
@@ -423,7 +412,6 @@ namespace Grasshopper.Kernel
         bool GetDataList<T>(int index, List<T> list);
         bool SetData(int paramIndex, object data);
         bool SetDataList(int paramIndex, IEnumerable data);
-        int Iteration { get; }
     }
 
     public class GH_ComponentParamServer
@@ -504,7 +492,6 @@ namespace Grasshopper.Kernel
             readonly GH_Component mOwner;
             internal GH_InputParamManager(GH_Component owner) { mOwner = owner; }
             public IGH_Param this[int index] { get { return mOwner.mParams.Input[index]; } }
-            public int ParamCount { get { return mOwner.mParams.Input.Count; } }
             int Add<T>(string name, string nick, string desc, GH_ParamAccess access, object[] defaults) where T : class, IGH_Goo
             {
                 return AddParameter(Typed<T>(name, nick, desc, access, defaults), name, nick, desc, access);
@@ -584,7 +571,6 @@ namespace Grasshopper.Kernel
             readonly GH_Component mOwner;
             readonly int mIteration;
             internal GH_DataAccess(GH_Component owner, int iteration) { mOwner = owner; mIteration = iteration; }
-            public int Iteration { get { return mIteration; } }
             public bool GetData<T>(int index, ref T destination)
             {
                 IGH_Param p = mOwner.mParams.Input[index];
@@ -675,10 +661,8 @@ namespace Grasshopper.Kernel
         public RectangleF Bounds { get; set; }
         public PointF Pivot { get; set; }
         public virtual bool HasInputGrip { get { return true; } }
-        public virtual bool HasOutputGrip { get { return true; } }
         public virtual bool TooltipEnabled { get { return true; } }
         public PointF OutputGrip { get { return new PointF(Bounds.Right, Bounds.Y + Bounds.Height / 2); } }
-        public PointF InputGrip { get { return new PointF(Bounds.Left, Bounds.Y + Bounds.Height / 2); } }
         public void PerformLayout() { Layout(); }
         public virtual void ExpireLayout() { }
         protected virtual void Layout() { Bounds = new RectangleF(Pivot.X, Pivot.Y, 50, 20); }
@@ -737,7 +721,6 @@ namespace Grasshopper.Kernel.Parameters
         public Param_Integer() : base(new GH_InstanceDescription("Integer", "Int", "Contains a collection of integer numbers", "Params", "Primitive")) { }
         public override Guid ComponentGuid { get { return new Guid("{2E3AB970-8545-46bb-836C-1C11E5610BCE}"); } }
         public void AddNamedValue(string name, int value) { mNamed.Add(new KeyValuePair<string, int>(name, value)); }
-        public IList<KeyValuePair<string, int>> NamedValues { get { return mNamed; } }
         protected override GH_GetterResult Prompt_Singular(ref GH_Integer value) { return GH_GetterResult.cancel; }
         protected override GH_GetterResult Prompt_Plural(ref List<GH_Integer> values) { return GH_GetterResult.cancel; }
     }

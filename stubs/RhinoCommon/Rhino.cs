@@ -208,12 +208,6 @@ namespace Rhino.DocObjects.Tables
             if (o == null) return false;
             o.Geometry = curve.DuplicateCurve(); return true;
         }
-        public bool ModifyAttributes(Guid objectId, ObjectAttributes newAttributes, bool quiet)
-        {
-            RhinoObject o = Find(objectId);
-            if (o == null) return false;
-            o.Attributes = newAttributes.Duplicate(); return true;
-        }
         public bool Select(Guid objectId) { RhinoObject o = Find(objectId); if (o == null) return false; o.mSelected = true; return true; }
         public int UnselectAll() { int n = 0; foreach (RhinoObject o in mObjects) if (o.mSelected) { o.mSelected = false; n++; } return n; }
         public IEnumerable<RhinoObject> GetSelectedObjects(bool includeLights, bool includeGrips) { return mObjects.Where(o => o.mSelected).ToList(); }
@@ -252,8 +246,7 @@ namespace Rhino.Commands
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CommandStyleAttribute : Attribute
     {
-        public CommandStyleAttribute(Style styles) { Styles = styles; }
-        public Style Styles { get; private set; }
+        public CommandStyleAttribute(Style styles) { }
     }
 
     public abstract class Command
@@ -406,40 +399,5 @@ namespace Rhino.Input.Custom
             mResult = a; return Input.GetResult.String;
         }
         public string StringResult() { return mResult; }
-    }
-
-    public class GetObject
-    {
-        List<RhinoObject> mObjects = new List<RhinoObject>();
-        public void SetCommandPrompt(string prompt) { }
-        public ObjectType GeometryFilter { get; set; }
-        /// <summary>An answer word is an object id or name; with no word left, the current selection is taken.</summary>
-        public Input.GetResult GetMultiple(int minimumNumber, int maximumNumber)
-        {
-            IEnumerable<RhinoObject> all = RhinoDoc.ActiveDoc.Objects;
-            string a;
-            if (RhinoApp.NextAnswer(out a))
-            {
-                Guid id;
-                mObjects = Guid.TryParse(a, out id) ? all.Where(o => o.Id == id).ToList()
-                    : all.Where(o => o.Attributes.Name == a).ToList();
-            }
-            else mObjects = RhinoDoc.ActiveDoc.Objects.GetSelectedObjects(false, false).ToList();
-            if (GeometryFilter != ObjectType.None && GeometryFilter != ObjectType.AnyObject)
-                mObjects = mObjects.Where(o => (o.ObjectType & GeometryFilter) != 0).ToList();
-            return mObjects.Count >= Math.Max(1, minimumNumber) ? Input.GetResult.Object : Input.GetResult.Cancel;
-        }
-        public int ObjectCount { get { return mObjects.Count; } }
-        public ObjRef Object(int index) { return new ObjRef(mObjects[index]); }
-    }
-}
-
-namespace Rhino.DocObjects
-{
-    public class ObjRef
-    {
-        internal ObjRef(RhinoObject o) { Object = o; }
-        public RhinoObject Object { get; private set; }
-        public Guid ObjectId { get { return Object.Id; } }
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using DALSALIO.GH.Structure;
 
@@ -16,34 +17,41 @@ namespace DALSALIO.Forms
         }
     }
 
-    /// <summary>A picker of the six restrained directions of a node.</summary>
-    public class NodeRestraintUI : UserControl
+    /// <summary>A picker of six directions (three translations, three rotations), shown in a context menu.</summary>
+    public class SixDirectionsUI : UserControl
     {
         protected internal CheckBox[] mChecks;
 
-        public NodeRestraintUI()
+        public SixDirectionsUI(params string[] names)
         {
-            string[] names = { "X", "Y", "Z", "XX", "YY", "ZZ" };
-            mChecks = new CheckBox[names.Length];
-            for (int i = 0; i < names.Length; i++)
-            {
-                mChecks[i] = new CheckBox { Text = names[i], Left = 4 + 48 * (i % 3), Top = 4 + 24 * (i / 3), Width = 46 };
-                Controls.Add(mChecks[i]);
-            }
+            mChecks = names.Select((n, i) => new CheckBox { Text = n, Left = 4 + 48 * (i % 3), Top = 4 + 24 * (i / 3), Width = 46 }).ToArray();
+            Controls.AddRange(mChecks);
             Height = 56;
+        }
+
+        protected bool[] Flags
+        {
+            get { return mChecks.Select(c => c.Checked).ToArray(); }
+            set { for (int i = 0; i < mChecks.Length; i++) mChecks[i].Checked = value[i]; }
+        }
+    }
+
+    /// <summary>A picker of the six restrained directions of a node.</summary>
+    public class NodeRestraintUI : SixDirectionsUI
+    {
+        public NodeRestraintUI() : base("X", "Y", "Z", "XX", "YY", "ZZ")
+        {
         }
 
         internal void setArgs(GH_NodeRestraint r)
         {
-            bool[] v = { r.Value.X, r.Value.Y, r.Value.Z, r.Value.XX, r.Value.YY, r.Value.ZZ };
-            for (int i = 0; i < v.Length; i++)
-                mChecks[i].Checked = v[i];
+            Flags = new[] { r.Value.X, r.Value.Y, r.Value.Z, r.Value.XX, r.Value.YY, r.Value.ZZ };
         }
 
         internal GH_NodeRestraint getArgs()
         {
-            return new GH_NodeRestraint(new DALSALIO.Structure.StructNodeRestraint(mChecks[0].Checked, mChecks[1].Checked, mChecks[2].Checked,
-                mChecks[3].Checked, mChecks[4].Checked, mChecks[5].Checked));
+            bool[] f = Flags;
+            return new GH_NodeRestraint(new DALSALIO.Structure.StructNodeRestraint(f[0], f[1], f[2], f[3], f[4], f[5]));
         }
     }
 }
