@@ -38,6 +38,10 @@ public class BakeTests
         w14.Set<GH_String>(1, "W14X90");
         w14.Wire(2, steel);
         w14.Set<GH_String>(4, "Sections8.pro");
+        var rect = doc.Add(new ggCreateSectionProperty());
+        rect.Set<IGH_Goo>(0, new DALSALIO.GH_StructProfile(new PropertyTests.RectProfile()));
+        rect.Set<GH_String>(1, "R300");
+        rect.Wire(2, steel);
         var slab = doc.Add(new ssiCreateSlabProp());
         slab.Set<GH_String>(0, "SLAB1");
         slab.Set<GH_Number>(1, 0.2 * u);
@@ -170,6 +174,7 @@ public class BakeTests
             "  MATERIAL  \"S355\"  TYPE \"Steel\"  WEIGHTPERVOLUME 76.9822025  MASSPERVOLUME 7.85",
             "  MATERIAL  \"S355\"  SYMTYPE \"Isotropic\"  E 205000000  U 0.3  A 1.2E-05  DAMPRATIO 0",
             "  FRAMESECTION  \"W14X90\"  MATERIAL \"S355\"  SHAPE \"W14X90\"  FILE \"Sections8.pro\"",
+            "  FRAMESECTION  \"R300\"  MATERIAL \"S355\"  SHAPE \"Rectangular\"  D 0.3  B 0.2",
             "  SHELLPROP  \"SLAB1\"  PROPTYPE \"Slab\"  MATERIAL \"S355\"  MODELINGTYPE \"ShellThin\"  SLABTHICKNESS 0.2",
             "  SHELLPROP  \"WALL1\"  PROPTYPE \"Wall\"  MATERIAL \"TIMBER\"  MODELINGTYPE \"ShellThick\"  WALLTHICKNESS 0.25",
             "  POINT \"1\"  0  0",

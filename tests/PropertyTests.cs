@@ -17,7 +17,7 @@ using Xunit;
 public class PropertyTests
 {
     /// <summary>A rectangular profile handed in by a caller (metres).</summary>
-    class RectProfile : IStructProfileTyp
+    internal class RectProfile : IStructProfileTyp
     {
         public double h { get { return 0.3; } }
         public double b { get { return 0.2; } }

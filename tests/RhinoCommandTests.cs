@@ -114,7 +114,7 @@ public class RhinoCommandTests
         try
         {
             ListBox list = f.Controls.OfType<ListBox>().Single();
-            Assert.Equal(new object[] { "W14X90", "SLAB1", "WALL1", "S355", "TIMBER" }, list.Items.Cast<object>());
+            Assert.Equal(new object[] { "W14X90", "R300", "SLAB1", "WALL1", "S355", "TIMBER" }, list.Items.Cast<object>());
             list.SelectedItem = "WALL1";
             f.Controls.OfType<Button>().Single().PerformClick();
         }
