@@ -21,13 +21,6 @@ public class LoadTests
         return p;
     }
 
-    static GH_List list(StructListType type, params int[] ids)
-    {
-        GH_List l = new GH_List(type);
-        l.setList("L", 1, ids.ToList(), null, Color.Empty);
-        return l;
-    }
-
     static GH_Component beams(GH_Document doc, params Point3d[] ends)
     {
         var f = doc.Add(new ggCreateBeam());
@@ -86,16 +79,16 @@ public class LoadTests
         kip.Set<GH_Vector>(2, new Vector3d(0, 0, -1));
         var kN = doc.Add(new ssiLoadNode());
         kN.Wire(0, p);
-        kN.Set<IGH_Goo>(1, list(StructListType.NODE, 1, 2));
+        kN.Set<IGH_Goo>(1, BakeTests.List(StructListType.NODE, 1, 2));
         kN.Set<GH_Vector>(2, new Vector3d(2, 0, 0));
         kN.Set<GH_ForceUnit>(3, new GH_ForceUnit(Units.Force.kN));
         var wrong = doc.Add(new ssiLoadNode());
         wrong.Wire(0, p);
-        wrong.Set<IGH_Goo>(1, list(StructListType.ELEMENT, 1));
+        wrong.Set<IGH_Goo>(1, BakeTests.List(StructListType.ELEMENT, 1));
         wrong.Set<GH_Vector>(2, new Vector3d(2, 0, 0));
         var disp = doc.Add(new ssiLoadNodeDisp());
         disp.Wire(0, p);
-        disp.Set<IGH_Goo>(1, list(StructListType.NODE, 2));
+        disp.Set<IGH_Goo>(1, BakeTests.List(StructListType.NODE, 2));
         disp.Set<GH_Vector>(2, new Vector3d(0, 0, -10));
         doc.NewSolution(false);
         Assert.Equal(-4448.2216152605, load<StructLoadNode>(kip).Force.Z, 6);
@@ -121,7 +114,7 @@ public class LoadTests
         udl.Set<GH_ForcePerLength>(6, new GH_ForcePerLength(Units.ForcePerLength.kNm));
         var patch = doc.Add(new ssiLoadBeamPatch());
         patch.Wire(0, p);
-        patch.Set<IGH_Goo>(1, list(StructListType.ELEMENT, 1));
+        patch.Set<IGH_Goo>(1, BakeTests.List(StructListType.ELEMENT, 1));
         patch.Set<GH_Number>(2, -0.25);
         patch.Set<GH_Number>(3, 2.0);
         patch.Set<GH_Number>(4, 3000.0);
@@ -164,12 +157,12 @@ public class LoadTests
         uni.Set<GH_Pressure>(6, new GH_Pressure(Units.Stress.kPa));
         var temp = doc.Add(new ssiLoadAreaTemp());
         temp.Wire(0, p);
-        temp.Set<IGH_Goo>(1, list(StructListType.SAPareas, 1));
+        temp.Set<IGH_Goo>(1, BakeTests.List(StructListType.SAPareas, 1));
         temp.Set<GH_Number>(2, 15.0);
         temp.Set<GH_Boolean>(3, true);
         var wrong = doc.Add(new ssiLoadAreaTemp());
         wrong.Wire(0, p);
-        wrong.Set<IGH_Goo>(1, list(StructListType.NODE, 1));
+        wrong.Set<IGH_Goo>(1, BakeTests.List(StructListType.NODE, 1));
         wrong.Set<GH_Number>(2, 15.0);
         doc.NewSolution(false);
         var u = load<StructLoadAreaUniform>(uni);

@@ -17,8 +17,6 @@ using Xunit;
 
 public class RhinoCommandTests
 {
-    static RhinoObject named(string name) { return RhinoDoc.ActiveDoc.Objects.First(o => o.Attributes.Name == name); }
-
     static bool run(string script, out string printed)
     {
         bool ok = false;
@@ -59,8 +57,8 @@ public class RhinoCommandTests
         Assert.Contains("$ END OF MODEL FILE", text);
         string printed;
         Assert.False(run("ggETABSGetSelectSummary", out printed));
-        named("B1").Select(true);
-        named("F1").Select(true);
+        RhinoPlugInTests.named("B1").Select(true);
+        RhinoPlugInTests.named("F1").Select(true);
         Assert.True(run("ggETABSGetSelectSummary", out printed));
         Assert.Contains("0 nodes selected", printed);
         Assert.Contains("1 frames selected: B1", printed);

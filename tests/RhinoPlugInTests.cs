@@ -72,7 +72,7 @@ $ END OF MODEL FILE
         return file;
     }
 
-    static RhinoObject named(string name) { return RhinoDoc.ActiveDoc.Objects.First(o => o.Attributes.Name == name); }
+    internal static RhinoObject named(string name) { return RhinoDoc.ActiveDoc.Objects.First(o => o.Attributes.Name == name); }
 
     [Fact]
     public void LoadOffersTheFileTypeAndShutdownStopsFollowingTheDocument()

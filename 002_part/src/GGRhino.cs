@@ -69,18 +69,13 @@ namespace DALSALIO
         internal static void init(ggPluginAssembly plugin)
         {
             GGRhino.setScales();
-            RhinoDoc.DocumentPropertiesChanged += onDocumentProperties;
+            RhinoDoc.DocumentPropertiesChanged += DALSALIO.GH.valroLixInit.mEH.RhinoDocPropChange;
             RhinoDoc.DeleteRhinoObject += onDeleteObject;
-        }
-
-        static void onDocumentProperties(object sender, DocumentEventArgs e)
-        {
-            GGRhino.setScales();
         }
 
         internal static void unload()
         {
-            RhinoDoc.DocumentPropertiesChanged -= onDocumentProperties;
+            RhinoDoc.DocumentPropertiesChanged -= DALSALIO.GH.valroLixInit.mEH.RhinoDocPropChange;
             RhinoDoc.DeleteRhinoObject -= onDeleteObject;
         }
 
@@ -95,7 +90,7 @@ namespace DALSALIO
             {
                 foreach (StructBeam b in mModel.Frames.Items.Where(b => b.NodeA == id || b.NodeB == id))
                     removeDrawn("FRAME", b.ID);
-                foreach (StructObj a in mModel.Areas.Items.Where(a => a is SAPArea ? ((SAPArea)a).Nodes.Contains(id) : ((StructFiniteElement)a).NodeIDs.Contains(id)))
+                foreach (StructObj a in mModel.Areas.Items.Where(a => StructModel.cornerNodes(a).Contains(id)))
                     removeDrawn("AREA", a.ID);
             }
             remove(kind, id);
@@ -181,8 +176,7 @@ namespace DALSALIO
         static ObjectAttributes label(string kind, StructObj o)
         {
             ObjectAttributes a = StructTag.attributes(kind, o.ID);
-            if (!string.IsNullOrEmpty(o.Name))
-                a.Name = o.Name;
+            a.Name = labelOf(o);
             return a;
         }
 
@@ -518,7 +512,7 @@ namespace DALSALIO
                 Curve c = ((StructBeam)o).Curve;
                 return c.PointAt(c.Domain.Mid);
             }
-            List<int> nodes = o is SAPArea ? ((SAPArea)o).Nodes : ((StructFiniteElement)o).NodeIDs.ToList();
+            List<int> nodes = StructModel.cornerNodes(o);
             return nodes.Select(n => mModel.Nodes[n].Point).Aggregate(Point3d.Origin, (a, b) => a + b) / nodes.Count;
         }
 
@@ -600,7 +594,7 @@ namespace DALSALIO
             foreach (StructNode n in mModel.Nodes.Items)
             {
                 int count = mModel.Frames.Items.Count(b => b.NodeA == n.ID || b.NodeB == n.ID)
-                    + mModel.Areas.Items.Count(a => a is SAPArea ? ((SAPArea)a).Nodes.Contains(n.ID) : ((StructFiniteElement)a).NodeIDs.Contains(n.ID));
+                    + mModel.Areas.Items.Count(a => StructModel.cornerNodes(a).Contains(n.ID));
                 l.Add(RhinoDoc.ActiveDoc.Objects.AddTextDot(count.ToString(), n.Point));
             }
             return Result.Success;

@@ -241,7 +241,7 @@ namespace DALSALIO.Structure
             w("$ AREA CONNECTIVITIES");
             foreach (StructObj a in m.Areas.Items)
             {
-                List<int> nodes = a is StructFiniteElement ? ((StructFiniteElement)a).NodeIDs.ToList() : ((SAPArea)a).Nodes;
+                List<int> nodes = StructModel.cornerNodes(a);
                 List<int> st = nodes.Select(n => lay.StoryOf[n]).ToList();
                 int top = st.Max();
                 areaStory[a.ID] = top;

@@ -199,7 +199,7 @@ namespace DALSALIO.Structure
             foreach (StructObj a in m.Areas.Items)
             {
                 StructFiniteElement fe = a as StructFiniteElement;
-                List<int> nodes = fe != null ? fe.NodeIDs.ToList() : ((SAPArea)a).Nodes;
+                List<int> nodes = StructModel.cornerNodes(a);
                 Struct2DProp prop = fe != null ? m.Props2D[fe.PropID] : ((SAPArea)a).Prop;
                 List<Point3d> pts = nodes.Select(n => m.Nodes[n].Location).ToList();
                 int loop = add("IFCPOLYLOOP(" + list(pts.Select(point).ToList()) + ")");

@@ -382,6 +382,12 @@ namespace DALSALIO.Structure
             return a;
         }
 
+        /// <summary>The corner nodes of an element or area object.</summary>
+        public static List<int> cornerNodes(StructObj area)
+        {
+            return area is SAPArea ? ((SAPArea)area).Nodes : ((StructFiniteElement)area).NodeIDs.ToList();
+        }
+
         /// <summary>Releases an element or area object and the nodes it holds.</summary>
         public void releaseArea(int id)
         {
