@@ -64,7 +64,20 @@ public class FrameTests
         node.Set<GH_Point>(0, new Point3d(3, -4, 0));
         var byNode = frame(doc, a, b);
         byNode.Wire(3, node);
+        var na = doc.Add(new ggCreateOrFindNodeAtts());
+        na.Set<GH_Point>(0, new Point3d(0, 10, 0));
+        var nb = doc.Add(new ggCreateOrFindNodeAtts());
+        nb.Set<GH_Point>(0, new Point3d(6, 10, 0));
+        var betweenNodes = doc.Add(new ggCreateBeam());
+        betweenNodes.Set<GH_Integer>(0, 3);
+        betweenNodes.Wire(1, na);
+        betweenNodes.Wire(2, nb);
+        betweenNodes.Set<IGH_Goo>(3, new GH_Vector(new Vector3d(0, 2, 0)));
         doc.NewSolution(false);
+        var betweenIds = frame(doc, new GH_Integer(na.Out<GH_Node>().Value.ID), new GH_Integer(nb.Out<GH_Node>().Value.ID), new GH_Vector(new Vector3d(0, 2, 0)));
+        doc.NewSolution(false);
+        Assert.Equal(Vector3d.YAxis, beam(betweenNodes).OrientZ);
+        Assert.Equal(Vector3d.YAxis, beam(betweenIds).OrientZ);
         Assert.Equal(Vector3d.ZAxis, beam(byDefault).OrientZ);
         Assert.Equal(Vector3d.YAxis, beam(byVector).OrientZ);
         Assert.Equal(1, beam(bySurface).OrientZ.Y, 9);
@@ -89,6 +102,7 @@ public class FrameTests
         var f = frame(doc, new GH_Point(new Point3d(0, 0, 3000)), new GH_Point(new Point3d(5000, 0, 3000)));
         f.Wire(5, atts);
         var sap = doc.Add(new ssiBeamAttsSSSAP());
+        sap.Set<GH_Vector>(2, new Vector3d(0, 0, -150));
         sap.Set<GH_Integer>(5, 30);
         var g = frame(doc, new GH_Point(new Point3d(0, 0, 0)), new GH_Point(new Point3d(0, 0, 3000)));
         g.Wire(5, sap);
@@ -102,6 +116,7 @@ public class FrameTests
         Assert.Equal(-0.15, b.Atts.OffsetA.Z, 9);
         Assert.Equal(5.0, b.CurveMetres.GetLength(), 9);
         Assert.Equal(30, beam(g).ID);
+        Assert.Equal(-0.15, beam(g).Atts.OffsetA.Z, 9);
     }
 
     [Fact]

@@ -139,15 +139,16 @@ public class PropertyTests
         w.Set<GH_String>(0, "WALL1");
         w.Set<GH_Number>(1, 250.0);
         w.Wire(2, mat);
-        w.Set<GH_Integer>(3, 1);
+        w.Set<GH_Integer>(3, 0);
         doc.NewSolution(false);
+        BakeTests.Click((Grasshopper.Kernel.Parameters.Param_Integer)s.Params.Input[3], "ShellThin");
         SapShell slab = (SapShell)s.Out<GH_Struct2dProp>().Value;
         SapShell wall = (SapShell)w.Out<GH_Struct2dProp>().Value;
         Assert.Equal(0.2, slab.Thickness, 9);
-        Assert.Equal(ShellType.ShellThick, slab.Type);
+        Assert.Equal(ShellType.ShellThin, slab.Type);
         Assert.Equal(SapShell.AreaType.Shell, slab.mAreaType);
         Assert.Equal(0.25, wall.Thickness, 9);
-        Assert.Equal(ShellType.ShellThin, wall.Type);
+        Assert.Equal(ShellType.Shell, wall.Type);
         Assert.Equal(SapShell.AreaType.Thick, wall.mAreaType);
     }
 
@@ -203,15 +204,27 @@ public class PropertyTests
     public void GrasshopperTypesCastToRhinoGeometryAndWriteReferenceData()
     {
         var doc = Host.NewDocument();
+        var mat = doc.Add(new ggCreateEIMaterial());
+        mat.Set<GH_String>(0, "S355");
+        var sec = doc.Add(new ggCreateSectionProperty());
+        sec.Set<IGH_Goo>(0, new GH_StructProfile(new RectProfile()));
+        sec.Set<GH_String>(1, "R300");
+        sec.Wire(2, mat);
         var f = doc.Add(new ggCreateBeam());
-        f.Set<GH_Integer>(0, 1);
+        f.Wire(0, sec);
         f.Set<IGH_Goo>(1, new GH_Point(new Point3d(0, 0, 0)));
         f.Set<IGH_Goo>(2, new GH_Point(new Point3d(2, 0, 0)));
         doc.NewSolution(false);
         GH_Beam b = f.Out<GH_Beam>();
+        Assert.Equal(sec.Out<GH_StructPropSec>().Value.ID, ((StructBeam)b.Value).PropID);
         Curve c = null;
         Assert.True(b.CastTo(out c));
         Assert.Equal(2, c.GetLength(), 9);
+        Mesh m = null;
+        Assert.True(b.CastTo(out m));
+        BoundingBox box = m.GetBoundingBox(true);
+        Assert.Equal(new[] { 2, 0.2, 0.3 }, new[] { box.Max.X - box.Min.X, box.Max.Y - box.Min.Y, box.Max.Z - box.Min.Z }.Select(v => Math.Round(v, 9)));
+        Assert.Equal(6, m.Faces.Count);
         int id = 0;
         Assert.True(b.CastTo(out id));
         GH_Node n = new GH_Node(valroLixUtil.Model.Nodes[2]);

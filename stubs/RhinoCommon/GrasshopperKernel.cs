@@ -721,6 +721,11 @@ namespace Grasshopper.Kernel.Parameters
         public Param_Integer() : base(new GH_InstanceDescription("Integer", "Int", "Contains a collection of integer numbers", "Params", "Primitive")) { }
         public override Guid ComponentGuid { get { return new Guid("{2E3AB970-8545-46bb-836C-1C11E5610BCE}"); } }
         public void AddNamedValue(string name, int value) { mNamed.Add(new KeyValuePair<string, int>(name, value)); }
+        /// <summary>The named values on the context menu: choosing one sets it.</summary>
+        public override void AppendAdditionalMenuItems(ToolStripDropDown menu)
+        {
+            foreach (KeyValuePair<string, int> v in mNamed) Menu_AppendItem(menu, v.Key, (s, e) => { SetPersistentData(v.Value); ExpireSolution(true); });
+        }
         protected override GH_GetterResult Prompt_Singular(ref GH_Integer value) { return GH_GetterResult.cancel; }
         protected override GH_GetterResult Prompt_Plural(ref List<GH_Integer> values) { return GH_GetterResult.cancel; }
     }

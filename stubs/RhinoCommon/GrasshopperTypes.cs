@@ -344,7 +344,14 @@ namespace Grasshopper.Kernel
             if (v is int) { d = (int)v; return true; }
             if (v is bool) { d = (bool)v ? 1 : 0; return true; }
             if (v is string) return double.TryParse((string)v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d);
-            return false;
+            return FromConvertible(v, ref d);
+        }
+        /// <summary>A value that implements IConvertible converts through it, as Grasshopper converts any IConvertible.</summary>
+        static bool FromConvertible<T>(object v, ref T result)
+        {
+            if (!(v is IConvertible)) return false;
+            try { result = (T)Convert.ChangeType(v, typeof(T), System.Globalization.CultureInfo.InvariantCulture); return true; }
+            catch (InvalidCastException) { return false; }
         }
         static string ToText(object v)
         {
@@ -373,7 +380,7 @@ namespace Grasshopper.Kernel
             {
                 int i = 0;
                 if (goo.CastTo(out i)) { destination = i; return true; }
-                return false;
+                return FromConvertible(goo, ref destination);
             }
             object v = Unwrap(data);
             if (v is int) { destination = (int)v; return true; }

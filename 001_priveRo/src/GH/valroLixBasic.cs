@@ -10,18 +10,18 @@ namespace DALSALIO.GH
 {
     public static class valroLixBasic
     {
-       internal static string summarizeEnum(string[] enumStrings)
+       internal static string summarizeEnum(string[] enumStrings, int first = 0)
         {
-            String sSum = "(0="+enumStrings[0];
+            String sSum = "(" + first + "="+enumStrings[0];
             for (int i = 1; i < enumStrings.Length; i++)
-                sSum += " "+i +"="+ enumStrings[i];
+                sSum += " "+(i + first) +"="+ enumStrings[i];
             return sSum+")";
         }
 
-       internal static void setIntParameterWithEnum(Grasshopper.Kernel.Parameters.Param_Integer p, string[] enumStrings)
+       internal static void setIntParameterWithEnum(Grasshopper.Kernel.Parameters.Param_Integer p, string[] enumStrings, int first = 0)
        {
            for (int i = 0; i < enumStrings.Length; i++)
-               p.AddNamedValue(enumStrings[i], i);
+               p.AddNamedValue(enumStrings[i], i + first);
        }
     }
 

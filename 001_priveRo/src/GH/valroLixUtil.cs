@@ -94,6 +94,13 @@ namespace DALSALIO.GH
             return mModel.allocateNode(metres(pt), atts, Plane.Unset, lowID, merge, tolerance(0));
         }
 
+        /// <summary>A model node's point in document units, unset when there is no such node.</summary>
+        internal static Point3d nodePoint(int id)
+        {
+            StructNode n = mModel.Nodes[id];
+            return n == null ? Point3d.Unset : n.Point;
+        }
+
         internal static IStructNode duplicateNode(IStructNode node)
         {
             return node;

@@ -80,8 +80,9 @@ namespace DALSALIO.GH.Structure
                             else
                                 return;
 
-                            if (pt1 != Point3d.Unset && pt2 != Point3d.Unset)
-                                midpt = new Point3d((pt1.X + pt2.X) / 2, (pt1.Y + pt2.Y) / 2, (pt1.Z + pt2.Z) / 2);
+                            Point3d q1 = pt1 != Point3d.Unset ? pt1 : valroLixUtil.nodePoint(node1_id), q2 = pt2 != Point3d.Unset ? pt2 : valroLixUtil.nodePoint(node2_id);
+                            if (q1 != Point3d.Unset && q2 != Point3d.Unset)
+                                midpt = new Point3d((q1.X + q2.X) / 2, (q1.Y + q2.Y) / 2, (q1.Z + q2.Z) / 2);
                         }
                         else
                             return;

@@ -79,8 +79,9 @@ namespace DALSALIO.GH.Structure
                                 p2 = pt;
                             else
                                 return;
-                            if (p1.IsValid && p2.IsValid)
-                                pm = new Point3d((p1.X + p2.X) / 2, (p1.Y + p2.Y) / 2, (p1.Z + p2.Z) / 2);
+                            Point3d q1 = p1.IsValid ? p1 : valroLixUtil.nodePoint(id1), q2 = p2.IsValid ? p2 : valroLixUtil.nodePoint(id2);
+                            if (q1.IsValid && q2.IsValid)
+                                pm = new Point3d((q1.X + q2.X) / 2, (q1.Y + q2.Y) / 2, (q1.Z + q2.Z) / 2);
                         }
                         else
                             return;

@@ -75,7 +75,7 @@ namespace DALSALIO.GH.Structure
                 new DALSALIO.Structure.Elements.StructElem.StructCurveElemAtts(
                     pBeamID.Value, "", Color.Empty, false,
                     pNodeID.Value, pRA.Value, pRB.Value,
-                    pOA.Value, pOB.Value, pPjTol.Value);
+                    pOA.Value * GGRhino.mScaleFromCAD, pOB.Value * GGRhino.mScaleFromCAD, pPjTol.Value * GGRhino.mScaleFromCAD);
 
             //export
             GH_BeamAtts pAtts = new GH_BeamAtts(elemAtts);

@@ -54,8 +54,8 @@ namespace DALSALIO.GH.Structure
             pManager.AddNumberParameter("Thickness", "t", "Thickness of 2D Property", GH_ParamAccess.item);
             pManager.AddGenericParameter("Material", "M", "Material", GH_ParamAccess.item);
             string[] sTypeName = Enum.GetNames(typeof(ShellType));
-            pManager.AddIntegerParameter("Shell Type", "T", "Shell Type " + valroLixBasic.summarizeEnum(sTypeName), GH_ParamAccess.item, 2);
-            valroLixBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, sTypeName);
+            pManager.AddIntegerParameter("Shell Type", "T", "Shell Type " + valroLixBasic.summarizeEnum(sTypeName, (int)ShellType.ShellThin), GH_ParamAccess.item, 2);
+            valroLixBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, sTypeName, (int)ShellType.ShellThin);
             pManager.AddGenericParameter("Color", "C", "Color", GH_ParamAccess.item);
             pManager[4].Optional = true;
         }
@@ -90,7 +90,7 @@ namespace DALSALIO.GH.Structure
             {
                 try
                 {
-                    myShell = (ShellType)iShell;
+                    if (Enum.IsDefined(typeof(ShellType), iShell)) myShell = (ShellType)iShell;
                 }
                 catch (Exception)
                 { }

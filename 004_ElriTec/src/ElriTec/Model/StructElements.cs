@@ -48,7 +48,31 @@ namespace DALSALIO.Structure.Elements
             }
         }
 
-        public Mesh MeshRep { get { return null; } }
+        /// <summary>A closed box of the section's outer rectangle (D along local 2, B along local 3) between the frame's ends,
+        /// in document units; null when the section has no sizes.</summary>
+        public Mesh MeshRep
+        {
+            get
+            {
+                StructPropSec s = mModel.Sections[PropID];
+                double d, b;
+                if (s == null || !s.Sizes.TryGetValue("D", out d) || !s.Sizes.TryGetValue("B", out b))
+                    return null;
+                Curve c = Curve;
+                Vector3d z = OrientZ * d * GGRhino.mScaleToCAD / 2, y = Vector3d.CrossProduct(c.PointAtEnd - c.PointAtStart, OrientZ);
+                y.Unitize();
+                y *= b * GGRhino.mScaleToCAD / 2;
+                Mesh m = new Mesh();
+                foreach (Point3d p in new[] { c.PointAtStart, c.PointAtEnd })
+                    foreach (Vector3d v in new[] { -y - z, y - z, y + z, z - y })
+                        m.Vertices.Add(p + v);
+                for (int i = 0; i < 4; i++)
+                    m.Faces.AddFace(i, (i + 1) % 4, (i + 1) % 4 + 4, i + 4);
+                m.Faces.AddFace(0, 3, 2, 1);
+                m.Faces.AddFace(4, 5, 6, 7);
+                return m;
+            }
+        }
 
         /// <summary>The default local axis 2: up for a frame that is not vertical, else global X.</summary>
         public static Vector3d defaultOrient(Vector3d axis)

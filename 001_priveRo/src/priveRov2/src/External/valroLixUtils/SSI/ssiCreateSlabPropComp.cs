@@ -47,8 +47,8 @@ namespace DALSALIO.GH.Structure
             pManager.Register_DoubleParam("Thickness", "t", "Thickness of 2D Property");
             pManager.AddGenericParameter("Material", "M", "Material", GH_ParamAccess.item);
             String[] shellTypeDesc = Enum.GetNames(typeof(ShellType));
-            pManager.Register_IntegerParam("Shell Type", "T", String.Concat("Shell Type ", valroLixBasic.summarizeEnum(shellTypeDesc)), GH_ParamAccess.item, 2);
-            valroLixBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, shellTypeDesc);            
+            pManager.Register_IntegerParam("Shell Type", "T", String.Concat("Shell Type ", valroLixBasic.summarizeEnum(shellTypeDesc, (int)ShellType.ShellThin)), GH_ParamAccess.item, 2);
+            valroLixBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, shellTypeDesc, (int)ShellType.ShellThin);            
             pManager.AddGenericParameter("Color", "C", "Color", GH_ParamAccess.item);
             pManager[4].Optional = true;
         }
@@ -78,7 +78,7 @@ namespace DALSALIO.GH.Structure
             {
                 try
                 {
-                    pType = (ShellType)iPType;
+                    if (Enum.IsDefined(typeof(ShellType), iPType)) pType = (ShellType)iPType;
                 }
                 catch (Exception)
                 {
