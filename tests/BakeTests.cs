@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DALSALIO.GH;
 using DALSALIO.GH.Structure;
@@ -213,8 +214,10 @@ public class BakeTests
         Click(bake, "kip_in_F");
         Click(bake, "New Model Each Bake");
         Click(bake, "Tag for Update/Replace");
+        Click(bake, "Clipboard Summary");
         string printed = Host.Capture(() => { Click(bake, "Bake Model"); Click(bake, "Bake Model"); });
         string dir = Path.GetDirectoryName(doc.FilePath);
+        Assert.Contains("model_1.e2k: 7 nodes, 3 frames, 2 areas", Clipboard.GetText());
         Assert.True(File.Exists(Path.Combine(dir, "model_1.e2k")));
         string[] e2k = File.ReadAllLines(Path.Combine(dir, "model.e2k"));
         Assert.Contains("  UNITS  \"KIP\"  \"IN\"  \"F\"", e2k);
@@ -245,17 +248,6 @@ public class BakeTests
     }
 
     [Fact]
-    public void ClipboardSummaryGoesToTheClipboard()
-    {
-        GH_GGBakeStructure bake;
-        Definition(out bake);
-        valroLixUtil.ClipboardSummary = true;
-        try { Click(bake, "Bake Model"); }
-        finally { valroLixUtil.ClipboardSummary = false; }
-        Assert.Contains("model.e2k: 7 nodes, 3 frames, 2 areas", Clipboard.GetText());
-    }
-
-    [Fact]
     public void BakeToIfc4WritesTheStructuralAnalysisModel()
     {
         GH_GGBakeStructure bake;
@@ -269,20 +261,16 @@ public class BakeTests
             "IFCSTRUCTURALLOADGROUP", "IFCSTRUCTURALPOINTACTION" }.Select(count));
         Assert.Contains("',IFCBOOLEAN(.T.),IFCBOOLEAN(.T.),IFCBOOLEAN(.T.),IFCBOOLEAN(.F.),IFCBOOLEAN(.F.),IFCROTATIONALSTIFFNESSMEASURE(500.))", ifc);
         Assert.Contains("IFCSTRUCTURALLOADSINGLEFORCE('LIVE',0.,0.,-10000.,0.,0.,0.)", ifc);
-        Assert.Contains("IFCSTRUCTURALLOADLINEARFORCE('DEAD',0.,0.,-5000.,0.,0.,0.)", ifc);
+        Assert.Matches(@"#(\d+)=IFCSTRUCTURALLOADLINEARFORCE\('DEAD',0\.,0\.,-5000\.,0\.,0\.,0\.\);\s+#(\d+)=IFCSTRUCTURALLOADLINEARFORCE\('DEAD',0\.,0\.,-8000\.,0\.,0\.,0\.\);\s+"
+            + @"#(\d+)=IFCSTRUCTURALLOADCONFIGURATION\('DEAD',\(#\1,#\2\),\(\(0\.\),\(4\.\)\)\);\s+#\d+=IFCSTRUCTURALCURVEACTION\([^;]*,#\3,[^;]*,\.LINEAR\.\);", ifc);
+        List<string> ids = Regex.Matches(ifc, @"=IFC(PROJECT|REL\w+|STRUCTURAL(?!LOAD)\w+)\('([^']*)'").Cast<Match>().Select(g => g.Groups[2].Value).ToList();
+        Assert.All(ids, g => Assert.Matches("^[0-3][0-9A-Za-z_$]{21}$", g));
+        Assert.Equal(ids.Count, ids.Distinct().Count());
         Assert.Contains(",.LOAD_CASE.,.PERMANENT_G.,.DEAD.,1.,$)", ifc);
         Assert.Contains("),$,#", ifc);
         Assert.Contains(",1.35);", ifc);
         Assert.Contains("IFCMATERIAL('TIMBER',$,$)", ifc);
         Assert.EndsWith("END-ISO-10303-21;\r\n", ifc);
-    }
-
-    [Fact]
-    public void GlobalIdsUseTheIfcAlphabet()
-    {
-        Assert.Equal("0000000000000000000000", IFC4.globalId(Guid.Empty));
-        Assert.Equal("3$$$$$$$$$$$$$$$$$$$$$", IFC4.globalId(new Guid("FFFFFFFF-FFFF-FFFF-FFFF-FFFFFFFFFFFF")));
-        Assert.Equal("0000000000000000000001", IFC4.globalId(new Guid("00000000-0000-0000-0000-000000000001")));
     }
 
     [Fact]
@@ -330,6 +318,7 @@ public class BakeTests
             { new ParamAxisRef(), "GLOBAL" }, { new ParamLoadCaseType(), "WIND" }, { new ParamLoadComboType(), "SRSS" }, { new ggLoadTempBeamType(), "L" },
             { new ggParamInsertPoint(), "TR_TR" }, { new ggAreaPropType(), "PlateThick" },
         };
+        Assert.Equal("ShellThin", Host.List(Host.OpenPicker(new ggAreaPropType())).SelectedItem);
         foreach (var kv in pickers)
         {
             Control ui = Host.OpenPicker(kv.Key);

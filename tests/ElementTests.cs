@@ -90,7 +90,7 @@ public class ElementTests
         Assert.All(conv.Out(0).Cast<GH_FiniteElem>(), e => Assert.Equal(15, ((StructFiniteElement)e.Value).Angle));
         Assert.Equal(2, ss.Out(0).Count);
         Assert.Equal(6, ss.Out(1).Count);
-        Assert.Equal(6, valroLixUtil.Model.Nodes.Count);
+        Assert.Equal(6, valroLixUtil.mModel.Nodes.Count);
     }
 
     [Fact]
@@ -110,7 +110,7 @@ public class ElementTests
         doc.NewSolution(false);
         Assert.Single(ss2.Out(0));
         Assert.Single(ss3.Out(0));
-        Assert.Equal(3, valroLixUtil.Model.Nodes.Count);
+        Assert.Equal(3, valroLixUtil.mModel.Nodes.Count);
     }
 
     [Fact]

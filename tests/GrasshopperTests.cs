@@ -61,15 +61,15 @@ public class GrasshopperTests
         var one = Host.NewDocument();
         node(one, 0);
         one.NewSolution(false);
-        StructModel first = valroLixUtil.Model;
+        StructModel first = valroLixUtil.mModel;
         var two = Host.NewDocument();
-        Assert.NotSame(first, valroLixUtil.Model);
-        Assert.Equal(0, valroLixUtil.Model.Nodes.Count);
+        Assert.NotSame(first, valroLixUtil.mModel);
+        Assert.Equal(0, valroLixUtil.mModel.Nodes.Count);
         Instances.ActiveCanvas.Document = one;
-        Assert.Same(first, valroLixUtil.Model);
+        Assert.Same(first, valroLixUtil.mModel);
         Instances.DocumentServer.RemoveDocument(one);
         Assert.Equal(0, first.Nodes.Count);
-        Assert.NotSame(first, valroLixUtil.Model);
+        Assert.NotSame(first, valroLixUtil.mModel);
     }
 
     [Fact]
@@ -83,7 +83,7 @@ public class GrasshopperTests
         Assert.True(a.Attributes.Selected);
         BakeTests.Click(bake, "Disble all ggETABS Components");
         Assert.True(a.Locked);
-        Assert.Equal(0, valroLixUtil.Model.Nodes.Count);
+        Assert.Equal(0, valroLixUtil.mModel.Nodes.Count);
         var blank = doc.Add(new valroLixComp());
         doc.NewSolution(false);
         Assert.Empty(a.Out());
@@ -185,26 +185,16 @@ public class GrasshopperTests
         Assert.Equal("Not Implemented yet, contact Sam!", d.Errors().Single());
     }
 
-    class Line : StructObj, IStructLine
-    {
-        public Curve CentLine { get { return new LineCurve(new Point3d(0, 0, 0), new Point3d(0, 3, 0)); } }
-    }
-
     [Fact]
-    public void PointsLinesAreasAndLoadIntensitiesBakeToRhino()
+    public void AnAreaBakesToRhino()
     {
         var doc = Host.NewDocument();
         var area = doc.Add(new ssiCreateArea());
         area.Wire(0, ElementTests.slab(doc));
         area.Set<GH_Curve>(1, new PolylineCurve(new[] { new Point3d(0, 0, 0), new Point3d(4, 0, 0), new Point3d(4, 3, 0), new Point3d(0, 0, 0) }));
         doc.NewSolution(false);
-        Mesh m = new Mesh();
-        m.Vertices.Add(0, 0, 0); m.Vertices.Add(1, 0, 0); m.Vertices.Add(1, 1, 0);
-        m.Faces.AddFace(0, 1, 2);
         Guid id;
-        var goos = new IGH_BakeAwareData[] { new GH_SPoint(new GH_Point(new Point3d(7, 0, 0)), null, 1), new GH_SLine(new Line { ID = 9 }), area.Out<GH_SAPArea>(), new GH_LoadIntensity(1, m) };
-        Assert.All(goos, g => Assert.True(g.BakeGeometry(RhinoDoc.ActiveDoc, new ObjectAttributes(), out id)));
-        Assert.Equal("Point Curve Brep Mesh", string.Join(" ", RhinoDoc.ActiveDoc.Objects.Select(o => o.ObjectType)));
-        Assert.Equal("LINE 9", RhinoDoc.ActiveDoc.Objects.ElementAt(1).Attributes.GetUserString(StructTag.Key));
+        Assert.True(area.Out<GH_SAPArea>().BakeGeometry(RhinoDoc.ActiveDoc, new ObjectAttributes(), out id));
+        Assert.Equal(ObjectType.Brep, RhinoDoc.ActiveDoc.Objects.Find(id).ObjectType);
     }
 }

@@ -539,7 +539,6 @@ namespace Rhino.Geometry
             get { Point3d p = mList[index]; return new Point3f((float)p.X, (float)p.Y, (float)p.Z); }
             set { mList[index] = value; }
         }
-        public int Add(double x, double y, double z) { mList.Add(new Point3d(x, y, z)); return mList.Count - 1; }
         public int Add(Point3d vertex) { mList.Add(vertex); return mList.Count - 1; }
         public IEnumerator<Point3f> GetEnumerator() { for (int i = 0; i < Count; i++) yield return this[i]; }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
@@ -552,7 +551,6 @@ namespace Rhino.Geometry
         public MeshFace this[int index] { get { return mList[index]; } }
         public int AddFace(int a, int b, int c) { mList.Add(new MeshFace(a, b, c)); return mList.Count - 1; }
         public int AddFace(int a, int b, int c, int d) { mList.Add(new MeshFace(a, b, c, d)); return mList.Count - 1; }
-        public int AddFace(MeshFace face) { mList.Add(face); return mList.Count - 1; }
         public IEnumerator<MeshFace> GetEnumerator() { return mList.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -792,9 +790,7 @@ namespace Rhino.Geometry.Intersect
     public class IntersectionEvent
     {
         public Point3d PointA { get; internal set; }
-        public Point3d PointB { get; internal set; }
         public double ParameterA { get; internal set; }
-        public double ParameterB { get; internal set; }
     }
 
     public class CurveIntersections : List<IntersectionEvent>
@@ -814,9 +810,9 @@ namespace Rhino.Geometry.Intersect
                     Point3d pa, pb;
                     if (!closest(a.SegmentAt(i), b.SegmentAt(j), out pa, out pb) || pa.DistanceTo(pb) > tolerance) continue;
                     if (res.Any(e => e.PointA.DistanceTo(pa) <= tolerance)) continue;
-                    double ta, tb;
-                    curveA.ClosestPoint(pa, out ta); curveB.ClosestPoint(pb, out tb);
-                    res.Add(new IntersectionEvent { PointA = pa, PointB = pb, ParameterA = ta, ParameterB = tb });
+                    double ta;
+                    curveA.ClosestPoint(pa, out ta);
+                    res.Add(new IntersectionEvent { PointA = pa, ParameterA = ta });
                 }
             return res;
         }

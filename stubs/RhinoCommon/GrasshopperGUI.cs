@@ -61,8 +61,7 @@ namespace Grasshopper.GUI.Canvas
 
     public class GH_CanvasDocumentChangedEventArgs : EventArgs
     {
-        public GH_CanvasDocumentChangedEventArgs(GH_Document oldDocument, GH_Document newDocument) { OldDocument = oldDocument; NewDocument = newDocument; }
-        public GH_Document OldDocument { get; private set; }
+        public GH_CanvasDocumentChangedEventArgs(GH_Document newDocument) { NewDocument = newDocument; }
         public GH_Document NewDocument { get; private set; }
     }
 
@@ -87,7 +86,7 @@ namespace Grasshopper.GUI.Canvas
             set
             {
                 GH_Document old = mDoc; mDoc = value;
-                if (old != value && DocumentChanged != null) DocumentChanged(this, new GH_CanvasDocumentChangedEventArgs(old, value));
+                if (old != value && DocumentChanged != null) DocumentChanged(this, new GH_CanvasDocumentChangedEventArgs(value));
             }
         }
         public void Refresh()

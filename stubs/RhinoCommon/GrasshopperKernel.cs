@@ -273,7 +273,6 @@ namespace Grasshopper.Kernel
         IList<IGH_Param> Sources { get; }
         IList<IGH_Param> Recipients { get; }
         void AddSource(IGH_Param source);
-        void RemoveAllSources();
         IGH_Structure VolatileData { get; }
         int VolatileDataCount { get; }
         GH_ActiveObject TopLevelObject();
@@ -300,7 +299,6 @@ namespace Grasshopper.Kernel
             mSources.Add(source); source.Recipients.Add(this);
             TopLevelObject().ExpireSolution(false);
         }
-        public void RemoveAllSources() { foreach (IGH_Param s in mSources) s.Recipients.Remove(this); mSources.Clear(); }
         public IGH_Structure VolatileData { get { return m_data; } }
         public int VolatileDataCount { get { return m_data.DataCount; } }
         public GH_ActiveObject TopLevelObject() { return (GH_ActiveObject)mOwner ?? this; }

@@ -113,12 +113,11 @@ namespace Rhino.DocObjects
     {
         readonly Dictionary<string, string> mUser = new Dictionary<string, string>();
         public string Name { get; set; }
-        public Color ObjectColor { get; set; }
         public bool SetUserString(string key, string value) { if (value == null) mUser.Remove(key); else mUser[key] = value; return true; }
         public string GetUserString(string key) { string v; return mUser.TryGetValue(key, out v) ? v : null; }
         public ObjectAttributes Duplicate()
         {
-            ObjectAttributes a = new ObjectAttributes { Name = Name, ObjectColor = ObjectColor };
+            ObjectAttributes a = new ObjectAttributes { Name = Name };
             foreach (var kv in mUser) a.mUser[kv.Key] = kv.Value;
             return a;
         }

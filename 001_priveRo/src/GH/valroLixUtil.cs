@@ -27,9 +27,7 @@ namespace DALSALIO.GH
     static class valroLixUtil
     {
         static readonly Dictionary<ulong, StructModel> mModels = new Dictionary<ulong, StructModel>();
-        static StructModel mModel = new StructModel();
-
-        internal static StructModel Model { get { return mModel; } }
+        internal static StructModel mModel = new StructModel();
 
         internal static SAPModel.UNITS Units = SAPModel.UNITS.kN_m_C;
         internal static bool NewModel, UpdateTag, LicenseSuppression, ClipboardSummary;
@@ -538,7 +536,7 @@ namespace DALSALIO.GH
             Grasshopper.Kernel.GH_Document doc = Grasshopper.Instances.ActiveCanvas.Document;
             string gh = doc != null ? doc.FilePath : null;
             string dir = string.IsNullOrEmpty(gh) ? Path.GetTempPath() : Path.GetDirectoryName(gh);
-            string name = string.IsNullOrEmpty(gh) ? ggPluginBasic.strCmdPref : Path.GetFileNameWithoutExtension(gh);
+            string name = string.IsNullOrEmpty(gh) ? ggPluginAssembly.strCmdPref : Path.GetFileNameWithoutExtension(gh);
             string file = Path.Combine(dir, name + ext);
             for (int i = 1; NewModel && File.Exists(file); i++)
                 file = Path.Combine(dir, name + "_" + i + ext);
@@ -548,18 +546,18 @@ namespace DALSALIO.GH
         static void licenseWarning()
         {
             string answer;
-            if (!LicenseSuppression && !LicenseServer.LicenseClient.Request(ggPluginBasic.mStrModelType, Environment.MachineName, out answer))
+            if (!LicenseSuppression && !LicenseServer.LicenseClient.Request(ggPluginAssembly.mStrModelType, Environment.MachineName, out answer))
                 RhinoApp.WriteLine("License warning: " + answer);
         }
 
         /// <summary>Writes the document's model as an ETABS text file in the chosen units.</summary>
         internal static void bakeVirtual()
         {
-            string file = bakeFile(ggPluginBasic.mExt);
+            string file = bakeFile(ggPluginAssembly.mExt);
             File.WriteAllText(file, E2K.write(mModel, Units, UpdateTag, file));
             mLastBake = file;
             string summary = file + ": " + E2K.summary(mModel);
-            RhinoApp.WriteLine(ggAssembly.mName + " baked " + summary);
+            RhinoApp.WriteLine(ggPluginAssembly.mName + " baked " + summary);
             licenseWarning();
             if (ClipboardSummary)
                 System.Windows.Forms.Clipboard.SetText(summary);
@@ -569,7 +567,7 @@ namespace DALSALIO.GH
         {
             string file = bakeFile(".ifc");
             File.WriteAllText(file, IFC4.write(mModel, Path.GetFileName(file)));
-            RhinoApp.WriteLine(ggAssembly.mName + " baked " + file + ": " + E2K.summary(mModel));
+            RhinoApp.WriteLine(ggPluginAssembly.mName + " baked " + file + ": " + E2K.summary(mModel));
             licenseWarning();
         }
 
