@@ -130,8 +130,10 @@ $ END OF MODEL FILE
         Curve beam = (Curve)named("2").Geometry;
         Assert.Equal(new Point3d(0, 0, 3000), beam.PointAtStart);
         Assert.Equal(new Point3d(4000, 0, 3000), beam.PointAtEnd);
-        Assert.Equal(7, GGRhinoUtil.mModel.Loads.Count);
         Assert.Contains("Could not read", Host.Run("ggInterpretETABS " + file + ".missing"));
+        File.WriteAllText(file + ".bad", File.ReadAllText(file).Replace("POINT \"1\"", "POINT \"X\""));
+        Assert.Contains("Could not read", Host.Run("ggInterpretETABS " + file + ".bad"));
+        Assert.Equal(7, GGRhinoUtil.mModel.Loads.Count);
     }
 
     [Fact]

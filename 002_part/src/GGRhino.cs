@@ -158,16 +158,17 @@ namespace DALSALIO
                 }
                 file = gs.StringResult();
             }
+            StructModel model = new StructModel();
             try
             {
-                E2K.read(File.ReadAllText(file), mModel);
+                E2K.read(File.ReadAllText(file), model);
             }
             catch (Exception e)
             {
-                mModel.clear();
                 RhinoApp.WriteLine("Could not read " + file + ": " + e.Message);
                 return;
             }
+            mModel = model;
             RhinoApp.WriteLine(ggPluginAssembly.mName + " read " + file + ": " + E2K.summary(mModel));
             drawModel();
         }
