@@ -155,12 +155,19 @@ $ END OF MODEL FILE
     public void TheModelIsSavedInAndReadBackFromThe3dm()
     {
         Import(UnitSystem.Meters);
+        RhinoDoc.ActiveDoc.Objects.Delete(named("C1").Id, true);
+        Func<string> state = () => string.Join(" ", GGRhinoUtil.mModel.Nodes.Items.Cast<StructObj>().Concat(GGRhinoUtil.mModel.Frames.Items)
+            .Concat(GGRhinoUtil.mModel.Areas.Items).Select(o => o.ID + o.Name));
+        string before = state();
         Guid uuid = GGRhinoUtil.mModel.Frames.Items.First().Uuid;
         BinaryArchiveWriter saved = PlugIn.SaveDocument(Host.PlugInId, RhinoDoc.ActiveDoc, new FileWriteOptions { FileVersion = 6 });
         Assert.Null(PlugIn.SaveDocument(Host.PlugInId, RhinoDoc.ActiveDoc, new FileWriteOptions { FileVersion = 6, WriteSelectedObjectsOnly = true }));
+        PlugIn.OpenDocument(Host.PlugInId, RhinoDoc.ActiveDoc, saved.ToReader());
+        RhinoDoc.ActiveDoc.Objects.Delete(RhinoDoc.ActiveDoc.Objects.First(o => o.Geometry is Point && ((Point)o.Geometry).Location == Point3d.Origin).Id, true);
+        Assert.Equal(new[] { "C2", "B1", "D1" }, GGRhinoUtil.mModel.Frames.Items.Select(f => f.Name));
         Host.Run("ggETABSResetModel");
         PlugIn.OpenDocument(Host.PlugInId, RhinoDoc.ActiveDoc, saved.ToReader());
-        Assert.Equal(new[] { 7, 4, 1 }, new[] { GGRhinoUtil.mModel.Nodes.Count, GGRhinoUtil.mModel.Frames.Count, GGRhinoUtil.mModel.Areas.Count });
+        Assert.Equal(before, state());
         Assert.Equal(uuid, GGRhinoUtil.mModel.Frames.Items.First().Uuid);
         Host.Run("ggETABSDeleteModel");
         Assert.Equal(0, RhinoDoc.ActiveDoc.Objects.Count);

@@ -238,10 +238,10 @@ namespace DALSALIO
             return Result.Success;
         }
 
-        /// <summary>The model as e2k text (SI, with GUIDs) to store in the .3dm, none when empty.</summary>
+        /// <summary>The model as e2k text (SI, with GUIDs, IDs and names) to store in the .3dm, none when empty.</summary>
         internal static string writeDoc()
         {
-            return mModel.Nodes.Count == 0 ? null : E2K.write(mModel, SAPModel.UNITS.N_m_C, true, ggPluginAssembly.mName);
+            return mModel.Nodes.Count == 0 ? null : E2K.write(mModel, SAPModel.UNITS.N_m_C, true, ggPluginAssembly.mName, true);
         }
 
         /// <summary>Reads the model stored in the .3dm; the drawn objects are those tied to it.</summary>

@@ -80,7 +80,7 @@ namespace DALSALIO.Structure
             public List<Guid> PlanGuids = new List<Guid>();
             public Dictionary<int, int> StoryOf = new Dictionary<int, int>(), PointOf = new Dictionary<int, int>();
 
-            public Layout(StructModel m)
+            public Layout(StructModel m, bool keep)
             {
                 List<KeyValuePair<double, string>> levels = m.Nodes.Items.Select(n => new KeyValuePair<double, string>(n.Location.Z, null))
                     .Concat(m.Storeys.Items.Select(s => new KeyValuePair<double, string>(s.Elevation, s.Name))).OrderBy(l => l.Key).ToList();
@@ -102,7 +102,7 @@ namespace DALSALIO.Structure
                 {
                     Point3d p = n.Location;
                     StoryOf[n.ID] = Elevations.FindIndex(e => Math.Abs(e - p.Z) <= mTol);
-                    int k = Plan.FindIndex(x => Math.Abs(x.X - p.X) <= mTol && Math.Abs(x.Y - p.Y) <= mTol);
+                    int k = keep ? -1 : Plan.FindIndex(x => Math.Abs(x.X - p.X) <= mTol && Math.Abs(x.Y - p.Y) <= mTol);
                     if (k < 0)
                     {
                         k = Plan.Count;
@@ -156,17 +156,21 @@ namespace DALSALIO.Structure
                 + m.Loads.Count + " loads, " + m.Combos.Count + " combinations";
         }
 
-        /// <summary>The model as e2k text in the units given; with tag, each point, line and area carries its GUID.</summary>
-        public static string write(StructModel m, SAPModel.UNITS u, bool tag, string path)
+        /// <summary>
+        /// The model as e2k text in the units given; with tag, each point, line and area carries its GUID; with keep (the .3dm),
+        /// each node is a point of its own with a POINTASSIGN, and points, lines and areas carry their NAME: a read keeps IDs and names.
+        /// </summary>
+        public static string write(StructModel m, SAPModel.UNITS u, bool tag, string path, bool keep = false)
         {
             string fw, lw, tw;
             double N, M;
             units(u, out fw, out lw, out tw, out N, out M);
             double P = N / (M * M);
-            Layout lay = new Layout(m);
+            Layout lay = new Layout(m, keep);
             StringBuilder sb = new StringBuilder();
             Action<string> w = s => sb.Append(s).Append("\r\n");
             Func<Guid, string> guid = g => tag ? "  GUID " + q(g.ToString()) : "";
+            Func<StructObj, string> name = o => keep ? "  NAME " + q(o.Name) : "";
 
             w("$ File " + path + " saved " + DateTime.Now.ToString("MMM dd yyyy HH:mm:ss", CultureInfo.InvariantCulture));
             w("$ PROGRAM INFORMATION");
@@ -223,7 +227,7 @@ namespace DALSALIO.Structure
 
             w("$ POINT COORDINATES");
             for (int i = 0; i < lay.Plan.Count; i++)
-                w("  POINT " + q(lay.PlanLabels[i].ToString()) + "  " + num(lay.Plan[i].X / M) + "  " + num(lay.Plan[i].Y / M) + guid(lay.PlanGuids[i]));
+                w("  POINT " + q(lay.PlanLabels[i].ToString()) + "  " + num(lay.Plan[i].X / M) + "  " + num(lay.Plan[i].Y / M) + guid(lay.PlanGuids[i]) + name(m.Nodes[lay.PlanLabels[i]]));
 
             // frames: the j end on the assign story, the i end the stories below it
             Dictionary<int, int> frameStory = new Dictionary<int, int>();
@@ -234,7 +238,7 @@ namespace DALSALIO.Structure
                 int i = sa <= sb2 ? b.NodeA : b.NodeB, j = sa <= sb2 ? b.NodeB : b.NodeA;
                 frameStory[b.ID] = Math.Max(sa, sb2);
                 string type = sa == sb2 ? "BEAM" : lay.PointOf[i] == lay.PointOf[j] ? "COLUMN" : "BRACE";
-                w("  LINE  " + q(b.ID.ToString()) + "  " + type + "  " + lay.label(i) + "  " + lay.label(j) + "  " + Math.Abs(sa - sb2) + guid(b.Uuid));
+                w("  LINE  " + q(b.ID.ToString()) + "  " + type + "  " + lay.label(i) + "  " + lay.label(j) + "  " + Math.Abs(sa - sb2) + guid(b.Uuid) + name(b));
             }
 
             Dictionary<int, int> areaStory = new Dictionary<int, int>();
@@ -246,12 +250,14 @@ namespace DALSALIO.Structure
                 int top = st.Max();
                 areaStory[a.ID] = top;
                 w("  AREA  " + q(a.ID.ToString()) + "  " + (st.All(s => s == top) ? "FLOOR" : "PANEL") + "  " + nodes.Count + "  "
-                    + string.Join("  ", nodes.Select(lay.label)) + "  " + string.Join("  ", st.Select(s => top - s)) + guid(a.Uuid));
+                    + string.Join("  ", nodes.Select(lay.label)) + "  " + string.Join("  ", st.Select(s => top - s)) + guid(a.Uuid) + name(a));
             }
 
             w("$ POINT ASSIGNS");
             foreach (StructNode n in m.Nodes.Items)
             {
+                if (keep)
+                    w("  POINTASSIGN  " + lay.label(n.ID) + "  " + lay.story(n.ID));
                 StructNodeRestraint r = n.Restraint;
                 if (r != null && (r.X || r.Y || r.Z || r.XX || r.YY || r.ZZ))
                 {
@@ -436,6 +442,7 @@ namespace DALSALIO.Structure
             double N = 1000, M = 1, A = 1;
             List<KeyValuePair<string, string>> stories = new List<KeyValuePair<string, string>>();
             Dictionary<string, Point3d> plan = new Dictionary<string, Point3d>();
+            Dictionary<string, string> names = new Dictionary<string, string>();
             Dictionary<string, StructMaterial> mats = new Dictionary<string, StructMaterial>();
             Dictionary<string, List<string>> lines = new Dictionary<string, List<string>>(), areas = new Dictionary<string, List<string>>();
             Dictionary<string, List<string>> lineAssign = new Dictionary<string, List<string>>(), areaAssign = new Dictionary<string, List<string>>();
@@ -455,7 +462,7 @@ namespace DALSALIO.Structure
                         A = w.Count > 3 && w[3] == "F" ? 1 / 1.8 : 1;
                         break;
                     case "STORY": stories.Add(new KeyValuePair<string, string>(w[1], w[2] + " " + w[3])); break;
-                    case "POINT": plan[w[1]] = new Point3d(dbl(w[2]) * M, dbl(w[3]) * M, 0); break;
+                    case "POINT": plan[w[1]] = new Point3d(dbl(w[2]) * M, dbl(w[3]) * M, 0); names[w[1]] = txt(w, "NAME") ?? w[1]; break;
                     case "LINE": lines[w[1]] = w; break;
                     case "AREA": areas[w[1]] = w; break;
                     case "LINEASSIGN": lineAssign[w[1]] = w; break;
@@ -484,7 +491,7 @@ namespace DALSALIO.Structure
                 if (!nodes.TryGetValue(label + "@" + story, out n))
                 {
                     Point3d p = plan[label];
-                    n = new StructNode(new Point3d(p.X, p.Y, elevation[story])) { Axis = Plane.Unset, Name = label };
+                    n = new StructNode(new Point3d(p.X, p.Y, elevation[story])) { Axis = Plane.Unset, Name = names[label] };
                     m.Nodes.allocate(n, low(label));
                     nodes[label + "@" + story] = n;
                 }
@@ -553,7 +560,7 @@ namespace DALSALIO.Structure
                 string story = a != null ? a[2] : order.Last();
                 StructNode i = node(w[3], below(story, (int)dbl(w[5]))), j = node(w[4], story);
                 StructPropSec s = a != null ? m.findSection(txt(a, "SECTION")) : null;
-                StructCurveElemAtts atts = new StructCurveElemAtts(low(kv.Key), kv.Key, System.Drawing.Color.Empty, false, 1,
+                StructCurveElemAtts atts = new StructCurveElemAtts(low(kv.Key), txt(w, "NAME") ?? kv.Key, System.Drawing.Color.Empty, false, 1,
                     release(a != null ? txt(a, "RELEASE") : null, "I"), release(a != null ? txt(a, "RELEASE") : null, "J"), Vector3d.Zero, Vector3d.Zero, -1);
                 atts.mGlobalID = guid(w);
                 StructBeam b = m.allocateBeam(atts, s != null ? s.ID : 0, i.ID, j.ID, Point3d.Unset, Point3d.Unset, null, -1, Point3d.Unset,
@@ -577,7 +584,7 @@ namespace DALSALIO.Structure
                     Nodes = corners.Select(c => c.ID).ToList(),
                     Direction = Vector3d.Unset,
                     Uuid = guid(w),
-                    Name = kv.Key
+                    Name = txt(w, "NAME") ?? kv.Key
                 };
                 foreach (StructNode c in corners)
                 {
