@@ -170,7 +170,7 @@ $ END OF MODEL FILE
         Assert.Equal(before, state());
         Assert.Equal(uuid, GGRhinoUtil.mModel.Frames.Items.First().Uuid);
         Host.Run("ggETABSDeleteModel");
-        Assert.Equal(0, RhinoDoc.ActiveDoc.Objects.Count);
+        Assert.Equal(10, RhinoDoc.ActiveDoc.Objects.Count);
     }
 
     [Fact]

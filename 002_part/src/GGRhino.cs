@@ -219,10 +219,16 @@ namespace DALSALIO
             return Result.Success;
         }
 
-        /// <summary>Clears the model data in the document; the drawn objects stay.</summary>
+        /// <summary>Clears the model data in the document; the drawn objects stay, no longer tied to it.</summary>
         internal static Result resetModel(bool quiet, bool keepDrawn)
         {
             mModel.clear();
+            foreach (RhinoObject o in RhinoDoc.ActiveDoc.Objects.Where(o => mDrawn.Contains(o.Id)))
+            {
+                ObjectAttributes a = o.Attributes.Duplicate();
+                a.SetUserString(StructTag.Key, null);
+                RhinoDoc.ActiveDoc.Objects.ModifyAttributes(o.Id, a, true);
+            }
             mDrawn.Clear();
             if (!quiet)
                 RhinoApp.WriteLine(ggPluginAssembly.mName + " model data cleared.");

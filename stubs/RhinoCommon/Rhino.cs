@@ -208,6 +208,7 @@ namespace Rhino.DocObjects.Tables
             if (o == null) return false;
             o.Geometry = curve.DuplicateCurve(); return true;
         }
+        public bool ModifyAttributes(Guid objectId, ObjectAttributes newAttributes, bool quiet) { RhinoObject o = Find(objectId); if (o == null) return false; o.Attributes = newAttributes.Duplicate(); return true; }
         public bool Select(Guid objectId) { RhinoObject o = Find(objectId); if (o == null) return false; o.mSelected = true; return true; }
         public int UnselectAll() { int n = 0; foreach (RhinoObject o in mObjects) if (o.mSelected) { o.mSelected = false; n++; } return n; }
         public IEnumerable<RhinoObject> GetSelectedObjects(bool includeLights, bool includeGrips) { return mObjects.Where(o => o.mSelected).ToList(); }
