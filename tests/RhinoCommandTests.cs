@@ -152,6 +152,8 @@ public class RhinoCommandTests
         StructNode a = GGRhinoUtil.mModel.Nodes.Items.Single(n => n.Location == new Point3d(0, 0, 3));
         Assert.Contains(objects, o => o.Geometry is TextDot && ((TextDot)o.Geometry).Text == "4" && ((TextDot)o.Geometry).Point == a.Point);
         Assert.Equal(7 + 5 + 5 + 7, objects.Count(o => o.ObjectType == ObjectType.TextDot));
+        Host.Run("ggETABSDeleteModel");
+        Assert.Equal(0, objects.Count);
     }
 
     [Fact]

@@ -235,10 +235,13 @@ namespace DALSALIO
             return Result.Success;
         }
 
-        /// <summary>Removes the drawn objects and clears the model.</summary>
+        /// <summary>Removes the drawn objects and labels and clears the model.</summary>
         internal static Result stripOrDeleteStructure()
         {
             deleteDrawn();
+            foreach (Guid id in mLabels.Values.SelectMany(l => l))
+                RhinoDoc.ActiveDoc.Objects.Delete(id, true);
+            mLabels.Clear();
             mModel.clear();
             RhinoDoc.ActiveDoc.Views.Redraw();
             return Result.Success;
