@@ -158,16 +158,17 @@ namespace DALSALIO
                 }
                 file = gs.StringResult();
             }
+            StructModel model = new StructModel();
             try
             {
-                E2K.read(File.ReadAllText(file), mModel);
+                E2K.read(File.ReadAllText(file), model);
             }
             catch (Exception e)
             {
-                mModel.clear();
                 RhinoApp.WriteLine("Could not read " + file + ": " + e.Message);
                 return;
             }
+            mModel = model;
             RhinoApp.WriteLine(ggPluginAssembly.mName + " read " + file + ": " + E2K.summary(mModel));
             drawModel();
         }
@@ -218,29 +219,38 @@ namespace DALSALIO
             return Result.Success;
         }
 
-        /// <summary>Clears the model data in the document; the drawn objects stay.</summary>
+        /// <summary>Clears the model data in the document; the drawn objects stay, no longer tied to it.</summary>
         internal static Result resetModel(bool quiet, bool keepDrawn)
         {
             mModel.clear();
+            foreach (RhinoObject o in RhinoDoc.ActiveDoc.Objects.Where(o => mDrawn.Contains(o.Id)))
+            {
+                ObjectAttributes a = o.Attributes.Duplicate();
+                a.SetUserString(StructTag.Key, null);
+                RhinoDoc.ActiveDoc.Objects.ModifyAttributes(o.Id, a, true);
+            }
             mDrawn.Clear();
             if (!quiet)
                 RhinoApp.WriteLine(ggPluginAssembly.mName + " model data cleared.");
             return Result.Success;
         }
 
-        /// <summary>Removes the drawn objects and clears the model.</summary>
+        /// <summary>Removes the drawn objects and labels and clears the model.</summary>
         internal static Result stripOrDeleteStructure()
         {
             deleteDrawn();
+            foreach (Guid id in mLabels.Values.SelectMany(l => l))
+                RhinoDoc.ActiveDoc.Objects.Delete(id, true);
+            mLabels.Clear();
             mModel.clear();
             RhinoDoc.ActiveDoc.Views.Redraw();
             return Result.Success;
         }
 
-        /// <summary>The model as e2k text (SI, with GUIDs) to store in the .3dm, none when empty.</summary>
+        /// <summary>The model as e2k text (SI, with GUIDs, IDs and names) to store in the .3dm, none when empty.</summary>
         internal static string writeDoc()
         {
-            return mModel.Nodes.Count == 0 ? null : E2K.write(mModel, SAPModel.UNITS.N_m_C, true, ggPluginAssembly.mName);
+            return mModel.Nodes.Count == 0 ? null : E2K.write(mModel, SAPModel.UNITS.N_m_C, true, ggPluginAssembly.mName, true);
         }
 
         /// <summary>Reads the model stored in the .3dm; the drawn objects are those tied to it.</summary>
