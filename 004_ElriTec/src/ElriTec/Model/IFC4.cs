@@ -250,17 +250,19 @@ namespace DALSALIO.Structure
                     if (f != null)
                     {
                         StructLoadBeamPatch patch = f as StructLoadBeamPatch;
-                        Vector3d v = components(f.Direction, patch != null ? patch.Value1 : ((StructLoadBeamUDL)f).Value);
-                        load = add("IFCSTRUCTURALLOADLINEARFORCE(" + name + "," + r(v.X) + "," + r(v.Y) + "," + r(v.Z) + ",0.,0.,0.)");
+                        Func<double, int> linear = value =>
+                        {
+                            Vector3d v = components(f.Direction, value);
+                            return add("IFCSTRUCTURALLOADLINEARFORCE(" + name + "," + r(v.X) + "," + r(v.Y) + "," + r(v.Z) + ",0.,0.,0.)");
+                        };
+                        load = linear(patch != null ? patch.Value1 : ((StructLoadBeamUDL)f).Value);
                         if (patch != null)
                         {
                             // the start and end loads at their lengths along the frame (a negative position is relative)
                             kind = ".LINEAR.";
                             double len = m.Frames[l.Target].CurveMetres.GetLength();
                             Func<double, string> at = pos => "(" + r(pos < 0 ? -pos * len : pos) + ")";
-                            Vector3d v2 = components(f.Direction, patch.Value2);
-                            int end = add("IFCSTRUCTURALLOADLINEARFORCE(" + name + "," + r(v2.X) + "," + r(v2.Y) + "," + r(v2.Z) + ",0.,0.,0.)");
-                            load = add("IFCSTRUCTURALLOADCONFIGURATION(" + name + ",(#" + load + ",#" + end + "),(" + at(patch.Pos1) + "," + at(patch.Pos2) + "))");
+                            load = add("IFCSTRUCTURALLOADCONFIGURATION(" + name + ",(#" + load + ",#" + linear(patch.Value2) + "),(" + at(patch.Pos1) + "," + at(patch.Pos2) + "))");
                         }
                     }
                     else
