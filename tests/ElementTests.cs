@@ -63,7 +63,7 @@ public class ElementTests
     }
 
     [Fact]
-    public void MeshToElementsSharesNodesAndReportsFacesBreachingShapeChecks()
+    public void MeshToElementsSharesNodesWithinTheToleranceAndReportsFacesBreachingShapeChecks()
     {
         var doc = Host.NewDocument();
         var prop = slab(doc);
@@ -82,6 +82,17 @@ public class ElementTests
         ss.Set<IGH_Goo>(0, new GH_String("SLAB1"));
         ss.Set<GH_Mesh>(1, m);
         ss.Set<GH_Boolean>(3, false);
+        Mesh apart = new Mesh();
+        foreach (Point3d p in new[] { new Point3d(10, 0, 0), new Point3d(11, 0, 0), new Point3d(10, 1, 0), new Point3d(11.05, 0, 0), new Point3d(11, 1, 0), new Point3d(10.05, 1, 0) })
+            apart.Vertices.Add(p);
+        apart.Faces.AddFace(0, 1, 2);
+        apart.Faces.AddFace(3, 4, 5);
+        var tolerance = doc.Add(new ggFEGenOptions());
+        tolerance.Set<GH_Number>(0, 0.1);
+        var merged = doc.Add(new ggFEConvMesh());
+        merged.Wire(0, prop);
+        merged.Set<GH_Mesh>(1, apart);
+        merged.Wire(4, tolerance);
         doc.NewSolution(false);
         Assert.Empty(options.Errors());
         Assert.Equal(3, conv.Out(0).Count);
@@ -90,7 +101,8 @@ public class ElementTests
         Assert.All(conv.Out(0).Cast<GH_FiniteElem>(), e => Assert.Equal(15, ((StructFiniteElement)e.Value).Angle));
         Assert.Equal(2, ss.Out(0).Count);
         Assert.Equal(6, ss.Out(1).Count);
-        Assert.Equal(6, valroLixUtil.mModel.Nodes.Count);
+        Assert.Equal(10, valroLixUtil.mModel.Nodes.Count);
+        Assert.Equal(2, merged.Out(0).Count);
     }
 
     [Fact]

@@ -17,13 +17,15 @@ public class NodeTests
     }
 
     [Fact]
-    public void TheSamePointFindsTheSameNodeAndANegativeToleranceCreatesOne()
+    public void TheSamePointFindsTheSameNodeWithinTheToleranceAndANegativeToleranceCreatesOne()
     {
         var doc = Host.NewDocument();
         var a = node(doc, new Point3d(1, 2, 3));
         var b = node(doc, new Point3d(1, 2, 3.0000001));
         var c = node(doc, new Point3d(1, 2, 3));
         c.Set<GH_Number>(2, -1.0);
+        var d = node(doc, new Point3d(1, 2, 3.05));
+        d.Set<GH_Number>(2, 0.1);
         doc.NewSolution(false);
         Assert.Equal(a.Out<GH_Node>().Value.ID, b.Out<GH_Node>().Value.ID);
         Assert.NotEqual(a.Out<GH_Node>().Value.ID, c.Out<GH_Node>().Value.ID);

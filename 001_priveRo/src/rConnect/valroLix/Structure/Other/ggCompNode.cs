@@ -61,7 +61,7 @@ namespace DALSALIO.GH.Structure
           merge = att.mMerge;
           p = att.mPlane;
         }
-        IStructNode node = valroLixUtil.allocateNode(ghPoint.Value, att, p, low, merge, Math.Min(0.0, detectTol.Value), true);
+        IStructNode node = valroLixUtil.allocateNode(ghPoint.Value, att, p, low, merge, detectTol.Value, true);
         GH_Node out_node = new GH_Node(node);
         this.mExistData.Add(out_node.Value.ID);
         DA.SetData(0, out_node);

@@ -30,7 +30,7 @@ namespace DALSALIO.GH.Structure
             GH_Integer mLElem = new GH_Integer(1);
             #endregion
             GH_FiniteElemOptions mOut = new GH_FiniteElemOptions(new FiniteElementOptions(mQuads.Value,
-                                                                                          Math.Min(0,mTolerance.Value) * GGRhino.mScaleFromCAD,
+                                                                                          mTolerance.Value * GGRhino.mScaleFromCAD,
                                                                                                  mLNodes.Value, mLElem.Value));
             DA.SetData(0, mOut);
         }
