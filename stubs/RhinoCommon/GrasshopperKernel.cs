@@ -354,6 +354,7 @@ namespace Grasshopper.Kernel
             return ConvertGoo(goo);
         }
         void IParamData.AppendOutput(object data) { m_data.Append(ConvertOutput(data)); }
+        void IParamData.ReplaceLastOutput(object data) { m_data.ReplaceLast(ConvertOutput(data)); }
         void IParamData.CollectData() { CollectData(); }
         void IParamData.SetOwner(GH_Component owner) { mOwner = owner; }
     }
@@ -568,6 +569,7 @@ namespace Grasshopper.Kernel
         {
             readonly GH_Component mOwner;
             readonly int mIteration;
+            readonly HashSet<int> mSet = new HashSet<int>();
             internal GH_DataAccess(GH_Component owner, int iteration) { mOwner = owner; mIteration = iteration; }
             public bool GetData<T>(int index, ref T destination)
             {
@@ -596,9 +598,13 @@ namespace Grasshopper.Kernel
                 }
                 return any;
             }
+            /// <summary>An item output holds one item an iteration: setting it again in the same iteration replaces it.</summary>
             public bool SetData(int paramIndex, object data)
             {
-                ((IParamData)mOwner.mParams.Output[paramIndex]).AppendOutput(data); return true;
+                IParamData p = (IParamData)mOwner.mParams.Output[paramIndex];
+                if (mOwner.mParams.Output[paramIndex].Access == GH_ParamAccess.item && !mSet.Add(paramIndex)) p.ReplaceLastOutput(data);
+                else p.AppendOutput(data);
+                return true;
             }
             public bool SetDataList(int paramIndex, IEnumerable data)
             {
@@ -612,6 +618,7 @@ namespace Grasshopper.Kernel
     {
         void CollectData();
         void AppendOutput(object data);
+        void ReplaceLastOutput(object data);
         void SetOwner(GH_Component owner);
     }
 
@@ -704,6 +711,7 @@ namespace Grasshopper.Kernel.Data
         public T get_FirstItem(bool skipNulls) { return skipNulls ? mItems.FirstOrDefault(t => t != null) : mItems.FirstOrDefault(); }
         public void Clear() { mItems.Clear(); }
         public void Append(T data) { mItems.Add(data); }
+        internal void ReplaceLast(T data) { mItems[mItems.Count - 1] = data; }
         public void AppendRange(IEnumerable<T> data) { mItems.AddRange(data.ToList()); }
         public IEnumerable<IGH_Goo> AllData(bool skipNulls) { return mItems.Where(t => !skipNulls || t != null).Cast<IGH_Goo>().ToList(); }
         public IEnumerator<T> GetEnumerator() { return mItems.ToList().GetEnumerator(); }

@@ -118,10 +118,10 @@ namespace DALSALIO.GH.Structure
                             if (tmpFE != null)
                             {
 
-                                DA.SetData(0, new GH_FiniteElem(tmpFE));
+                                if (outFE == null) DA.SetData(0, new GH_FiniteElem(tmpFE));
                                 mExistData.Add(tmpFE.ID);
                             }
-                            if (outFE != null) { DA.SetData(0, new GH_FiniteElem(outFE)); mExistData.Add(outFE.ID); }
+                            if (outFE != null) { DA.SetDataList(0, new[] { new GH_FiniteElem(tmpFE), new GH_FiniteElem(outFE) }); mExistData.Add(outFE.ID); }
                         }
                     }
                 }
