@@ -131,7 +131,7 @@ namespace DALSALIO.GH.Structure
       return false;
     }
 
-    public override bool CastTo<T>(out T target)
+    public override bool CastTo<T>(ref T target)
     {
       if (typeof(T).IsAssignableFrom(GH_TypeLib.t_gh_curve))
       {

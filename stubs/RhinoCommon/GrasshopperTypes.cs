@@ -56,16 +56,10 @@ namespace Grasshopper.Kernel.Types
         void ClearCaches();
     }
 
-    public abstract class GH_GeometricGoo<T> : IGH_GeometricGoo
+    public abstract class GH_GeometricGoo<T> : GH_Goo<T>, IGH_GeometricGoo
     {
-        protected T m_value;
         protected GH_GeometricGoo() { }
-        protected GH_GeometricGoo(T internal_data) { m_value = internal_data; }
-        public virtual T Value { get { return m_value; } set { m_value = value; } }
-        public abstract bool IsValid { get; }
-        public abstract string TypeName { get; }
-        public abstract string TypeDescription { get; }
-        public abstract IGH_Goo Duplicate();
+        protected GH_GeometricGoo(T internal_data) : base(internal_data) { }
         public abstract BoundingBox Boundingbox { get; }
         public abstract BoundingBox GetBoundingBox(Transform xform);
         public abstract IGH_GeometricGoo DuplicateGeometry();
@@ -77,15 +71,6 @@ namespace Grasshopper.Kernel.Types
         public virtual bool LoadGeometry() { return false; }
         public virtual bool LoadGeometry(Rhino.RhinoDoc doc) { return false; }
         public virtual void ClearCaches() { }
-        public override string ToString() { return m_value == null ? "Null" : m_value.ToString(); }
-        public virtual bool CastFrom(object source) { return false; }
-        public virtual bool CastTo<Q>(out Q target)
-        {
-            if (m_value is Q) { target = (Q)(object)m_value; return true; }
-            target = default(Q); return false;
-        }
-        public virtual bool Read(GH_IReader reader) { return true; }
-        public virtual bool Write(GH_IWriter writer) { return true; }
     }
 
     /// <summary>Plain values of the built-in types: conversions go through GH_Convert.</summary>
@@ -118,12 +103,7 @@ namespace Grasshopper.Kernel.Types
             if (!GH_Convert.ToType(source, ref v)) return false;
             m_value = v; return true;
         }
-        public override bool CastTo<Q>(out Q target)
-        {
-            if (base.CastTo(out target)) return true;
-            target = default(Q);
-            return GH_Convert.ToType(this, ref target);
-        }
+        public override bool CastTo<Q>(ref Q target) { return base.CastTo(ref target) || GH_Convert.ToType(this, ref target); }
         public override BoundingBox Boundingbox { get { return GetBoundingBox(Rhino.Geometry.Transform.Identity); } }
         public override IGH_GeometricGoo Transform(Transform xform) { return null; }
         public override IGH_GeometricGoo Morph(SpaceMorph xmorph) { return null; }

@@ -147,7 +147,7 @@ namespace DALSALIO.GH.Structure {
             return false;
         }
 
-        public override bool CastTo<T>( out T target) {
+        public override bool CastTo<T>( ref T target) {
             if (typeof(T).IsAssignableFrom(typeof(GH_Curve))) {
                 Curve crv = getCentLine();
                 if (crv != null) {

@@ -254,7 +254,7 @@ namespace DALSALIO.GH.Structure
         {
             return false;
         }
-        public override bool CastTo<T>(out T target)
+        public override bool CastTo<T>(ref T target)
         {
             //Cast to Rhinocommon
             if (typeof(T).IsAssignableFrom(GH_TypeLib.t_gh_mesh))
@@ -690,7 +690,7 @@ namespace DALSALIO.GH.Structure
 
             return false;
         }
-        public override bool CastTo<T>(out T target)
+        public override bool CastTo<T>(ref T target)
         {
             //Cast to Rhinocommon
             if (typeof(T).IsAssignableFrom(GH_TypeLib.t_gh_brep) && (mBRep != null))

@@ -74,7 +74,7 @@ namespace DALSALIO {
 
         public override bool CastFrom(object source) { return false; }
 
-        public override bool CastTo<T>(out T target) {
+        public override bool CastTo<T>(ref T target) {
             if (mBrep != null) {
                 if (typeof(T).IsAssignableFrom(GH_TypeLib.t_gh_brep)) {
                     object brep = new GH_Brep(mBrep.DuplicateBrep());
