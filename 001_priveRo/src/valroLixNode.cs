@@ -29,7 +29,7 @@ namespace DALSALIO.GH.Structure
     }
 
     internal GH_Node(GH_Node node)
-      : base(node.Value)
+      : base(valroLixUtil.duplicateNode(node.Value))
     {
       mPoint = node.Value.Point;
     }
@@ -106,7 +106,7 @@ namespace DALSALIO.GH.Structure
     {
       GH_Point pt = new GH_Point();
 
-      if (GH_Convert.ToGHPoint(source, GH_Conversion.Both, ref pt))
+      if (Value != null && GH_Convert.ToGHPoint(source, GH_Conversion.Both, ref pt))
       {
         mPoint = pt.Value;
         Value.Point = mPoint;
@@ -168,12 +168,12 @@ namespace DALSALIO.GH.Structure
       get { return "Node"; }
     }
 
-    public bool Read(GH_IReader reader)
+    public override bool Read(GH_IReader reader)
     {
       return true;
     }
 
-    public bool Write(GH_IWriter writer)
+    public override bool Write(GH_IWriter writer)
     {
       GH_IWriter nodeArchive = writer.CreateChunk("ReferenceData");
       nodeArchive.SetString("NODE", Value.ToString());
@@ -230,6 +230,7 @@ namespace DALSALIO.GH.Structure
     internal GH_SPoint(GH_SPoint node)
       : base(valroLixUtil.duplicateNode(node.Value))
     {
+      mPoint = node.mPoint;
     }
 
     public override BoundingBox GetBoundingBox(Transform xform)
@@ -298,7 +299,7 @@ namespace DALSALIO.GH.Structure
     {
       GH_Point pt = new GH_Point();
 
-      if (GH_Convert.ToGHPoint(source, GH_Conversion.Both, ref pt))
+      if (Value != null && GH_Convert.ToGHPoint(source, GH_Conversion.Both, ref pt))
       {
         mPoint = pt.Value;
         Value.Point = mPoint;

@@ -101,7 +101,7 @@ namespace DALSALIO.GH
 
         internal static IStructNode duplicateNode(IStructNode node)
         {
-            return node;
+            return ((StructNode)node)?.duplicate();
         }
 
         internal static void releaseNode(int id)

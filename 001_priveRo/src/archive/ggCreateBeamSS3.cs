@@ -118,8 +118,8 @@ namespace DALSALIO.GH.Structure
                             if (b.ClosestPoint(midpt, out ptOnBrep, out ci, out u, out v, 0, out vec))
                                 pt3 = midpt + vec;
                         }
-                        else if (node3 is DALSALIO.Structure.IStructNode)
-                            node3_id = ((DALSALIO.Structure.IStructNode)node3).ID;
+                        else if (node3 is GH_Node)
+                            node3_id = ((GH_Node)node3).Value.ID;
                         else
                         {
                             if (GH_Convert.ToPoint3d_Primary(node3, ref pt) ||

@@ -107,8 +107,8 @@ namespace DALSALIO.GH.Structure
                             else
                                 AddRuntimeMessage(GH_RuntimeMessageLevel.Remark, "Unable to detect orientation point!");
                         }
-                        else if (node3 is DALSALIO.Structure.IStructNode)
-                            node3_id = ((DALSALIO.Structure.IStructNode)node3).ID;
+                        else if (node3 is GH_Node)
+                            node3_id = ((GH_Node)node3).Value.ID;
                         else
                         {
                             //vector

@@ -32,6 +32,11 @@ namespace DALSALIO.Structure
         public int Merge { get; set; }
         public Color Color { get; set; }
 
+        public StructNode duplicate()
+        {
+            return (StructNode)MemberwiseClone();
+        }
+
         internal void apply(IStructNodeAtts atts, Plane axis)
         {
             if (atts == null)
