@@ -85,7 +85,7 @@ namespace DALSALIO.GH.Structure
                 string read = shellArchive.GetString("StructMaterial");
                 Value = Parse(read);
 
-                return true;
+                return Value != null;
             }
 
             return false;

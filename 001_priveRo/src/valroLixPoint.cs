@@ -76,7 +76,7 @@ namespace DALSALIO.GH.Structure
 
     public override IGH_GeometricGoo Transform(Transform xform)
     {
-      return this;
+      return null;
     }
 
     public override bool LoadGeometry()
@@ -170,12 +170,12 @@ namespace DALSALIO.GH.Structure
       get { return "StructLine"; }
     }
 
-    public bool Read(GH_IReader reader)
+    public override bool Read(GH_IReader reader)
     {
       return true;
     }
 
-    public bool Write(GH_IWriter writer)
+    public override bool Write(GH_IWriter writer)
     {
       if (IsValid)
       {

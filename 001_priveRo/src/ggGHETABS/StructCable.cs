@@ -118,7 +118,9 @@ namespace DALSALIO.GH.Structure {
         }
 
         public override void ClearCaches() {
-            Value = null;
+            mInit = false;
+            mMeshRep = null;
+            mCentLineRep = null;
         }
 
 
@@ -162,22 +164,22 @@ namespace DALSALIO.GH.Structure {
                 target = (T)objT;
                 return true; }
             }
-            if (typeof(T).IsAssignableFrom(typeof(GH_Integer))) {
+            if (Value != null && typeof(T).IsAssignableFrom(typeof(GH_Integer))) {
                 object objT = (object)(new GH_Integer(Value.ID));
                 target = (T)objT;
                 return true;
             }
-            if (typeof(T).IsAssignableFrom(typeof(Int32))) {
+            if (Value != null && typeof(T).IsAssignableFrom(typeof(Int32))) {
                 object objT = (object)(Value.ID);
                 target = (T)objT;
                 return true;
             }
-            if (typeof(T).IsAssignableFrom(typeof(GH_Mesh))) {
+            if (Value != null && Value.MeshRep != null && typeof(T).IsAssignableFrom(typeof(GH_Mesh))) {
                 object o = (object)(new GH_Mesh(Value.MeshRep));
                 target = (T)o;
                 return true;
             }
-            if (typeof(T).IsAssignableFrom(typeof(Mesh))) {
+            if (Value != null && Value.MeshRep != null && typeof(T).IsAssignableFrom(typeof(Mesh))) {
                 object o = (object)(Value.MeshRep);
                 target = (T)o;
                 return true;
@@ -204,7 +206,7 @@ namespace DALSALIO.GH.Structure {
             get { return "Beam"; }
         }
 
-        public bool Write(GH_IWriter writer) {
+        public override bool Write(GH_IWriter writer) {
 
             if (IsValid) {
                 GH_IWriter child = writer.CreateChunk("ReferenceData");

@@ -35,7 +35,7 @@ namespace DALSALIO.GH.Structure {
                 target = (T)objT;
                 return true;
             } else if (typeof(T).IsAssignableFrom(typeof(Int16))) {
-                object objT = (object)(Value.ID);
+                object objT = (object)((short)Value.ID);
                 target = (T)objT;
                 return true;
             } else if (typeof(T).IsAssignableFrom(typeof(Int32))) {
@@ -43,7 +43,7 @@ namespace DALSALIO.GH.Structure {
                 target = (T)objT;
                 return true;
             } else if (typeof(T).IsAssignableFrom(typeof(Int64))) {
-                object objT = (object)(Value.ID);
+                object objT = (object)((long)Value.ID);
                 target = (T)objT;
                 return true;
             } else {

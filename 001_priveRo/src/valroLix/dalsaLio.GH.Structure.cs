@@ -224,7 +224,7 @@ namespace DALSALIO.GH.Structure
         }
         public override IGH_GeometricGoo Transform(Transform xform)
         {
-            return this;
+            return null;
         }
         public override IGH_GeometricGoo Morph(SpaceMorph xmorph)
         {
@@ -713,7 +713,7 @@ namespace DALSALIO.GH.Structure
 
         public override bool IsValid { get { return (Value != null); } }
 
-        public  bool Write(GH_IWriter writer)
+        public override bool Write(GH_IWriter writer)
         {
             return true;
         }
@@ -722,7 +722,7 @@ namespace DALSALIO.GH.Structure
         {
             if (mBRep != null)
             {
-                obj_guid = Rhino.RhinoDoc.ActiveDoc.Objects.AddBrep(mBRep, att);
+                obj_guid = doc.Objects.AddBrep(mBRep, att);
                 return true;
             }
             obj_guid = Guid.Empty;

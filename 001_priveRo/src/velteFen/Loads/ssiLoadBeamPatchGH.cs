@@ -161,6 +161,7 @@ namespace DALSALIO.GH.Structure
                             AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Input E  must be of type Element List or Element");
                         }
                     }
+                    else AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Input E  must be of type Element List or Element");
                 }
             }
         }

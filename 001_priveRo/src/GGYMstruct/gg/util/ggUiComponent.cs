@@ -249,7 +249,7 @@ namespace DALSALIO.GH.Structure
 			{
 				if (!string.IsNullOrEmpty(ghguid.Value)) { m_guid = new Guid(ghguid.Value); }
 			}
-			catch (Exception) { }
+			catch (Exception) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid GUID, a new one is used"); }
 
 			var parms = new StructPropSec.Parameters(modifier, ghnotes.Value, m_guid, TolOld.Value,
 			  ghcolour.Value, ghInsPt.Value);

@@ -143,12 +143,12 @@ namespace DALSALIO.GH.Structure
             get { return "StructLoadIntensity"; }
         }
 
-        public bool Read(GH_IReader reader)
+        public override bool Read(GH_IReader reader)
         {
             return true;
         }
 
-        public bool Write(GH_IWriter writer)
+        public override bool Write(GH_IWriter writer)
         {
             if (IsValid)
             {
@@ -166,7 +166,7 @@ namespace DALSALIO.GH.Structure
         {
             if (IsValid)
             {
-                obj_guid = RhinoDoc.ActiveDoc.Objects.AddMesh(Value);
+                obj_guid = doc.Objects.AddMesh(Value, att);
                 return true;
             }
             else

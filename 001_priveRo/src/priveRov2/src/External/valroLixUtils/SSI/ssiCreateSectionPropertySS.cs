@@ -62,7 +62,7 @@ namespace DALSALIO.GH.Structure
             {
                 DA.GetData(1, ref name);
 
-                GH_String matname = null;
+                GH_String matname = new GH_String("A992Fy50");
                 DA.GetData(2, ref matname);
                 DA.GetData(3, ref id);   //+=2 for each added
 
