@@ -104,8 +104,8 @@ namespace DALSALIO {
         public override IGH_Goo Duplicate() { return new GH_StructProfile(this); }
 
         public override bool IsValid { get { return true; } }
-        public override string TypeDescription { get { return "GH_StructProfile" + Value.ToString(); } }
-        public override string TypeName { get { return "GH_StructProfile" + Value.ToString(); } }
+        public override string TypeDescription { get { return "GH_StructProfile" + Value; } }
+        public override string TypeName { get { return "GH_StructProfile" + Value; } }
 
         public override bool Read(GH_IO.Serialization.GH_IReader reader) { return true; }
         public override bool Write(GH_IO.Serialization.GH_IWriter writer) { return true; }
