@@ -266,7 +266,7 @@ public class BakeTests
         List<string> ids = Regex.Matches(ifc, @"=IFC(PROJECT|REL\w+|STRUCTURAL(?!LOAD)\w+)\('([^']*)'").Cast<Match>().Select(g => g.Groups[2].Value).ToList();
         Assert.All(ids, g => Assert.Matches("^[0-3][0-9A-Za-z_$]{21}$", g));
         Assert.Equal(ids.Count, ids.Distinct().Count());
-        Assert.Contains(",.LOAD_CASE.,.PERMANENT_G.,.DEAD.,1.,$)", ifc);
+        Assert.Contains(",.LOAD_CASE.,.PERMANENT_G.,.DEAD_LOAD_G.,1.,$)", ifc);
         Assert.Contains("),$,#", ifc);
         Assert.Contains(",1.35);", ifc);
         Assert.Contains("IFCMATERIAL('TIMBER',$,$)", ifc);

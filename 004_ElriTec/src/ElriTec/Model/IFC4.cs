@@ -97,7 +97,7 @@ namespace DALSALIO.Structure
             switch (p == null ? SAPLoadPattern.LOADTYPE.OTHER : p.Type)
             {
                 case SAPLoadPattern.LOADTYPE.DEAD:
-                case SAPLoadPattern.LOADTYPE.SUPERDEAD: type = ".PERMANENT_G."; source = ".DEAD."; return;
+                case SAPLoadPattern.LOADTYPE.SUPERDEAD: type = ".PERMANENT_G."; source = ".DEAD_LOAD_G."; return;
                 case SAPLoadPattern.LOADTYPE.LIVE:
                 case SAPLoadPattern.LOADTYPE.REDUCELIVE:
                 case SAPLoadPattern.LOADTYPE.ROOFLIVE: type = ".VARIABLE_Q."; source = ".LIVE_LOAD_Q."; return;
