@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Rhino.Geometry;
 using DALSALIO.Structure.Elements;
 using DALSALIO.Structure.Props;
@@ -50,7 +51,7 @@ namespace DALSALIO.Structure
 
         static string t(string s)
         {
-            return "'" + (s ?? "").Replace("'", "''") + "'";
+            return "'" + Regex.Replace((s ?? "").Replace("\\", "\\\\").Replace("'", "''"), "[^ -~]", c => "\\X2\\" + ((int)c.Value[0]).ToString("X4") + "\\X0\\") + "'";
         }
 
         static string list(IEnumerable<int> refs)
