@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Rhino.Geometry;
 using DALSALIO.Structure.Elements;
 using DALSALIO.Structure.Props;
@@ -50,7 +51,7 @@ namespace DALSALIO.Structure
 
         static string t(string s)
         {
-            return "'" + (s ?? "").Replace("'", "''") + "'";
+            return "'" + Regex.Replace((s ?? "").Replace("\\", "\\\\").Replace("'", "''"), "[^ -~]", c => "\\X2\\" + ((int)c.Value[0]).ToString("X4") + "\\X0\\") + "'";
         }
 
         static string list(IEnumerable<int> refs)
@@ -97,7 +98,7 @@ namespace DALSALIO.Structure
             switch (p == null ? SAPLoadPattern.LOADTYPE.OTHER : p.Type)
             {
                 case SAPLoadPattern.LOADTYPE.DEAD:
-                case SAPLoadPattern.LOADTYPE.SUPERDEAD: type = ".PERMANENT_G."; source = ".DEAD."; return;
+                case SAPLoadPattern.LOADTYPE.SUPERDEAD: type = ".PERMANENT_G."; source = ".DEAD_LOAD_G."; return;
                 case SAPLoadPattern.LOADTYPE.LIVE:
                 case SAPLoadPattern.LOADTYPE.REDUCELIVE:
                 case SAPLoadPattern.LOADTYPE.ROOFLIVE: type = ".VARIABLE_Q."; source = ".LIVE_LOAD_Q."; return;
