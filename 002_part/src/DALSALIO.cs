@@ -119,8 +119,9 @@ namespace DALSALIO
                     GGRhinoUtil.ReadDocument(read_in);    
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Rhino.RhinoApp.WriteLine(mName + " could not read the model stored in the document: " + ex.Message);
             }
         }
         public override object GetPlugInObject()
