@@ -133,6 +133,7 @@ $ END OF MODEL FILE
         Assert.Contains("Could not read", Host.Run("ggInterpretETABS " + file + ".missing"));
         File.WriteAllText(file + ".bad", File.ReadAllText(file).Replace("POINT \"1\"", "POINT \"X\""));
         Assert.Contains("Could not read", Host.Run("ggInterpretETABS " + file + ".bad"));
+        Assert.False(FileImportPlugIn.ImportFile(Host.PlugInId, file + ".bad") || RhinoApp.RunScript("ggInterpretETABS " + file + ".bad", false));
         Assert.Equal(7, GGRhinoUtil.mModel.Loads.Count);
     }
 

@@ -73,8 +73,7 @@ namespace DALSALIO
 
         protected override bool ReadFile(string filename, int index, Rhino.RhinoDoc doc, Rhino.FileIO.FileReadOptions options)
         {
-            GGRhinoUtil.openModel(filename, true);
-            return true;
+            return GGRhinoUtil.openModel(filename, true);
         }
 
         protected override bool ShouldCallWriteDocument(Rhino.FileIO.FileWriteOptions options)
@@ -158,9 +157,7 @@ namespace DALSALIO.DALSALIORhino
         protected override Rhino.Commands.Result RunCommand(Rhino.RhinoDoc doc, Rhino.Commands.RunMode mode)
         {
             GetOption opt = new GetOption();
-            GGRhinoUtil.openModel("",(mode == RunMode.Interactive));
-
-             return Rhino.Commands.Result.Success;
+            return GGRhinoUtil.openModel("",(mode == RunMode.Interactive)) ? Rhino.Commands.Result.Success : Rhino.Commands.Result.Failure;
         }
     }
 

@@ -145,7 +145,7 @@ namespace DALSALIO
         }
 
         /// <summary>Reads an ETABS text file into the model and draws it; with no file name it asks for one.</summary>
-        internal static void openModel(string file, bool interactive)
+        internal static bool openModel(string file, bool interactive)
         {
             if (string.IsNullOrEmpty(file))
             {
@@ -154,7 +154,7 @@ namespace DALSALIO
                 if (gs.Get() != GetResult.String)
                 {
                     RhinoApp.WriteLine("No file given.");
-                    return;
+                    return false;
                 }
                 file = gs.StringResult();
             }
@@ -166,11 +166,12 @@ namespace DALSALIO
             catch (Exception e)
             {
                 RhinoApp.WriteLine("Could not read " + file + ": " + e.Message);
-                return;
+                return false;
             }
             mModel = model;
             RhinoApp.WriteLine(ggPluginAssembly.mName + " read " + file + ": " + E2K.summary(mModel));
             drawModel();
+            return true;
         }
 
         /// <summary>Named by the object's label (its name, else its ID) and tied to it.</summary>
