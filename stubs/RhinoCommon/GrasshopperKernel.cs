@@ -601,9 +601,9 @@ namespace Grasshopper.Kernel
             /// <summary>An item output holds one item an iteration: setting it again in the same iteration replaces it.</summary>
             public bool SetData(int paramIndex, object data)
             {
-                IParamData p = (IParamData)mOwner.mParams.Output[paramIndex];
-                if (mOwner.mParams.Output[paramIndex].Access == GH_ParamAccess.item && !mSet.Add(paramIndex)) p.ReplaceLastOutput(data);
-                else p.AppendOutput(data);
+                IGH_Param p = mOwner.mParams.Output[paramIndex];
+                if (p.Access == GH_ParamAccess.item && !mSet.Add(paramIndex)) ((IParamData)p).ReplaceLastOutput(data);
+                else ((IParamData)p).AppendOutput(data);
                 return true;
             }
             public bool SetDataList(int paramIndex, IEnumerable data)
