@@ -135,6 +135,8 @@ $ END OF MODEL FILE
         Assert.Contains("Could not read", Host.Run("ggInterpretETABS " + file + ".bad"));
         Assert.False(FileImportPlugIn.ImportFile(Host.PlugInId, file + ".bad") || RhinoApp.RunScript("ggInterpretETABS " + file + ".bad", false));
         Assert.Equal(7, GGRhinoUtil.mModel.Loads.Count);
+        File.WriteAllText(file + ".warped", File.ReadAllText(file).Replace("\"6\"  0  0  0  0", "\"6\"  0  0  0  1"));
+        Assert.Contains("Area 1 is not planar", Host.Run("ggInterpretETABS " + file + ".warped"));
     }
 
     [Fact]

@@ -191,7 +191,7 @@ namespace DALSALIO
             mDrawn.Clear();
         }
 
-        /// <summary>Draws the model, replacing what was drawn before: a point per node, a line per frame, a mesh or planar brep per area.</summary>
+        /// <summary>Draws the model, replacing what was drawn before: a point per node, a line per frame, a mesh or planar brep per area (a non-planar area object is reported, not drawn).</summary>
         internal static Result drawModel()
         {
             deleteDrawn();
@@ -212,6 +212,11 @@ namespace DALSALIO
                 else
                 {
                     Brep brep = ((SAPArea)a).Brep;
+                    if (brep == null)
+                    {
+                        RhinoApp.WriteLine("Area " + labelOf(a) + " is not planar and is not drawn.");
+                        continue;
+                    }
                     brep.Scale(GGRhino.mScaleToCAD);
                     mDrawn.Add(objects.AddBrep(brep, label("AREA", a)));
                 }

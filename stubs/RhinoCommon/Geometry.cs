@@ -719,7 +719,9 @@ namespace Rhino.Geometry
         {
             Polyline p;
             if (inputLoop == null || !inputLoop.TryGetPolyline(out p) || p.Count < 3) return null;
-            Brep b = new Brep(); b.Faces.Add(new BrepFace(p));
+            BrepFace f = new BrepFace(p);
+            if (p.Any(q => Math.Abs(f.Plane.DistanceTo(q)) > tolerance)) return null;
+            Brep b = new Brep(); b.Faces.Add(f);
             return new[] { b };
         }
         /// <summary>Closest point on the faces; the normal is that of the face found.</summary>
