@@ -69,13 +69,13 @@ namespace DALSALIO
         internal static void init(ggPluginAssembly plugin)
         {
             GGRhino.setScales();
-            RhinoDoc.DocumentPropertiesChanged += DALSALIO.GH.valroLixInit.mEH.RhinoDocPropChange;
+            RhinoDoc.DocumentPropertiesChanged += DALSALIO.GH.ggGHInit.mEH.RhinoDocPropChange;
             RhinoDoc.DeleteRhinoObject += onDeleteObject;
         }
 
         internal static void unload()
         {
-            RhinoDoc.DocumentPropertiesChanged -= DALSALIO.GH.valroLixInit.mEH.RhinoDocPropChange;
+            RhinoDoc.DocumentPropertiesChanged -= DALSALIO.GH.ggGHInit.mEH.RhinoDocPropChange;
             RhinoDoc.DeleteRhinoObject -= onDeleteObject;
         }
 

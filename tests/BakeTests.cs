@@ -24,8 +24,8 @@ public class BakeTests
     internal static GH_Document Definition(out GH_GGBakeStructure bake, Rhino.UnitSystem units = Rhino.UnitSystem.Meters)
     {
         var doc = Host.NewDocument(units);
-        valroLixUtil.Units = SAPModel.UNITS.kN_m_C;
-        valroLixUtil.NewModel = valroLixUtil.UpdateTag = valroLixUtil.LicenseSuppression = valroLixUtil.ClipboardSummary = false;
+        ggGHUtil.Units = SAPModel.UNITS.kN_m_C;
+        ggGHUtil.NewModel = ggGHUtil.UpdateTag = ggGHUtil.LicenseSuppression = ggGHUtil.ClipboardSummary = false;
         double u = 1 / DALSALIO.DALSALIORhino.GGRhino.metresPerUnit(units);
         doc.FilePath = Path.Combine(Host.TempFolder(), "model.gh");
         Func<double, double, double, GH_Point> pt = (x, y, z) => new GH_Point(new Point3d(x * u, y * u, z * u));
@@ -232,19 +232,19 @@ public class BakeTests
     public void BakeSettingsAreSavedWithTheDocumentAndUnitsFollowRhinoWhenNoneSaved()
     {
         var bake = new GH_GGBakeStructure();
-        valroLixUtil.Units = SAPModel.UNITS.N_m_C;
-        valroLixUtil.NewModel = true;
-        valroLixUtil.UpdateTag = false;
+        ggGHUtil.Units = SAPModel.UNITS.N_m_C;
+        ggGHUtil.NewModel = true;
+        ggGHUtil.UpdateTag = false;
         var chunk = new GH_IO.Serialization.GH_Chunk("bake");
         bake.Write(chunk);
-        valroLixUtil.Units = SAPModel.UNITS.kip_ft_F;
-        valroLixUtil.NewModel = false;
-        valroLixUtil.UpdateTag = true;
+        ggGHUtil.Units = SAPModel.UNITS.kip_ft_F;
+        ggGHUtil.NewModel = false;
+        ggGHUtil.UpdateTag = true;
         bake.Read(chunk);
-        Assert.Equal(new object[] { SAPModel.UNITS.N_m_C, true, false }, new object[] { valroLixUtil.Units, valroLixUtil.NewModel, valroLixUtil.UpdateTag });
+        Assert.Equal(new object[] { SAPModel.UNITS.N_m_C, true, false }, new object[] { ggGHUtil.Units, ggGHUtil.NewModel, ggGHUtil.UpdateTag });
         Host.NewDocument(Rhino.UnitSystem.Millimeters);
         bake.Read(new GH_IO.Serialization.GH_Chunk("empty"));
-        Assert.Equal(SAPModel.UNITS.kN_mm_C, valroLixUtil.Units);
+        Assert.Equal(SAPModel.UNITS.kN_mm_C, ggGHUtil.Units);
     }
 
     [Fact]

@@ -101,7 +101,7 @@ public class ElementTests
         Assert.All(conv.Out(0).Cast<GH_FiniteElem>(), e => Assert.Equal(15, ((StructFiniteElement)e.Value).Angle));
         Assert.Equal(2, ss.Out(0).Count);
         Assert.Equal(6, ss.Out(1).Count);
-        Assert.Equal(10, valroLixUtil.mModel.Nodes.Count);
+        Assert.Equal(10, ggGHUtil.mModel.Nodes.Count);
         Assert.Equal(2, merged.Out(0).Count);
     }
 
@@ -122,7 +122,7 @@ public class ElementTests
         doc.NewSolution(false);
         Assert.Single(ss2.Out(0));
         Assert.Single(ss3.Out(0));
-        Assert.Equal(3, valroLixUtil.mModel.Nodes.Count);
+        Assert.Equal(3, ggGHUtil.mModel.Nodes.Count);
     }
 
     [Fact]

@@ -43,11 +43,11 @@ public class FrameTests
         Assert.Equal(n1.Out<GH_Node>().Value.ID, beam(byNodes).NodeA);
         Assert.Equal(beam(byNodes).NodeB, beam(byPoints).NodeA);
         Assert.Equal(beam(byPoints).NodeB, beam(byCurve).NodeA);
-        Assert.Equal(new Point3d(4, 0, 0), valroLixUtil.mModel.Nodes[beam(byCurve).NodeB].Location);
+        Assert.Equal(new Point3d(4, 0, 0), ggGHUtil.mModel.Nodes[beam(byCurve).NodeB].Location);
         Assert.Equal(new[] { 1, 3 }, new[] { beam(byIds).NodeA, beam(byIds).NodeB });
         Assert.Equal(3, beam(byIds).PropID);
-        Assert.Equal(4, valroLixUtil.mModel.Nodes.Count);
-        Assert.Equal(4, valroLixUtil.mModel.Frames.Count);
+        Assert.Equal(4, ggGHUtil.mModel.Nodes.Count);
+        Assert.Equal(4, ggGHUtil.mModel.Frames.Count);
     }
 
     [Fact]

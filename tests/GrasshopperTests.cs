@@ -40,19 +40,19 @@ public class GrasshopperTests
         t.Start();
         try
         {
-            Assert.Equal(GH_LoadingInstruction.Abort, new valroLixInit().PriorityLoad());
+            Assert.Equal(GH_LoadingInstruction.Abort, new ggGHInit().PriorityLoad());
             Assert.True(shown);
         }
         finally
         {
-            Instances.DocumentServer.DocumentAdded -= valroLixInit.mEH.OnDocumentAdded;
-            Instances.DocumentServer.DocumentRemoved -= valroLixInit.mEH.OnDocumentRemoved;
+            Instances.DocumentServer.DocumentAdded -= ggGHInit.mEH.OnDocumentAdded;
+            Instances.DocumentServer.DocumentRemoved -= ggGHInit.mEH.OnDocumentRemoved;
             Guid id;
             PlugIn.LoadPlugIn(Host.PlugInPath, out id);
         }
-        Assert.Equal(GH_LoadingInstruction.Proceed, new valroLixInit().PriorityLoad());
-        Instances.DocumentServer.DocumentAdded -= valroLixInit.mEH.OnDocumentAdded;
-        Instances.DocumentServer.DocumentRemoved -= valroLixInit.mEH.OnDocumentRemoved;
+        Assert.Equal(GH_LoadingInstruction.Proceed, new ggGHInit().PriorityLoad());
+        Instances.DocumentServer.DocumentAdded -= ggGHInit.mEH.OnDocumentAdded;
+        Instances.DocumentServer.DocumentRemoved -= ggGHInit.mEH.OnDocumentRemoved;
     }
 
     [Fact]
@@ -61,15 +61,15 @@ public class GrasshopperTests
         var one = Host.NewDocument();
         node(one, 0);
         one.NewSolution(false);
-        StructModel first = valroLixUtil.mModel;
+        StructModel first = ggGHUtil.mModel;
         var two = Host.NewDocument();
-        Assert.NotSame(first, valroLixUtil.mModel);
-        Assert.Equal(0, valroLixUtil.mModel.Nodes.Count);
+        Assert.NotSame(first, ggGHUtil.mModel);
+        Assert.Equal(0, ggGHUtil.mModel.Nodes.Count);
         Instances.ActiveCanvas.Document = one;
-        Assert.Same(first, valroLixUtil.mModel);
+        Assert.Same(first, ggGHUtil.mModel);
         Instances.DocumentServer.RemoveDocument(one);
         Assert.Equal(0, first.Nodes.Count);
-        Assert.NotSame(first, valroLixUtil.mModel);
+        Assert.NotSame(first, ggGHUtil.mModel);
     }
 
     [Fact]
@@ -83,8 +83,8 @@ public class GrasshopperTests
         Assert.True(a.Attributes.Selected);
         BakeTests.Click(bake, "Disble all ggETABS Components");
         Assert.True(a.Locked);
-        Assert.Equal(0, valroLixUtil.mModel.Nodes.Count);
-        var blank = doc.Add(new valroLixComp());
+        Assert.Equal(0, ggGHUtil.mModel.Nodes.Count);
+        var blank = doc.Add(new ggGHComp());
         doc.NewSolution(false);
         Assert.Empty(a.Out());
         Assert.Equal("Enable Structura components from ggBake component right click context !", blank.Errors().Single());

@@ -56,7 +56,7 @@ public class LoadTests
         SAPLoadPattern d = dead.Out<GH_LoadCase>().Value;
         Assert.Equal(new object[] { "DEAD", SAPLoadPattern.LOADTYPE.DEAD, 1.0 }, new object[] { d.Name, d.Type, d.SelfWeight });
         Assert.Equal(SAPLoadPattern.LOADTYPE.USER, live.Out<GH_LoadCase>().Value.Type);
-        Assert.Equal(2, valroLixUtil.mModel.Patterns.Count);
+        Assert.Equal(2, ggGHUtil.mModel.Patterns.Count);
         var c = (StructLoadCaseCombination)uls.Out<GH_LoadCaseCombo>().Value;
         Assert.Equal(StructLoadCaseCombination.Type.ADD, c.ComboType);
         Assert.Equal(new[] { "DEAD 1.35", "LIVE 1" }, c.Cases.Select(kv => kv.Key.Name + " " + kv.Value));

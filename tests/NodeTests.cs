@@ -29,7 +29,7 @@ public class NodeTests
         doc.NewSolution(false);
         Assert.Equal(a.Out<GH_Node>().Value.ID, b.Out<GH_Node>().Value.ID);
         Assert.NotEqual(a.Out<GH_Node>().Value.ID, c.Out<GH_Node>().Value.ID);
-        Assert.Equal(2, valroLixUtil.mModel.Nodes.Count);
+        Assert.Equal(2, ggGHUtil.mModel.Nodes.Count);
     }
 
     [Fact]
@@ -100,10 +100,10 @@ public class NodeTests
         var b = node(doc, new Point3d(5, 0, 0));
         doc.NewSolution(false);
         doc.NewSolution(true);
-        Assert.Equal(2, valroLixUtil.mModel.Nodes.Count);
+        Assert.Equal(2, ggGHUtil.mModel.Nodes.Count);
         a.Set<GH_Point>(0, new Point3d(0, 0, 7));
         a.ExpireSolution(true);
-        Assert.Equal(2, valroLixUtil.mModel.Nodes.Count);
+        Assert.Equal(2, ggGHUtil.mModel.Nodes.Count);
         Assert.Equal(1, a.Out<GH_Node>().Value.ID);
         Assert.Equal(7, a.Out<GH_Node>().Value.Point.Z);
     }

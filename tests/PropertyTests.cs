@@ -47,7 +47,7 @@ public class PropertyTests
         Assert.Equal(80e9, m.G, 0);
         SapMaterialOrtho o = (SapMaterialOrtho)ortho.Out<GH_StructMaterial>().Value;
         Assert.Equal(new[] { 4e9, 0.7e9, 0.4e9 / 3 }, new[] { o.G12, o.G13, o.G23 });
-        Assert.Equal(2, valroLixUtil.mModel.Materials.Count);
+        Assert.Equal(2, ggGHUtil.mModel.Materials.Count);
         Assert.Equal("TIMBER", SapMaterial.Parse(o.ToString()).Name);
     }
 
@@ -176,12 +176,12 @@ public class PropertyTests
         IStructAxis a = axis.Out<GH_StructAxis>().Value;
         Assert.Equal(new object[] { 4, "A1" }, new object[] { a.ID, a.Name });
         Assert.Equal(1.0, ((StructAxis)a).mPlane.Origin.X, 9);
-        Assert.Equal(3.5, valroLixUtil.mModel.Storeys.Items.Single().Elevation, 9);
+        Assert.Equal(3.5, ggGHUtil.mModel.Storeys.Items.Single().Elevation, 9);
         Assert.Equal(3500, storey.Out<GH_Plane>().Value.Origin.Z);
         StructBeam copy = (StructBeam)t.Out<GH_Beam>().Value;
         Assert.Equal(100, copy.ID);
         Assert.Equal(new[] { 50, 51 }, new[] { copy.NodeA, copy.NodeB });
-        Assert.Equal(3.5, valroLixUtil.mModel.Nodes[copy.NodeA].Location.Z, 9);
+        Assert.Equal(3.5, ggGHUtil.mModel.Nodes[copy.NodeA].Location.Z, 9);
     }
 
     [Fact]
@@ -211,7 +211,7 @@ public class PropertyTests
         Assert.Equal(6, m.Faces.Count);
         int id = 0;
         Assert.True(b.CastTo(ref id));
-        GH_Node n = new GH_Node(valroLixUtil.mModel.Nodes[2]);
+        GH_Node n = new GH_Node(ggGHUtil.mModel.Nodes[2]);
         Point3d p = Point3d.Unset;
         Assert.True(n.CastTo(ref p));
         Assert.Equal(new Point3d(2, 0, 0), p);

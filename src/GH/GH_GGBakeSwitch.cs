@@ -34,18 +34,18 @@ namespace DALSALIO.GH
       }
       protected override Bitmap Icon
       {
-         get { return valroLix.mBake; }
+         get { return ggGH.mBake; }
       }
       public override bool IconCapableUI
       {
          get { return false; }
       }
 
-      public GH_GGBakeStructure() : base(new GH_InstanceDescription((valroLix.mPref + "BakeModel"), "ggBake", "Bake Model", valroLix.mGHCat, valroLix.mGHSubCat)) { }
+      public GH_GGBakeStructure() : base(new GH_InstanceDescription((ggGH.mPref + "BakeModel"), "ggBake", "Bake Model", ggGH.mGHCat, ggGH.mGHSubCat)) { }
 
       internal void bake()
       {
-         valroLixUtil.bakeVirtual();
+         ggGHUtil.bakeVirtual();
       }
 
       protected override void CollectVolatileData_Custom()
@@ -70,15 +70,15 @@ namespace DALSALIO.GH
          System.Windows.Forms.ToolStripMenuItem units = Grasshopper.Kernel.GH_DocumentObject.Menu_AppendItem(menu, "SAP Units");
          string[] sList = Enum.GetNames(typeof(DALSALIO.Structure.SAPModel.UNITS));
          EventHandler h = new EventHandler(UpdateUnits);
-         int n = ((int)valroLixUtil.Units) - 1;
+         int n = ((int)ggGHUtil.Units) - 1;
          for (int i = 0; i < sList.Length; i++)
          {
             GH_DocumentObject.Menu_AppendItem(units.DropDown, sList[i], h, true, n == i);
          }
-         GH_DocumentObject.Menu_AppendItem(menu, "New Model Each Bake", new EventHandler(NewModelToggle), true, valroLixUtil.NewModel);
-         GH_DocumentObject.Menu_AppendItem(menu, "Tag for Update/Replace", new EventHandler(UpdateTagToggle), true, valroLixUtil.UpdateTag);
-         GH_DocumentObject.Menu_AppendItem(menu, "Suppress License Warnings", new EventHandler(LicenseToggle), true, valroLixUtil.LicenseSuppression);
-         GH_DocumentObject.Menu_AppendItem(menu, "Clipboard Summary", new EventHandler(ClipboardToggle), true, valroLixUtil.ClipboardSummary);
+         GH_DocumentObject.Menu_AppendItem(menu, "New Model Each Bake", new EventHandler(NewModelToggle), true, ggGHUtil.NewModel);
+         GH_DocumentObject.Menu_AppendItem(menu, "Tag for Update/Replace", new EventHandler(UpdateTagToggle), true, ggGHUtil.UpdateTag);
+         GH_DocumentObject.Menu_AppendItem(menu, "Suppress License Warnings", new EventHandler(LicenseToggle), true, ggGHUtil.LicenseSuppression);
+         GH_DocumentObject.Menu_AppendItem(menu, "Clipboard Summary", new EventHandler(ClipboardToggle), true, ggGHUtil.ClipboardSummary);
 
          GH_DocumentObject.Menu_AppendSeparator(menu);
          GH_DocumentObject.Menu_AppendItem(menu,"Bake Model", new EventHandler(this.Menu_Clicked), true, false);
@@ -86,12 +86,12 @@ namespace DALSALIO.GH
          GH_DocumentObject.Menu_AppendItem(menu, "Open Model in SAP", new EventHandler(this.OpenMenu_Clicked));
          GH_DocumentObject.Menu_AppendItem(menu, "New SAP Application", new EventHandler(this.NewMenu_Clicked));
 
-         System.Windows.Forms.ToolStripMenuItem SSI = GH_DocumentObject.Menu_AppendItem(menu, valroLix.mPref + " Components");
-         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Select all " + valroLix.mPref + " Components", new EventHandler(this.SelectSSI));
-         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Enable all " + valroLix.mPref + " Components", new EventHandler(this.EnableSSI));
-         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Disble all " + valroLix.mPref + " Components", new EventHandler(this.DisableSSI));
-         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Enable Preview all " + valroLix.mPref + " Components", new EventHandler(this.EnablePreviewSSI));
-         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Disble Preview all " + valroLix.mPref + " Components", new EventHandler(this.DisablePreviewSSI));
+         System.Windows.Forms.ToolStripMenuItem SSI = GH_DocumentObject.Menu_AppendItem(menu, ggGH.mPref + " Components");
+         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Select all " + ggGH.mPref + " Components", new EventHandler(this.SelectSSI));
+         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Enable all " + ggGH.mPref + " Components", new EventHandler(this.EnableSSI));
+         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Disble all " + ggGH.mPref + " Components", new EventHandler(this.DisableSSI));
+         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Enable Preview all " + ggGH.mPref + " Components", new EventHandler(this.EnablePreviewSSI));
+         GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Disble Preview all " + ggGH.mPref + " Components", new EventHandler(this.DisablePreviewSSI));
          GH_DocumentObject.Menu_AppendItem(SSI.DropDown, "Minimize Unique Ids", new EventHandler(this.MinimizeUniqueIDs));
       }
       protected void UpdateUnits(Object sender, EventArgs e)
@@ -99,7 +99,7 @@ namespace DALSALIO.GH
          System.Windows.Forms.ToolStripMenuItem sItem = sender as System.Windows.Forms.ToolStripMenuItem;
          try
          {
-            valroLixUtil.Units = (DALSALIO.Structure.SAPModel.UNITS)Enum.Parse(typeof(DALSALIO.Structure.SAPModel.UNITS), sItem.Text);
+            ggGHUtil.Units = (DALSALIO.Structure.SAPModel.UNITS)Enum.Parse(typeof(DALSALIO.Structure.SAPModel.UNITS), sItem.Text);
          }
          catch (Exception)
          {
@@ -107,19 +107,19 @@ namespace DALSALIO.GH
       }
       protected void ClipboardToggle(Object sender, EventArgs e)
       {
-         valroLixUtil.ClipboardSummary = !valroLixUtil.ClipboardSummary;
+         ggGHUtil.ClipboardSummary = !ggGHUtil.ClipboardSummary;
       }
       protected void NewModelToggle(Object sender, EventArgs e)
       {
-         valroLixUtil.NewModel = !valroLixUtil.NewModel;
+         ggGHUtil.NewModel = !ggGHUtil.NewModel;
       }
       protected void UpdateTagToggle(Object sender, EventArgs e)
       {
-         valroLixUtil.UpdateTag = !valroLixUtil.UpdateTag;
+         ggGHUtil.UpdateTag = !ggGHUtil.UpdateTag;
       }
       protected void LicenseToggle(Object sender, EventArgs e)
       {
-         valroLixUtil.LicenseSuppression = !valroLixUtil.LicenseSuppression;
+         ggGHUtil.LicenseSuppression = !ggGHUtil.LicenseSuppression;
       }
       protected void Menu_Clicked(Object sender, EventArgs e)
       {
@@ -127,23 +127,23 @@ namespace DALSALIO.GH
       }
       protected void SelectSSI(Object sender, EventArgs e)
       {
-         valroLixComp.SelectSSI();
+         ggGHComp.SelectSSI();
       }
       protected void DisableSSI(Object sender, EventArgs e)
       {
-         valroLixComp.enableSSI(false);
+         ggGHComp.enableSSI(false);
       }
       protected void EnableSSI(Object sender, EventArgs e)
       {
-         valroLixComp.enableSSI(true);
+         ggGHComp.enableSSI(true);
       }
       protected void DisablePreviewSSI(Object sender, EventArgs e)
       {
-         valroLixComp.previewStatusSSI(true);
+         ggGHComp.previewStatusSSI(true);
       }
       protected void EnablePreviewSSI(Object sender, EventArgs e)
       {
-         valroLixComp.previewStatusSSI(false);
+         ggGHComp.previewStatusSSI(false);
       }
       protected void MinimizeUniqueIDs(Object sender, EventArgs e)
       {
@@ -151,17 +151,17 @@ namespace DALSALIO.GH
       }
       protected void BakeToIFC(Object sender, EventArgs e)
       {
-         valroLixUtil.BakeToIFC();
+         ggGHUtil.BakeToIFC();
       }
 
       protected void OpenMenu_Clicked(Object sender, EventArgs e)
       {
-         valroLixUtil.remoteOpen("");
+         ggGHUtil.remoteOpen("");
       }
 
       protected void NewMenu_Clicked(Object sender, EventArgs e)
       {
-         valroLixUtil.comNew();
+         ggGHUtil.comNew();
       }
 
       public override bool Read(GH_IO.Serialization.GH_IReader reader)
@@ -169,23 +169,23 @@ namespace DALSALIO.GH
          bool b = false;
          if (reader.TryGetBoolean("TagReplace", ref b))
          {
-            valroLixUtil.UpdateTag = b;
+            ggGHUtil.UpdateTag = b;
          }
 
          if (reader.TryGetBoolean("ClipSummary", ref b))
          {
-            valroLixUtil.ClipboardSummary = b;
+            ggGHUtil.ClipboardSummary = b;
          }
          if (reader.TryGetBoolean("NewFile", ref b))
          {
-            valroLixUtil.NewModel = b;
+            ggGHUtil.NewModel = b;
          }
          String s="";
          if (reader.TryGetString("Units", ref s))
          {
             try
             {
-               valroLixUtil.Units = (DALSALIO.Structure.SAPModel.UNITS)Enum.Parse(typeof(DALSALIO.Structure.SAPModel.UNITS), s);
+               ggGHUtil.Units = (DALSALIO.Structure.SAPModel.UNITS)Enum.Parse(typeof(DALSALIO.Structure.SAPModel.UNITS), s);
             }
             catch
             {
@@ -196,15 +196,15 @@ namespace DALSALIO.GH
             Rhino.UnitSystem sys = Rhino.RhinoDoc.ActiveDoc.ModelUnitSystem;
             if (sys == Rhino.UnitSystem.Inches)
             {
-               valroLixUtil.Units = DALSALIO.Structure.SAPModel.UNITS.kip_in_F;
+               ggGHUtil.Units = DALSALIO.Structure.SAPModel.UNITS.kip_in_F;
             }
             else if (sys == Rhino.UnitSystem.Feet)
             {
-               valroLixUtil.Units = DALSALIO.Structure.SAPModel.UNITS.kip_ft_F;
+               ggGHUtil.Units = DALSALIO.Structure.SAPModel.UNITS.kip_ft_F;
             }
             else if (sys == Rhino.UnitSystem.Millimeters)
             {
-               valroLixUtil.Units = DALSALIO.Structure.SAPModel.UNITS.kN_mm_C;
+               ggGHUtil.Units = DALSALIO.Structure.SAPModel.UNITS.kN_mm_C;
             }
          }
          return base.Read(reader);
@@ -217,10 +217,10 @@ namespace DALSALIO.GH
 
       public override bool Write(GH_IO.Serialization.GH_IWriter writer)
       {
-         writer.SetBoolean("TagReplace", valroLixUtil.UpdateTag);
-         writer.SetBoolean("ClipSummary", valroLixUtil.ClipboardSummary);
-         writer.SetBoolean("NewFile", valroLixUtil.NewModel);
-         writer.SetString("Units", valroLixUtil.Units.ToString());
+         writer.SetBoolean("TagReplace", ggGHUtil.UpdateTag);
+         writer.SetBoolean("ClipSummary", ggGHUtil.ClipboardSummary);
+         writer.SetBoolean("NewFile", ggGHUtil.NewModel);
+         writer.SetString("Units", ggGHUtil.Units.ToString());
          return base.Write(writer);
       }
    

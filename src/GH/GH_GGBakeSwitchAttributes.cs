@@ -106,7 +106,7 @@ namespace DALSALIO.GH
                r.Height = 24;
                r.X = mSwitchCapsule.Box.X + (mSwitchCapsule.Box.Width - 24) / 2;
                r.Y = mSwitchCapsule.Box.Y + 1;
-               canvas.Graphics.DrawImage(GH.valroLix.mBake, r);
+               canvas.Graphics.DrawImage(GH.ggGH.mBake, r);
             }
          }
 

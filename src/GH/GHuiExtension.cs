@@ -30,9 +30,9 @@ namespace DALSALIO.GH
     }
   }
 
-  class valroLix
+  class ggGH
   {
-    public valroLix() { }
+    public ggGH() { }
     /// <summary>
     /// By default all ggSAP components will open in this category
     /// </summary>

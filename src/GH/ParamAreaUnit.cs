@@ -16,7 +16,7 @@ namespace DALSALIO.GH
       protected List<GH_AreaUnit> m_old_options = new List<GH_AreaUnit>();
 
       public ParamAreaUnit()
-         : base(new GH_InstanceDescription("Area Unit", "U", "Area Unit", valroLix.mGHCat, valroLix.mGHSubCat))
+         : base(new GH_InstanceDescription("Area Unit", "U", "Area Unit", ggGH.mGHCat, ggGH.mGHSubCat))
       {
       }
 
@@ -31,7 +31,7 @@ namespace DALSALIO.GH
 
       protected override System.Drawing.Bitmap Icon
       {
-         get { return valroLix.mTribLoad; }
+         get { return ggGH.mTribLoad; }
       }
 
       public override GH_Exposure Exposure

@@ -8,7 +8,7 @@ using Rhino.Geometry;
 
 namespace DALSALIO.GH
 {
-    public static class valroLixBasic
+    public static class ggGHBasic
     {
        internal static string summarizeEnum(string[] enumStrings, int first = 0)
         {

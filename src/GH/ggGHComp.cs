@@ -18,27 +18,27 @@ using Rhino.DocObjects;
 
 namespace DALSALIO.GH
 {
-    public  class valroLixComp : Grasshopper.Kernel.GH_Component
+    public  class ggGHComp : Grasshopper.Kernel.GH_Component
     {
         protected List<int> mExistData = new List<int>();
         internal List<Guid> mBaked = new List<Guid>();
-        public valroLixComp()
+        public ggGHComp()
             : base("ABlank", "Agg", "ANot to be used" , "A" ,"A")
         {
         }
 
-        public valroLixComp(string sName, string sAbbreviation, string sDescription, string sCategory,  string sSubCategory)
+        public ggGHComp(string sName, string sAbbreviation, string sDescription, string sCategory,  string sSubCategory)
             : base(sName,sAbbreviation,sDescription,sCategory,sSubCategory)
         {
         }
 
         public override bool Read(GH_IReader reader)
         {
-            if (reader.ChunkExists(valroLix.mPref))
+            if (reader.ChunkExists(ggGH.mPref))
             {
                 try
                 {
-                    GH_IReader reader2 = reader.FindChunk(valroLix.mPref);
+                    GH_IReader reader2 = reader.FindChunk(ggGH.mPref);
                     if (reader2 != null)
                     {
                         string sSSIs = reader2.GetString("ggBaked");
@@ -74,7 +74,7 @@ namespace DALSALIO.GH
                 sBaked += "%" + mBaked[i].ToString();
             if (sBaked != "")
             {
-                GH_IWriter chunk = writer.CreateChunk(valroLix.mPref);
+                GH_IWriter chunk = writer.CreateChunk(ggGH.mPref);
                 chunk.SetString("ggBaked", sBaked.Substring(1));
             }
             return base.Write(writer);
@@ -83,7 +83,7 @@ namespace DALSALIO.GH
         public override void BakeGeometry(Rhino.RhinoDoc doc, List<Guid> obj_ids)
         {
             for (int i = 0; i < mBaked.Count; i++)
-                valroLixUtil.deleteRhinoStructureElement(mBaked[i]);
+                ggGHUtil.deleteRhinoStructureElement(mBaked[i]);
             mBaked = obj_ids;
 
             base.BakeGeometry(doc, obj_ids);
@@ -102,7 +102,7 @@ namespace DALSALIO.GH
 
         protected override void SolveInstance(global::Grasshopper.Kernel.IGH_DataAccess DA)
         {
-            if (!GH.valroLixEventHandler.mEnabled)
+            if (!GH.ggGHEventHandler.mEnabled)
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Enable Structura components from ggBake component right click context !");
             
         }
@@ -126,7 +126,7 @@ namespace DALSALIO.GH
                GH_Component comp = doco as GH_Component;
                if (comp != null)
                {
-                   valroLixComp ggComp = comp as valroLixComp;
+                   ggGHComp ggComp = comp as ggGHComp;
                    if (ggComp != null)
                    {
                        comp.Attributes.Selected = true;
@@ -139,7 +139,7 @@ namespace DALSALIO.GH
 
        public static void enableSSI(bool enable)
        {
-           GH.valroLixEventHandler.mEnabled = enable;
+           GH.ggGHEventHandler.mEnabled = enable;
            
            List<GH_Component> comps = new List<GH_Component>();
            if (enable)
@@ -149,7 +149,7 @@ namespace DALSALIO.GH
                    GH_Component comp = doco as GH_Component;
                    if (comp != null)
                    {
-                       valroLixComp ggComp = comp as valroLixComp;
+                       ggGHComp ggComp = comp as ggGHComp;
                        if (ggComp != null)
                        {
                            ggComp.Locked = false;
@@ -165,7 +165,7 @@ namespace DALSALIO.GH
                    GH_Component comp = doco as GH_Component;
                    if (comp != null)
                    {
-                       valroLixComp ggComp = comp as valroLixComp;
+                       ggGHComp ggComp = comp as ggGHComp;
                        if (ggComp != null)
                        {
                            ggComp.Locked = true;
@@ -186,7 +186,7 @@ namespace DALSALIO.GH
                GH_Component comp = doco as GH_Component;
                if (comp != null)
                {
-                   valroLixComp ggComp = comp as valroLixComp;
+                   ggGHComp ggComp = comp as ggGHComp;
                    if (ggComp != null)
                    {
                        if (ggComp.Hidden != hidden)

@@ -1,11 +1,11 @@
 using System;
 namespace DALSALIO.GH 
 {
-   public  class valroLixCompStructureAttribute : valroLixComp
+   public  class ggGHCompStructureAttribute : ggGHComp
    {
-      public valroLixCompStructureAttribute() : base("ABlank", "Agg","ANot to be used", "A", "A") { }
-      public valroLixCompStructureAttribute(String sName, String sAbbreviation, String sDescription):
-         base(sName, sAbbreviation, sDescription, valroLix.mGHCat, valroLix.mGHSubCat)
+      public ggGHCompStructureAttribute() : base("ABlank", "Agg","ANot to be used", "A", "A") { }
+      public ggGHCompStructureAttribute(String sName, String sAbbreviation, String sDescription):
+         base(sName, sAbbreviation, sDescription, ggGH.mGHCat, ggGH.mGHSubCat)
       { }
 
       public override Guid ComponentGuid

@@ -2,11 +2,11 @@ using System;
 
 namespace DALSALIO.GH 
 {
-   public  class valroLixCompStructureElement : ggGuidComp
+   public  class ggGHCompStructureElement : ggGuidComp
    {
-      public valroLixCompStructureElement() : base("ABlank", "Agg","ANot to be used", "A", "A") { }
-      public valroLixCompStructureElement(String sName, String sAbbreviation, String sDescription):
-         base(sName, sAbbreviation, sDescription, valroLix.mGHCat, valroLix.mGHSubCat)
+      public ggGHCompStructureElement() : base("ABlank", "Agg","ANot to be used", "A", "A") { }
+      public ggGHCompStructureElement(String sName, String sAbbreviation, String sDescription):
+         base(sName, sAbbreviation, sDescription, ggGH.mGHCat, ggGH.mGHSubCat)
       { }
 
       public override Guid ComponentGuid

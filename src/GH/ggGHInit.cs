@@ -9,17 +9,17 @@ using Rhino;
 namespace DALSALIO.GH
 {
 
-    public class valroLixInit : GH_AssemblyPriority
+    public class ggGHInit : GH_AssemblyPriority
     {
 
-        internal static valroLixEventHandler mEH = new valroLixEventHandler();
+        internal static ggGHEventHandler mEH = new ggGHEventHandler();
 
         public override GH_LoadingInstruction PriorityLoad()
         {
             try
             {
-                Instances.ComponentServer.AddCategoryShortName(valroLix.mGHCat, "SA");
-                Instances.ComponentServer.AddCategorySymbolName(valroLix.mGHCat, 'A');
+                Instances.ComponentServer.AddCategoryShortName(ggGH.mGHCat, "SA");
+                Instances.ComponentServer.AddCategorySymbolName(ggGH.mGHCat, 'A');
                 Instances.DocumentServer.DocumentAdded += new GH_DocumentServer.DocumentAddedEventHandler(mEH.OnDocumentAdded);
                 Instances.DocumentServer.DocumentRemoved += new GH_DocumentServer.DocumentRemovedEventHandler(mEH.OnDocumentRemoved);
                 
@@ -41,7 +41,7 @@ namespace DALSALIO.GH
     }
 
   
-    class valroLixEventHandler
+    class ggGHEventHandler
     {
 
 
@@ -80,14 +80,14 @@ namespace DALSALIO.GH
                 solvers.Clear();
                 reports.Clear();
 
-                List<valroLixComp> mGGComps = new List<valroLixComp>();
+                List<ggGHComp> mGGComps = new List<ggGHComp>();
 
                 foreach (IGH_DocumentObject doco in e.Document.Objects)
                 {
                     GH_Component comp = doco as GH_Component;
                     if (comp != null && !comp.Locked)
                     {
-                        valroLixComp ggComp = comp as valroLixComp;
+                        ggGHComp ggComp = comp as ggGHComp;
                         if (ggComp != null)
                         {
                             mGGComps.Add(ggComp);
@@ -167,14 +167,14 @@ namespace DALSALIO.GH
 
 
         private bool mInitDocChangedRequired = true;
-        internal valroLixEventHandler()
+        internal ggGHEventHandler()
         { }
         public void OnDocumentChanged(GH_Canvas sender, GH_CanvasDocumentChangedEventArgs e)
         {
             if (e.NewDocument != null)
             {
                 ulong uuid = e.NewDocument.RuntimeID;
-                valroLixUtil.changeDatabase(uuid);
+                ggGHUtil.changeDatabase(uuid);
             }
 
         }
@@ -189,7 +189,7 @@ namespace DALSALIO.GH
                 mInitDocChangedRequired = false;
             }
             ulong uuid = doc.RuntimeID;
-            valroLixUtil.changeDatabase(uuid);
+            ggGHUtil.changeDatabase(uuid);
             doc.SolutionStart += OnSolutionStart;
             doc.SolutionEnd += OnSolutionEnd;
 
@@ -213,7 +213,7 @@ namespace DALSALIO.GH
             }
             {
                 ulong uuid = doc.RuntimeID;
-                valroLixUtil.closeDatabase(uuid);
+                ggGHUtil.closeDatabase(uuid);
             }
         }
         #region experimental 

@@ -24,7 +24,7 @@ namespace DALSALIO.GH
     /// The Grasshopper side's access to the structural model: one model per Grasshopper document.
     /// Points, curves, meshes, planes and tolerances come in document units and are converted to metres here.
     /// </summary>
-    static class valroLixUtil
+    static class ggGHUtil
     {
         static readonly Dictionary<ulong, StructModel> mModels = new Dictionary<ulong, StructModel>();
         internal static StructModel mModel = new StructModel();

@@ -8,7 +8,7 @@ using DALSALIO.Structure;
 
 namespace DALSALIO.GH
 {
-   public class ggGuidComp : valroLixComp
+   public class ggGuidComp : ggGHComp
    {
       private String mReadCompId = "";
       private String mList = "";
@@ -62,10 +62,10 @@ namespace DALSALIO.GH
             base.Read(reader); // need base call here to make sure to read preview mode
             String sInstanceId = this.InstanceGuid.ToString();
 
-            if (reader.ChunkExists(valroLix.mGHSubCat))
+            if (reader.ChunkExists(ggGH.mGHSubCat))
             {
                GH_IO.Serialization.GH_IReader subchunk;
-               subchunk = reader.FindChunk(valroLix.mGHSubCat);
+               subchunk = reader.FindChunk(ggGH.mGHSubCat);
                if (subchunk.ItemExists("ggIds"))
                {
                   String s = subchunk.GetString("ggIds");
@@ -95,7 +95,7 @@ namespace DALSALIO.GH
 
          if (mList != "")
          {
-            GH_IO.Serialization.GH_IWriter subchunk = writer.CreateChunk(valroLix.mGHSubCat);
+            GH_IO.Serialization.GH_IWriter subchunk = writer.CreateChunk(ggGH.mGHSubCat);
             subchunk.SetString("ggIds", this.InstanceGuid.ToString() + ";" + mList);
          }
          return base.Write(writer);

@@ -11,10 +11,10 @@ using GH_IO;
 
 namespace DALSALIO.GH.Structure
 {
-    public class ggCreateSectionProperty : valroLixCompStructureAttribute
+    public class ggCreateSectionProperty : ggGHCompStructureAttribute
     {
         public ggCreateSectionProperty()
-          : base(valroLix.mPref + "CreateFrameProp", "ggFP", "Create Frame Property")
+          : base(ggGH.mPref + "CreateFrameProp", "ggFP", "Create Frame Property")
         {
         }
 
@@ -37,7 +37,7 @@ namespace DALSALIO.GH.Structure
         {
             for (int i = 0; i < mExistData.Count; i++)
             {
-                valroLixUtil.releaseSectionProperty(mExistData[i]); //does not error for nonexsisting       
+                ggGHUtil.releaseSectionProperty(mExistData[i]); //does not error for nonexsisting       
             }
             mExistData.Clear();
             base.ClearData();
@@ -97,7 +97,7 @@ namespace DALSALIO.GH.Structure
             DALSALIO.GH_StructProfile P = pProf as DALSALIO.GH_StructProfile;
             if (P != null)
             {
-                s = valroLixUtil.allocateSection(P.Value, strName, mat, strFile, hout.Value);
+                s = ggGHUtil.allocateSection(P.Value, strName, mat, strFile, hout.Value);
                 if (s != null)
                 {
                     GH_StructPropSec pout = new GH_StructPropSec(s);
@@ -107,7 +107,7 @@ namespace DALSALIO.GH.Structure
             }
             else
             {
-                s = valroLixUtil.allocateSection(pProf.ToString(), strName, mat, strFile, hout.Value);
+                s = ggGHUtil.allocateSection(pProf.ToString(), strName, mat, strFile, hout.Value);
 
                 if (s != null)
                 {
@@ -121,7 +121,7 @@ namespace DALSALIO.GH.Structure
                 GH_String S = pProf as GH_String;
                 if (S != null)
                 {
-                    s = valroLixUtil.allocateSection(S.Value, strName, new SapMaterial(0, strMatName, 0, 0, 0, 0, 0, 0), strFile, hout.Value);
+                    s = ggGHUtil.allocateSection(S.Value, strName, new SapMaterial(0, strMatName, 0, 0, 0, 0, 0, 0), strFile, hout.Value);
                     if (s != null)
                     {
                         GH_StructPropSec pout = new GH_StructPropSec(s);

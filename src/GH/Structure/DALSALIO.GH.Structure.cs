@@ -196,7 +196,7 @@ namespace DALSALIO.GH.Structure
         }
         internal GH_FiniteElem(GH_FiniteElem ghfe)
         {
-            this.Value = valroLixUtil.duplicateFE(ghfe.Value);
+            this.Value = ggGHUtil.duplicateFE(ghfe.Value);
             mMesh = Value.Face;
         }
 
@@ -292,7 +292,7 @@ namespace DALSALIO.GH.Structure
         }
         public bool BakeGeometry(Rhino.RhinoDoc doc, Rhino.DocObjects.ObjectAttributes att, out Guid obj_guid)
         {
-            obj_guid = valroLixUtil.bakeFE(Value);
+            obj_guid = ggGHUtil.bakeFE(Value);
             return true;
         }
 

@@ -23,7 +23,7 @@ namespace DALSALIO.GH.Structure
     public class ParamForceUnit : GH_PersistentParam<GH_ForceUnit>
     {
         public ParamForceUnit()
-            : base(new GH_InstanceDescription("Force Unit", "U", "Force Unit", valroLix.mGHCat, valroLix.mGHSubCat))
+            : base(new GH_InstanceDescription("Force Unit", "U", "Force Unit", ggGH.mGHCat, ggGH.mGHSubCat))
         { }
 
         public override Guid ComponentGuid
@@ -95,13 +95,13 @@ namespace DALSALIO.GH.Structure
     public class ParamMomentUnit : GH_PersistentParam<GH_MomentUnit>
     {
         public ParamMomentUnit()
-            : base(new GH_InstanceDescription("Moment Unit", "U", "Moment Unit", valroLix.mGHCat, valroLix.mGHSubCat))
+            : base(new GH_InstanceDescription("Moment Unit", "U", "Moment Unit", ggGH.mGHCat, ggGH.mGHSubCat))
         { }
 
         public override Guid ComponentGuid
         { get { return new Guid("{A61CF0FF-D151-4D43-B68E-9CCC1AD4B6DC}"); } }
 
-        protected override System.Drawing.Bitmap Icon { get { return valroLix.mTribLoad; } }
+        protected override System.Drawing.Bitmap Icon { get { return ggGH.mTribLoad; } }
 
         public override GH_Exposure Exposure { get { return GH_Exposure.hidden; } }
 
@@ -167,7 +167,7 @@ namespace DALSALIO.GH.Structure
     public class ParamForcePerLength : GH_PersistentParam<GH_ForcePerLength>
     {
         public ParamForcePerLength()
-            : base(new GH_InstanceDescription("Force Per Length", "F", "Force Per length", valroLix.mGHCat, valroLix.mGHSubCat))
+            : base(new GH_InstanceDescription("Force Per Length", "F", "Force Per length", ggGH.mGHCat, ggGH.mGHSubCat))
         { }
 
         public override Guid ComponentGuid
@@ -239,13 +239,13 @@ namespace DALSALIO.GH.Structure
     public class ParamStress : GH_PersistentParam<GH_Stress>
     {
         public ParamStress()
-            : base(new GH_InstanceDescription("Stress", "S", "Stress", valroLix.mGHCat, valroLix.mGHSubCat))
+            : base(new GH_InstanceDescription("Stress", "S", "Stress", ggGH.mGHCat, ggGH.mGHSubCat))
         { }
 
         public override Guid ComponentGuid
         { get { return new Guid("{6585acd9-4520-43aa-89e9-b89ace46163a}"); } }
 
-        protected override System.Drawing.Bitmap Icon { get { return valroLix.mTribLoad; } }
+        protected override System.Drawing.Bitmap Icon { get { return ggGH.mTribLoad; } }
 
         public override GH_Exposure Exposure { get { return GH_Exposure.hidden; } }
 

@@ -20,10 +20,10 @@ using DALSALIO.Structure.Elements;
 
 namespace DALSALIO.GH.Structure
 {
-    public class ggFEConvMeshSS3 : valroLixCompStructureElement //  create Finite Element from Mesh
+    public class ggFEConvMeshSS3 : ggGHCompStructureElement //  create Finite Element from Mesh
     {
         public ggFEConvMeshSS3()
-            : base(valroLix.mPref + "MeshConvertFiniteElements", "ggMFE", "Create Structural Finite Elements from mesh")
+            : base(ggGH.mPref + "MeshConvertFiniteElements", "ggMFE", "Create Structural Finite Elements from mesh")
         { Hidden = true; }
 
         public override GH_Exposure Exposure { get { return GH_Exposure.hidden; } }
@@ -31,7 +31,7 @@ namespace DALSALIO.GH.Structure
         public override void ClearData()
         {
             for (int i = 0; i < mExistData.Count; i++)
-                valroLixUtil.releaseFE(mExistData[i]);
+                ggGHUtil.releaseFE(mExistData[i]);
             mExistData.Clear();
             base.ClearData();
         }
@@ -60,7 +60,7 @@ namespace DALSALIO.GH.Structure
                     DA.GetData(index++, ref gtol);
                     List<IStructNode> lstNodes = null;
                     double tol = (gtol.Value < 0) ? RhinoDoc.ActiveDoc.ModelAbsoluteTolerance : gtol.Value; //ModelAbsoluteTolerance MAKE SURE THIS DON"T CHANGE!!
-                    List<IStructFiniteElement> lstFE = valroLixUtil.MeshGenFE(stProp.Value, gmesh.Value, tol, out lstNodes, true);
+                    List<IStructFiniteElement> lstFE = ggGHUtil.MeshGenFE(stProp.Value, gmesh.Value, tol, out lstNodes, true);
 
                     List<GH_FiniteElem> lstFinalFE = new List<GH_FiniteElem>(lstFE.Count);
                     for (int i = 0; i < lstFE.Count; i++)
@@ -85,12 +85,12 @@ namespace DALSALIO.GH.Structure
         public override Guid ComponentGuid
         { get { return new Guid("{A58C9CB6-79EE-4FC1-B70A-257953E81868}"); } }
 
-        protected override System.Drawing.Bitmap Icon { get { return valroLix.mGenFE; } }
+        protected override System.Drawing.Bitmap Icon { get { return ggGH.mGenFE; } }
     }
-    public class ggFEConvMeshSS2 : valroLixCompStructureElement //  create Finite Element from Mesh
+    public class ggFEConvMeshSS2 : ggGHCompStructureElement //  create Finite Element from Mesh
     {
         public ggFEConvMeshSS2()
-            : base(valroLix.mPref + "MeshConvertFiniteElements", "ggMFE", "Create Structural Finite Elements from mesh")
+            : base(ggGH.mPref + "MeshConvertFiniteElements", "ggMFE", "Create Structural Finite Elements from mesh")
         { Hidden = true; }
 
         public override GH_Exposure Exposure { get { return GH_Exposure.hidden; } }
@@ -98,7 +98,7 @@ namespace DALSALIO.GH.Structure
         public override void ClearData()
         {
             for (int i = 0; i < mExistData.Count; i++)
-                valroLixUtil.releaseFE(mExistData[i]);
+                ggGHUtil.releaseFE(mExistData[i]);
             mExistData.Clear();
             base.ClearData();
         }
@@ -124,7 +124,7 @@ namespace DALSALIO.GH.Structure
                 {
                     List<IStructNode> lstNodes = null;
                     double tol = RhinoDoc.ActiveDoc.ModelAbsoluteTolerance; //ModelAbsoluteTolerance MAKE SURE THIS DON"T CHANGE!!
-                    List<IStructFiniteElement> lstFE = valroLixUtil.MeshGenFE(stProp.Value, gmesh.Value, tol, out lstNodes, true);
+                    List<IStructFiniteElement> lstFE = ggGHUtil.MeshGenFE(stProp.Value, gmesh.Value, tol, out lstNodes, true);
 
                     List<GH_FiniteElem> lstFinalFE = new List<GH_FiniteElem>(lstFE.Count);
                     for (int i = 0; i < lstFE.Count; i++)
@@ -149,12 +149,12 @@ namespace DALSALIO.GH.Structure
         public override Guid ComponentGuid
         { get { return new Guid("{F22AEA9D-3F5D-4799-84D9-EC5C053DE46C}"); } }
 
-        protected override System.Drawing.Bitmap Icon { get { return valroLix.mGenFE; } }
+        protected override System.Drawing.Bitmap Icon { get { return ggGH.mGenFE; } }
     }
-    public class ggElementOrientation : valroLixCompStructureAttribute
+    public class ggElementOrientation : ggGHCompStructureAttribute
     {
         public ggElementOrientation()
-            : base(valroLix.mPref + "Element Orientation", "ggEO", "Element Orientations")
+            : base(ggGH.mPref + "Element Orientation", "ggEO", "Element Orientations")
         { }
 
         public override GH_Exposure Exposure { get { return GH_Exposure.hidden; } }
@@ -177,7 +177,7 @@ namespace DALSALIO.GH.Structure
                 for (int i = 0; i < lstInput.Count; i++)
                     lstID.Add(lstInput[i].Value.ID);
 
-                List<Plane> lstPlane = valroLixUtil.getOrientations(lstID);
+                List<Plane> lstPlane = ggGHUtil.getOrientations(lstID);
                 List<GH_Plane> lstFinalPlane = new List<GH_Plane>(lstPlane.Count);
                 for (int i = 0; i < lstPlane.Count; i++)
                     lstFinalPlane.Add(new GH_Plane(lstPlane[i]));
@@ -189,13 +189,13 @@ namespace DALSALIO.GH.Structure
         public override Guid ComponentGuid
         { get { return new Guid("{26ce782c-f903-4c4b-9122-f128bd305435}"); } }
 
-        protected override System.Drawing.Bitmap Icon { get { return valroLix.mAddFE; } }
+        protected override System.Drawing.Bitmap Icon { get { return ggGH.mAddFE; } }
     }
 
-    public class ggCreateAxis : valroLixCompStructureElement
+    public class ggCreateAxis : ggGHCompStructureElement
     {
         public ggCreateAxis()
-            : base(valroLix.mPref + "CreateAxis", "ggAxis", "Create Structural Axis")
+            : base(ggGH.mPref + "CreateAxis", "ggAxis", "Create Structural Axis")
         { }
 
         public override GH_Exposure Exposure { get { return GH_Exposure.tertiary; } }
@@ -203,7 +203,7 @@ namespace DALSALIO.GH.Structure
         public override void ClearData()
         {
             for (int i = 0; i < mExistData.Count; i++)
-                valroLixUtil.releaseAxis(mExistData[i]);
+                ggGHUtil.releaseAxis(mExistData[i]);
             mExistData.Clear();
             base.ClearData();
         }
@@ -230,7 +230,7 @@ namespace DALSALIO.GH.Structure
             {
                 DA.GetData(1, ref stName);
                 DA.GetData(2, ref giID);
-                IStructAxis axis = valroLixUtil.allocateAxis(giID.Value, stName.Value, gplane.Value);
+                IStructAxis axis = ggGHUtil.allocateAxis(giID.Value, stName.Value, gplane.Value);
                 if (axis != null)
                 {
                     GH_StructAxis finalAXis = new GH_StructAxis(axis);
@@ -245,10 +245,10 @@ namespace DALSALIO.GH.Structure
 
         protected override System.Drawing.Bitmap Icon { get { return resourceLibrary.Properties.Resources.Axis; } }
     }
-    public class ggCreateBuildingStorey : valroLixCompStructureElement
+    public class ggCreateBuildingStorey : ggGHCompStructureElement
     {
         public ggCreateBuildingStorey()
-            : base(valroLix.mPref + "CreateBuildingStorey", "ggBS", "Create Building Storey")
+            : base(ggGH.mPref + "CreateBuildingStorey", "ggBS", "Create Building Storey")
         { }
 
         public override GH_Exposure Exposure { get { return GH_Exposure.tertiary; } }
@@ -271,7 +271,7 @@ namespace DALSALIO.GH.Structure
                 double elevation = 0;
                 if (DA.GetData(1, ref elevation))
                 {
-                    IStructObj obj = valroLixUtil.allocateStorey(stName, elevation*GGRhino.mScaleFromCAD);
+                    IStructObj obj = ggGHUtil.allocateStorey(stName, elevation*GGRhino.mScaleFromCAD);
                     DA.SetData(0, new Plane(new Point3d(0, 0, elevation), Vector3d.XAxis, Vector3d.YAxis));
                     mExistData.Add(obj.ID);
                 }
@@ -281,7 +281,7 @@ namespace DALSALIO.GH.Structure
         public override void ClearData()
         {
             for (int i = 0; i < mExistData.Count; i++)
-                valroLixUtil.releaseStorey(mExistData[i]);
+                ggGHUtil.releaseStorey(mExistData[i]);
             mExistData.Clear();
             base.ClearData();
         }
@@ -295,10 +295,10 @@ namespace DALSALIO.GH.Structure
     /// <summary>
     /// THIS COMPONENT IS UNFINISHED. SEE GWAEXTRACT
     /// </summary>
-    public class ggModelDecompose : valroLixCompStructureAttribute
+    public class ggModelDecompose : ggGHCompStructureAttribute
     {
         public ggModelDecompose()
-            : base(valroLix.mPref + "Model Decomponse", "ggMD", "Decompose Existing Model, WARNING WORK IN PROGRESS NOT ALL FIELDS BEING POPULATED")
+            : base(ggGH.mPref + "Model Decomponse", "ggMD", "Decompose Existing Model, WARNING WORK IN PROGRESS NOT ALL FIELDS BEING POPULATED")
         { }
 
         public override GH_Exposure Exposure { get { return GH_Exposure.primary; } }

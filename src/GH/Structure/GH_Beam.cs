@@ -31,7 +31,7 @@ namespace DALSALIO.GH.Structure {
         internal GH_Beam(GH_Beam beam)
         {
             if (beam.IsValid) {
-                this.Value = valroLixUtil.duplicateBeam(beam.Value);
+                this.Value = ggGHUtil.duplicateBeam(beam.Value);
             }
         }
 
@@ -217,7 +217,7 @@ namespace DALSALIO.GH.Structure {
 
         public bool BakeGeometry(RhinoDoc doc, ObjectAttributes att, out Guid obj_guid) {
             if (IsValid) {
-                obj_guid = valroLixUtil.bakeElement(Value);
+                obj_guid = ggGHUtil.bakeElement(Value);
                 return true;
             } else {
                 obj_guid = Guid.Empty;

@@ -29,7 +29,7 @@ namespace DALSALIO.GH.Structure
     }
 
     internal GH_Node(GH_Node node)
-      : base(valroLixUtil.duplicateNode(node.Value))
+      : base(ggGHUtil.duplicateNode(node.Value))
     {
       mPoint = node.Value.Point;
     }
@@ -183,7 +183,7 @@ namespace DALSALIO.GH.Structure
     public bool BakeGeometry(Rhino.RhinoDoc doc, Rhino.DocObjects.ObjectAttributes att, out Guid obj_guid)
     {
       Value.Point = mPoint;
-      obj_guid = valroLixUtil.bakeNode(Value);
+      obj_guid = ggGHUtil.bakeNode(Value);
 
       return true;
     }
@@ -221,14 +221,14 @@ namespace DALSALIO.GH.Structure
     }
 
     internal GH_SPoint(GH_Point pt, IStructNodeAtts atts, int lowID)
-      : base(valroLixUtil.allocatePoint(pt.Value, atts, lowID, 0))
+      : base(ggGHUtil.allocatePoint(pt.Value, atts, lowID, 0))
     {
       if (pt.IsValid)
         mPoint = pt.Value;
     }
 
     internal GH_SPoint(GH_SPoint node)
-      : base(valroLixUtil.duplicateNode(node.Value))
+      : base(ggGHUtil.duplicateNode(node.Value))
     {
       mPoint = node.mPoint;
     }
@@ -364,7 +364,7 @@ namespace DALSALIO.GH.Structure
     public bool BakeGeometry(Rhino.RhinoDoc doc, Rhino.DocObjects.ObjectAttributes att, out Guid obj_guid)
     {
       Value.Point = mPoint;
-      obj_guid = valroLixUtil.bakeNode(Value);
+      obj_guid = ggGHUtil.bakeNode(Value);
 
       return true;
     }

@@ -190,7 +190,7 @@ namespace DALSALIO.GH.Structure
     {
       if (IsValid)
       {
-        obj_guid = valroLixUtil.bakeLine(Value);
+        obj_guid = ggGHUtil.bakeLine(Value);
         return true;
       }
       else

@@ -34,9 +34,9 @@ namespace DALSALIO.GH.Structure
     internal void setList(string name, int loID, List<int> ids, SAPListOptions slo, Color col)
     {
       if(Value != null)
-        valroLixUtil.releaseList(Value.ID);
+        ggGHUtil.releaseList(Value.ID);
 
-      Value = valroLixUtil.allocateList(mType, loID, name, ids, slo, col);
+      Value = ggGHUtil.allocateList(mType, loID, name, ids, slo, col);
     }
 
     public override string ToString() { if(Value != null) return Value.ToString(); else return ""; }

@@ -22,7 +22,7 @@ namespace DALSALIO.GH.Structure
         protected List<GH_Direction> m_old_options = new List<GH_Direction>();
 
         public ParamDirection()
-            : base(new GH_InstanceDescription("Direction", "D", "Direction", DALSALIO.GH.valroLix.mGHCat, DALSALIO.GH.valroLix.mGHSubCat)) { }
+            : base(new GH_InstanceDescription("Direction", "D", "Direction", DALSALIO.GH.ggGH.mGHCat, DALSALIO.GH.ggGH.mGHSubCat)) { }
         public override Guid ComponentGuid
         {
             get { return new Guid("{5dbf2391-4ffa-4895-8180-bc35ecce7e54}"); }
@@ -94,7 +94,7 @@ namespace DALSALIO.GH.Structure
         protected List<GH_AxisReference> m_old_options = new List<GH_AxisReference>();
 
         public ParamAxisRef()
-            : base(new GH_InstanceDescription("Axis Reference", "R", "Axis Reference", DALSALIO.GH.valroLix.mGHCat, DALSALIO.GH.valroLix.mGHSubCat)) { }
+            : base(new GH_InstanceDescription("Axis Reference", "R", "Axis Reference", DALSALIO.GH.ggGH.mGHCat, DALSALIO.GH.ggGH.mGHSubCat)) { }
         public override Guid ComponentGuid
         {
             get { return new Guid("{fa2be8fa-d03f-434c-bb1d-cb6038399db2}"); }

@@ -23,7 +23,7 @@ namespace DALSALIO.GH.Structure
         protected List<GH_LoadCaseType> m_old_options = new List<GH_LoadCaseType>();
 
         public ParamLoadCaseType()
-          : base(new GH_InstanceDescription("Load Pattern Type", "T", "Load Pattern Type", valroLix.mGHCat, valroLix.mGHSubCat))
+          : base(new GH_InstanceDescription("Load Pattern Type", "T", "Load Pattern Type", ggGH.mGHCat, ggGH.mGHSubCat))
         {
         }
 

@@ -24,7 +24,7 @@ namespace DALSALIO.GH.Structure
         protected List<GH_LoadComboType> m_old_options = new List<GH_LoadComboType>();
 
         public ParamLoadComboType()
-          : base(new GH_InstanceDescription("Load Combo Type", "T", "Load Combo Type", valroLix.mGHCat, valroLix.mGHSubCat))
+          : base(new GH_InstanceDescription("Load Combo Type", "T", "Load Combo Type", ggGH.mGHCat, ggGH.mGHSubCat))
         {
         }
 

@@ -16,14 +16,14 @@ namespace DALSALIO.GH.Structure {
     public class ParamMass :GH_PersistentParam<GH_MassUnit> {
         protected List<GH_MassUnit> m_old_options;
         public ParamMass()
-            : base(new GH_InstanceDescription("Mass", "M", "Mass", valroLix.mGHCat, valroLix.mGHSubCat)) {
+            : base(new GH_InstanceDescription("Mass", "M", "Mass", ggGH.mGHCat, ggGH.mGHSubCat)) {
                 m_old_options = new List<GH_MassUnit>();
             }
         public override Guid ComponentGuid {
             get { return new Guid("{58E19785-1D10-43EB-8B6C-20A4B65B6180}"); }
         }
         protected override Bitmap Icon {
-            get { return valroLix.mTribLoad; }
+            get { return ggGH.mTribLoad; }
         }
         public override GH_Exposure Exposure {
             get { return GH_Exposure.hidden; }

@@ -16,14 +16,14 @@ namespace DALSALIO.GH.Structure {
     public class ParamPressure :GH_PersistentParam<GH_Pressure> {
         protected List<GH_Pressure> m_old_options;
         public ParamPressure()
-            : base(new GH_InstanceDescription("Pressure", "P", "Pressure", valroLix.mGHCat, valroLix.mGHSubCat)) {
+            : base(new GH_InstanceDescription("Pressure", "P", "Pressure", ggGH.mGHCat, ggGH.mGHSubCat)) {
                 m_old_options = new List<GH_Pressure>();
             }
         public override Guid ComponentGuid {
             get { return new Guid("{0934a2d1-79d0-4588-a3cd-0b4c6d229d01}"); }
         }
         protected override Bitmap Icon {
-            get { return valroLix.mTribLoad; }
+            get { return ggGH.mTribLoad; }
         }
         public override GH_Exposure Exposure {
             get { return GH_Exposure.hidden; }

@@ -6,11 +6,11 @@ using Rhino.Geometry;
 
 namespace DALSALIO.GH.Structure
 {
-    public class ggBeamAtts : valroLixCompStructureAttribute
+    public class ggBeamAtts : ggGHCompStructureAttribute
     {
         public ggBeamAtts()
 
-            : base(valroLix.mPref + ggCreateBeam.mLabel + "Atts", "ggBA", "Create " + ggCreateBeam.mLabel + " Attributes") { }
+            : base(ggGH.mPref + ggCreateBeam.mLabel + "Atts", "ggBA", "Create " + ggCreateBeam.mLabel + " Attributes") { }
 
         public override GH_Exposure Exposure
         {
@@ -73,7 +73,7 @@ namespace DALSALIO.GH.Structure
         {
             get
             {
-                return valroLix.mBeamAtt;
+                return ggGH.mBeamAtt;
             }
         }
     }

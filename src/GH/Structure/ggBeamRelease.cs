@@ -9,7 +9,7 @@ namespace DALSALIO.GH.Structure
     {
         protected System.Collections.Generic.List<GH_ElemRelease> m_old_options = new System.Collections.Generic.List<GH_ElemRelease>();
         public ggParamBeamRelease()
-            : base(new GH_InstanceDescription("Beam Release", "BR", "End Release for Structural Beam", valroLix.mGHCat, valroLix.mGHSubCat))
+            : base(new GH_InstanceDescription("Beam Release", "BR", "End Release for Structural Beam", ggGH.mGHCat, ggGH.mGHSubCat))
         { }
 
         public override System.Guid ComponentGuid
@@ -23,7 +23,7 @@ namespace DALSALIO.GH.Structure
         {
             get
             {
-                return valroLix.mBeamRel;
+                return ggGH.mBeamRel;
             }
         }
         public override GH_Exposure Exposure
@@ -81,11 +81,11 @@ namespace DALSALIO.GH.Structure
         }
     }
 
-    public class ggBeamRelease : valroLixCompStructureAttribute
+    public class ggBeamRelease : ggGHCompStructureAttribute
     {
         public ggBeamRelease()
 
-            : base(valroLix.mPref + ggCreateBeam.mLabel + "Release", "ggBR", ggCreateBeam.mLabel + " Release")
+            : base(ggGH.mPref + ggCreateBeam.mLabel + "Release", "ggBR", ggCreateBeam.mLabel + " Release")
         { }
 
         public override GH_Exposure Exposure
@@ -137,7 +137,7 @@ namespace DALSALIO.GH.Structure
         {
             get
             {
-                return valroLix.mBeamRel;
+                return ggGH.mBeamRel;
             }
         }
     }

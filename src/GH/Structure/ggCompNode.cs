@@ -12,11 +12,11 @@ using DALSALIO.Structure;
 
 namespace DALSALIO.GH.Structure
 {
-  public class ggCreateOrFindNodeAtts : valroLixCompStructureElement
+  public class ggCreateOrFindNodeAtts : ggGHCompStructureElement
   {
     internal static string mType = "Point";
     public ggCreateOrFindNodeAtts()
-      : base(valroLix.mPref + "CreateOrFind" + mType, "gg" + mType, "Locate Existing or Create Structural" + mType)
+      : base(ggGH.mPref + "CreateOrFind" + mType, "gg" + mType, "Locate Existing or Create Structural" + mType)
     { }
     public override GH_Exposure Exposure { get { return GH_Exposure.tertiary; } }
     protected override void RegisterInputParams(GH_InputParamManager pManager)
@@ -33,7 +33,7 @@ namespace DALSALIO.GH.Structure
     public override void ClearData()
     {
       for (int i = 0; i < this.mExistData.Count; i++)
-        valroLixUtil.releaseNode(this.mExistData[i]);
+        ggGHUtil.releaseNode(this.mExistData[i]);
       this.mExistData.Clear();
       base.ClearData();
     }
@@ -61,7 +61,7 @@ namespace DALSALIO.GH.Structure
           merge = att.mMerge;
           p = att.mPlane;
         }
-        IStructNode node = valroLixUtil.allocateNode(ghPoint.Value, att, p, low, merge, detectTol.Value, true);
+        IStructNode node = ggGHUtil.allocateNode(ghPoint.Value, att, p, low, merge, detectTol.Value, true);
         GH_Node out_node = new GH_Node(node);
         this.mExistData.Add(out_node.Value.ID);
         DA.SetData(0, out_node);
@@ -70,6 +70,6 @@ namespace DALSALIO.GH.Structure
 
     public override Guid ComponentGuid { get { return new Guid("{8FF25F01-6294-45A6-B6F9-8969BCD25A8A}"); } }
 
-    protected override System.Drawing.Bitmap Icon { get { return valroLix.mAddNode; } }
+    protected override System.Drawing.Bitmap Icon { get { return ggGH.mAddNode; } }
   }
 }

@@ -10,10 +10,10 @@ using DALSALIO.Structure;
 
 namespace DALSALIO.GH.Structure
 {
-  public class ggNodeAtts : valroLixCompStructureAttribute
+  public class ggNodeAtts : ggGHCompStructureAttribute
   {
     public ggNodeAtts()
-      : base(valroLix.mPref + ggCreateOrFindNodeAtts.mType + "Atts", "ggSA", "Create Structural " + ggCreateOrFindNodeAtts.mType + " Attributes")
+      : base(ggGH.mPref + ggCreateOrFindNodeAtts.mType + "Atts", "ggSA", "Create Structural " + ggCreateOrFindNodeAtts.mType + " Attributes")
     { }
 
     public override GH_Exposure Exposure { get { return GH_Exposure.tertiary; } }
@@ -84,6 +84,6 @@ namespace DALSALIO.GH.Structure
 
     public override Guid ComponentGuid { get { return new Guid("{7A9EB7A0-0AE6-4C88-A95F-786749B90E46}"); } }
 
-    protected override System.Drawing.Bitmap Icon { get { return valroLix.mNodeAtt; } }
+    protected override System.Drawing.Bitmap Icon { get { return ggGH.mNodeAtt; } }
   }
 }

@@ -11,10 +11,10 @@ using DALSALIO.Structure;
 
 namespace DALSALIO.GH.Structure
 {
-  public class ggCreateOrFindNodeAttsSS : valroLixCompStructureElement
+  public class ggCreateOrFindNodeAttsSS : ggGHCompStructureElement
   {
     public ggCreateOrFindNodeAttsSS()
-      : base(valroLix.mPref + "CreateOrFindNode", "ggNode", "Locate Existing or Create Structural Node")
+      : base(ggGH.mPref + "CreateOrFindNode", "ggNode", "Locate Existing or Create Structural Node")
     { }
     public override GH_Exposure Exposure { get { return GH_Exposure.hidden; } }
     protected override void RegisterInputParams(GH_InputParamManager pManager)
@@ -34,7 +34,7 @@ namespace DALSALIO.GH.Structure
     public override void ClearData()
     {
       for (int i = 0; i < this.mExistData.Count; i++)
-        valroLixUtil.releaseNode(this.mExistData[i]);
+        ggGHUtil.releaseNode(this.mExistData[i]);
       this.mExistData.Clear();
       base.ClearData();
     }
@@ -53,7 +53,7 @@ namespace DALSALIO.GH.Structure
         if (att != null)
           luNodeID.Value = att.Value.mLowID;
 
-        IStructNode node = valroLixUtil.allocateNode(ghPoint.Value, att.Value, Plane.Unset, luNodeID.Value, 0, 0, true);
+        IStructNode node = ggGHUtil.allocateNode(ghPoint.Value, att.Value, Plane.Unset, luNodeID.Value, 0, 0, true);
         GH_Node out_node = new GH_Node(node);
 
         this.mExistData.Add(out_node.Value.ID);
@@ -68,6 +68,6 @@ namespace DALSALIO.GH.Structure
 
     public override Guid ComponentGuid { get { return new Guid("{E9069BF1-CB37-4877-9DE3-2F06FAAC7A07}"); } }
 
-    protected override System.Drawing.Bitmap Icon { get { return valroLix.mAddNode; } }
+    protected override System.Drawing.Bitmap Icon { get { return ggGH.mAddNode; } }
   }
 }

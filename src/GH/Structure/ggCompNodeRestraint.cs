@@ -10,10 +10,10 @@ using DALSALIO.Structure;
 
 namespace DALSALIO.GH.Structure
 {
-  public class ggNodeRestraint : valroLixCompStructureAttribute
+  public class ggNodeRestraint : ggGHCompStructureAttribute
   {
     public ggNodeRestraint()
-      : base(valroLix.mPref + ggCreateOrFindNodeAtts.mType + "Restraint", "ggNR", "Create " + ggCreateOrFindNodeAtts.mType + "Restraint")
+      : base(ggGH.mPref + ggCreateOrFindNodeAtts.mType + "Restraint", "ggNR", "Create " + ggCreateOrFindNodeAtts.mType + "Restraint")
     { }
 
     public override GH_Exposure Exposure { get { return GH_Exposure.tertiary; } }
@@ -63,6 +63,6 @@ namespace DALSALIO.GH.Structure
 
     public override Guid ComponentGuid { get { return new Guid("{2c546995-9e01-4641-bc31-ac7730635e5c}"); } }
 
-    protected override System.Drawing.Bitmap Icon { get { return valroLix.mNodeRestraint; } }
+    protected override System.Drawing.Bitmap Icon { get { return ggGH.mNodeRestraint; } }
   }
 }

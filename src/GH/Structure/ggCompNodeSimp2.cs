@@ -11,10 +11,10 @@ using DALSALIO.Structure;
 
 namespace DALSALIO.GH.Structure
 {
-  public class ggCreateOrFindNodeSS2 : valroLixCompStructureElement
+  public class ggCreateOrFindNodeSS2 : ggGHCompStructureElement
   {
     public ggCreateOrFindNodeSS2()
-      : base(valroLix.mPref + "CreateOrFindNode", "ggNode", "Locate Existing or Create Structural Node")
+      : base(ggGH.mPref + "CreateOrFindNode", "ggNode", "Locate Existing or Create Structural Node")
     { }
     public override GH_Exposure Exposure { get { return GH_Exposure.hidden; } }
     protected override void RegisterInputParams(GH_InputParamManager pManager) { pManager.AddPointParameter("Point", "P", "Coordinate of Node", GH_ParamAccess.item); }
@@ -24,7 +24,7 @@ namespace DALSALIO.GH.Structure
       GH_Point ghPoint = null;
       if (DA.GetData(0, ref ghPoint) && ghPoint.IsValid)
       {
-        IStructNode node = valroLixUtil.allocateNode(ghPoint.Value, null, Plane.Unset, 1 , 0, 0, true);
+        IStructNode node = ggGHUtil.allocateNode(ghPoint.Value, null, Plane.Unset, 1 , 0, 0, true);
         GH_Node out_node = new GH_Node(node);
 
         this.mExistData.Add(out_node.Value.ID);
@@ -35,7 +35,7 @@ namespace DALSALIO.GH.Structure
     public override void ClearData()
     {
       for (int i = 0; i < this.mExistData.Count; i++)
-        valroLixUtil.releaseNode(this.mExistData[i]);
+        ggGHUtil.releaseNode(this.mExistData[i]);
       this.mExistData.Clear();
       base.ClearData();
     }
@@ -45,6 +45,6 @@ namespace DALSALIO.GH.Structure
 
     public override Guid ComponentGuid { get { return new Guid("{F451D618-E279-4781-A02E-9067DC44DDB2}"); } }
 
-    protected override System.Drawing.Bitmap Icon { get { return valroLix.mAddNode; } }
+    protected override System.Drawing.Bitmap Icon { get { return ggGH.mAddNode; } }
   }
 }

@@ -20,7 +20,7 @@ namespace DALSALIO.GH.Structure
 
     protected List<GH_AreaPropType> m_old_options = new List<GH_AreaPropType>();
 
-    public ggAreaPropType() : base(new GH_InstanceDescription("SAP Shell Type", "T", "SAP Shell Type", valroLix.mGHCat, valroLix.mGHSubCat)) { }
+    public ggAreaPropType() : base(new GH_InstanceDescription("SAP Shell Type", "T", "SAP Shell Type", ggGH.mGHCat, ggGH.mGHSubCat)) { }
 
     public override Guid ComponentGuid { get { return new System.Guid("{a8030c97-cb5e-4715-832a-433e3067f2c6}"); } }
 

@@ -20,7 +20,7 @@ namespace DALSALIO.GH.Structure
 
     protected List<GH_LoadTempBeamType> m_old_options = new List<GH_LoadTempBeamType>();
 
-    public ggLoadTempBeamType() : base(new GH_InstanceDescription("Beam Temp Load Gradient", "T", "Beam Temp Load Gradient", valroLix.mGHCat, valroLix.mGHSubCat)) { }
+    public ggLoadTempBeamType() : base(new GH_InstanceDescription("Beam Temp Load Gradient", "T", "Beam Temp Load Gradient", ggGH.mGHCat, ggGH.mGHSubCat)) { }
 
     public override Guid ComponentGuid { get { return new System.Guid("{88015274-07FD-499F-98D5-5B81E0245C14}"); } }
 

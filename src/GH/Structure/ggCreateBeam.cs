@@ -6,13 +6,13 @@ using DALSALIO.DALSALIORhino;
 
 namespace DALSALIO.GH.Structure
 {
-    public class ggCreateBeam : valroLixCompStructureElement
+    public class ggCreateBeam : ggGHCompStructureElement
     {
         static internal string mLabel = "Frame";
 
         public ggCreateBeam()
 
-            : base(valroLix.mPref + "Create" + ggCreateBeam.mLabel, "gg" + ggCreateBeam.mLabel, "Create Structural Frame, Cable or Link") { }
+            : base(ggGH.mPref + "Create" + ggCreateBeam.mLabel, "gg" + ggCreateBeam.mLabel, "Create Structural Frame, Cable or Link") { }
 
         public override GH_Exposure Exposure
         {
@@ -23,7 +23,7 @@ namespace DALSALIO.GH.Structure
         {
             //clear ext data
             for (int ii = 0; ii < mExistData.Count; ii++)
-                valroLixUtil.releaseElement(this.mExistData[ii]);
+                ggGHUtil.releaseElement(this.mExistData[ii]);
             this.mExistData.Clear();
             base.ClearData();
         }
@@ -79,7 +79,7 @@ namespace DALSALIO.GH.Structure
                                 p2 = pt;
                             else
                                 return;
-                            Point3d q1 = p1.IsValid ? p1 : valroLixUtil.nodePoint(id1), q2 = p2.IsValid ? p2 : valroLixUtil.nodePoint(id2);
+                            Point3d q1 = p1.IsValid ? p1 : ggGHUtil.nodePoint(id1), q2 = p2.IsValid ? p2 : ggGHUtil.nodePoint(id2);
                             if (q1.IsValid && q2.IsValid)
                                 pm = new Point3d((q1.X + q2.X) / 2, (q1.Y + q2.Y) / 2, (q1.Z + q2.Z) / 2);
                         }
@@ -136,7 +136,7 @@ namespace DALSALIO.GH.Structure
                     GH_BeamAtts ga = new GH_BeamAtts();
                     DA.GetData(5, ref ga);
                     ga.Value.mGlobalID = getGuid();
-                    var curveID = valroLixUtil.allocateBeam(ga.Value, id, id1, id2, p1, p2, c1, node3_id, pn3, angle_off);
+                    var curveID = ggGHUtil.allocateBeam(ga.Value, id, id1, id2, p1, p2, c1, node3_id, pn3, angle_off);
                     var beam = new GH_Beam(curveID);
                     if (beam.IsValid)
                     {
@@ -154,7 +154,7 @@ namespace DALSALIO.GH.Structure
         {
             get
             {
-                return valroLix.mAddBeam;
+                return ggGH.mAddBeam;
             }
         }
     }

@@ -6,11 +6,11 @@ using DALSALIO.DALSALIORhino;
 
 namespace DALSALIO.GH.Structure
 {
-    public class ggCreateBeamSS3 : valroLixCompStructureElement
+    public class ggCreateBeamSS3 : ggGHCompStructureElement
     {
         public ggCreateBeamSS3()
 
-            : base(valroLix.mPref + "CreateBeam", "ggBeam", "Create Structural Beam") { }
+            : base(ggGH.mPref + "CreateBeam", "ggBeam", "Create Structural Beam") { }
 
         public override GH_Exposure Exposure
         {
@@ -20,7 +20,7 @@ namespace DALSALIO.GH.Structure
         {
             //clear list of element ids used by this 
             for (int ii = 0; ii < mExistData.Count; ii++)
-                valroLixUtil.releaseElement(this.mExistData[ii]);
+                ggGHUtil.releaseElement(this.mExistData[ii]);
             this.mExistData.Clear();
             base.ClearData();
         }
@@ -80,7 +80,7 @@ namespace DALSALIO.GH.Structure
                             else
                                 return;
 
-                            Point3d q1 = pt1 != Point3d.Unset ? pt1 : valroLixUtil.nodePoint(node1_id), q2 = pt2 != Point3d.Unset ? pt2 : valroLixUtil.nodePoint(node2_id);
+                            Point3d q1 = pt1 != Point3d.Unset ? pt1 : ggGHUtil.nodePoint(node1_id), q2 = pt2 != Point3d.Unset ? pt2 : ggGHUtil.nodePoint(node2_id);
                             if (q1 != Point3d.Unset && q2 != Point3d.Unset)
                                 midpt = new Point3d((q1.X + q2.X) / 2, (q1.Y + q2.Y) / 2, (q1.Z + q2.Z) / 2);
                         }
@@ -136,7 +136,7 @@ namespace DALSALIO.GH.Structure
                     DALSALIO.Structure.Elements.StructElem.StructCurveElemAtts att = new DALSALIO.Structure.Elements.StructElem.StructCurveElemAtts();
                     att.mGroup = group.Value;
 
-                    var curveID = valroLixUtil.allocateBeam(att, sec.Value, node1_id, node2_id, pt1, pt2, curve1 != null ? curve1.DuplicateCurve() : null, node3_id, pt3, angle_off.Value);
+                    var curveID = ggGHUtil.allocateBeam(att, sec.Value, node1_id, node2_id, pt1, pt2, curve1 != null ? curve1.DuplicateCurve() : null, node3_id, pt3, angle_off.Value);
                     var beam = new GH_Beam(curveID);
                     if (beam.IsValid)
                     {
@@ -154,7 +154,7 @@ namespace DALSALIO.GH.Structure
         {
             get
             {
-                return valroLix.mAddBeam;
+                return ggGH.mAddBeam;
             }
         }
     }

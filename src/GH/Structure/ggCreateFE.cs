@@ -7,10 +7,10 @@ namespace DALSALIO.GH.Structure
     using Grasshopper.Kernel.Types;
     using Rhino.Geometry;
     #region [Class] ggCreateFE
-    public class ggCreateFE : valroLixCompStructureElement
+    public class ggCreateFE : ggGHCompStructureElement
     {
         public ggCreateFE()
-          : base(valroLix.mPref + "CreateArea", "ggA", "Create Structural Area from points")
+          : base(ggGH.mPref + "CreateArea", "ggA", "Create Structural Area from points")
         {
         }
         #region [Properties]
@@ -22,7 +22,7 @@ namespace DALSALIO.GH.Structure
         {
             for (int i = 0; i < mExistData.Count; i++)
             {
-                valroLixUtil.releaseFE(mExistData[i]);
+                ggGHUtil.releaseFE(mExistData[i]);
             }
             mExistData.Clear();
             base.ClearData();
@@ -114,7 +114,7 @@ namespace DALSALIO.GH.Structure
                             DA.GetData(dataIndex++, ref splitQuad);
                             #endregion
                             IStructFiniteElement outFE = null;
-                            IStructFiniteElement tmpFE = valroLixUtil.allocateFE(tmpName, 1, nID, nID2, nID3, nID4,
+                            IStructFiniteElement tmpFE = ggGHUtil.allocateFE(tmpName, 1, nID, nID2, nID3, nID4,
                                                tmpPt, tmpPt2, tmpPt3, tmpPt4, null,
                                                mAngle.Value,
                                                ref outFE, 1, 1, splitQuad.Value, outerRegion.Value);
@@ -134,7 +134,7 @@ namespace DALSALIO.GH.Structure
             }
         }
         public override Guid ComponentGuid => new Guid("{a2634cbe-6a04-4f7c-bf13-754bf4fdcc49}");
-        protected override System.Drawing.Bitmap Icon => valroLix.mAddFE;
+        protected override System.Drawing.Bitmap Icon => ggGH.mAddFE;
     }
     #endregion
 }

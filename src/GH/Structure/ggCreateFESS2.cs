@@ -6,10 +6,10 @@ namespace DALSALIO.GH.Structure
     using Grasshopper.Kernel.Types;
     using Rhino.Geometry;
     #region [Class] ggCreateFESS2
-    public class ggCreateFESS2 : valroLixCompStructureElement
+    public class ggCreateFESS2 : ggGHCompStructureElement
     {
         public ggCreateFESS2()
-          : base(valroLix.mPref + "CreateFiniteElement", "ggFE", "Create Structural Finite Element from points")
+          : base(ggGH.mPref + "CreateFiniteElement", "ggFE", "Create Structural Finite Element from points")
         {
         }
         #region [Properties]
@@ -21,7 +21,7 @@ namespace DALSALIO.GH.Structure
         {
             for (int i = 0; i < mExistData.Count; i++)
             {
-                valroLixUtil.releaseFE(mExistData[i]);
+                ggGHUtil.releaseFE(mExistData[i]);
             }
             mExistData.Clear();
             base.ClearData();
@@ -111,7 +111,7 @@ namespace DALSALIO.GH.Structure
                             Boolean outerRegion = false;
                             #endregion
                             IStructFiniteElement outFE = null;
-                            IStructFiniteElement tmpFE = valroLixUtil.allocateFE(tmpName, 1, nID, nID2, nID3, nID4,
+                            IStructFiniteElement tmpFE = ggGHUtil.allocateFE(tmpName, 1, nID, nID2, nID3, nID4,
                                                tmpPt, tmpPt2, tmpPt3, tmpPt4, null,
                                                mAngle.Value,
                                                ref outFE, 1, 1, true, outerRegion);
@@ -128,7 +128,7 @@ namespace DALSALIO.GH.Structure
             }
         }
         public override Guid ComponentGuid => new Guid("{ba224c29-ea07-4f1e-84fb-a1e91c5fa010}");
-        protected override System.Drawing.Bitmap Icon => valroLix.mAddFE;
+        protected override System.Drawing.Bitmap Icon => ggGH.mAddFE;
     }
     #endregion
 }

@@ -8,9 +8,9 @@ namespace DALSALIO.GH.Structure
     using Grasshopper.Kernel.Types;
     using Rhino.Geometry;
     #region [Class] ggFEConvMesh
-    public class ggFEConvMesh : valroLixCompStructureElement
+    public class ggFEConvMesh : ggGHCompStructureElement
     {
-        public ggFEConvMesh() : base(valroLix.mPref + "MeshConvertFiniteElements",
+        public ggFEConvMesh() : base(ggGH.mPref + "MeshConvertFiniteElements",
                                        "ggMFE",
                                        "Create Structural Finite Elements from mesh") { base.Hidden = true; }
         public override Grasshopper.Kernel.GH_Exposure Exposure { get { return Grasshopper.Kernel.GH_Exposure.quinary; } }
@@ -18,7 +18,7 @@ namespace DALSALIO.GH.Structure
         {
             for (int i = 0; i < mExistData.Count; i++)
             {
-                valroLixUtil.releaseFE(mExistData[i]);
+                ggGHUtil.releaseFE(mExistData[i]);
             }
             mExistData.Clear();
             base.ClearData();
@@ -90,7 +90,7 @@ namespace DALSALIO.GH.Structure
                     List<IStructNode> myNodes = new List<IStructNode>();
                     Mesh mFailedFaces = new Mesh();
                     double tolerance = options.mToleranceMetre < 0.0 ? Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance : options.mToleranceMetre * GGRhino.mScaleToCAD;
-                    List<IStructFiniteElement> mRet = valroLixUtil.MeshGenFE(nameIDs, propIndex.Value, tmpStructM.Value,
+                    List<IStructFiniteElement> mRet = ggGHUtil.MeshGenFE(nameIDs, propIndex.Value, tmpStructM.Value,
                                               options.mLowNode, options.mLowElem, tolerance, out myNodes, options.mCorrection,
                                               oVec, rot, null, false, out mFailedFaces);
 
@@ -117,13 +117,13 @@ namespace DALSALIO.GH.Structure
             }
         }
         public override Guid ComponentGuid => new Guid("{3678d7be-cc5b-48d5-b628-e7089e765249}");
-        protected override System.Drawing.Bitmap Icon => valroLix.mGenFE;
+        protected override System.Drawing.Bitmap Icon => ggGH.mGenFE;
     }
     #endregion
     #region [Class] MeshConvertSingleProp
-    public class ggFEConvMeshSS : valroLixCompStructureElement
+    public class ggFEConvMeshSS : ggGHCompStructureElement
     {
-        public ggFEConvMeshSS() : base(valroLix.mPref + "MeshConvertFiniteElements",
+        public ggFEConvMeshSS() : base(ggGH.mPref + "MeshConvertFiniteElements",
                                        "ggMFE",
                                        "Create Structural Finite Elements from mesh") { base.Hidden = true; }
         public override Grasshopper.Kernel.GH_Exposure Exposure { get { return Grasshopper.Kernel.GH_Exposure.hidden; } }
@@ -131,7 +131,7 @@ namespace DALSALIO.GH.Structure
         {
             for (int i = 0; i < mExistData.Count; i++)
             {
-                valroLixUtil.releaseFE(mExistData[i]);
+                ggGHUtil.releaseFE(mExistData[i]);
             }
             mExistData.Clear();
             base.ClearData();
@@ -168,7 +168,7 @@ namespace DALSALIO.GH.Structure
 
 
                     double tolerance = mTolerance.Value < 0.0 ? Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance : mTolerance.Value;
-                    List<IStructFiniteElement> mRet = valroLixUtil.MeshGenFE(tmpProp2D.Value, tmpStructM.Value,
+                    List<IStructFiniteElement> mRet = ggGHUtil.MeshGenFE(tmpProp2D.Value, tmpStructM.Value,
                                               tolerance, out myNodes, mQuads.Value);
 
                     List<GH_FiniteElem> finalRet = new List<GH_FiniteElem>(mRet.Count);
@@ -190,7 +190,7 @@ namespace DALSALIO.GH.Structure
             }
         }
         public override Guid ComponentGuid => new Guid("{78FD1289-B2D6-4492-9D02-17518FDCD0FA}");
-        protected override System.Drawing.Bitmap Icon => valroLix.mGenFE;
+        protected override System.Drawing.Bitmap Icon => ggGH.mGenFE;
     }
     #endregion
 }

@@ -5,9 +5,9 @@ namespace DALSALIO.GH.Structure
     using DALSALIO.Structure.Elements;
     using Grasshopper.Kernel.Types;
     #region [Class] ggFEGenOptions
-    public class ggFEGenOptions : valroLixCompStructureAttribute
+    public class ggFEGenOptions : ggGHCompStructureAttribute
     {
-        public ggFEGenOptions() : base(valroLix.mPref + "FiniteElementGenerationOption", "ggFEO", "Options for generation of Finite Element") { base.Hidden = true; }
+        public ggFEGenOptions() : base(ggGH.mPref + "FiniteElementGenerationOption", "ggFEO", "Options for generation of Finite Element") { base.Hidden = true; }
         public override Grasshopper.Kernel.GH_Exposure Exposure { get { return Grasshopper.Kernel.GH_Exposure.quinary; } }
         protected override void RegisterInputParams(Grasshopper.Kernel.GH_Component.GH_InputParamManager pManager)
         {
@@ -35,7 +35,7 @@ namespace DALSALIO.GH.Structure
             DA.SetData(0, mOut);
         }
         public override Guid ComponentGuid => new Guid("{b6f57c5d-f575-4924-b650-7c4de8f41ff5}");
-        protected override System.Drawing.Bitmap Icon => valroLix.mGenFE;
+        protected override System.Drawing.Bitmap Icon => ggGH.mGenFE;
     }
     #endregion
 }

@@ -16,7 +16,7 @@ namespace DALSALIO.GH.Structure {
     public class ggParamInsertPoint :GH_PersistentParam<GH_StructPropInsertPoint> {
         protected List<GH_StructPropInsertPoint> m_old_options;
         public ggParamInsertPoint()
-            : base(new GH_InstanceDescription("InsertionPoint", "I", "InsertionPoint", valroLix.mGHCat, valroLix.mGHSubCat)) {
+            : base(new GH_InstanceDescription("InsertionPoint", "I", "InsertionPoint", ggGH.mGHCat, ggGH.mGHSubCat)) {
                 m_old_options = new List<GH_StructPropInsertPoint>();
             }
         public override Guid ComponentGuid {

@@ -19,7 +19,7 @@ namespace DALSALIO.GH.Structure
 		protected List<GH_NodeRestraint> m_old_options = new List<GH_NodeRestraint>();
 		public ggParamNodeRestraint() :
 			base(new GH_InstanceDescription("Node Restraint", "R",
-				"Restraint description for Structural Node", valroLix.mGHCat, valroLix.mGHSubCat + "Attributes"))
+				"Restraint description for Structural Node", ggGH.mGHCat, ggGH.mGHSubCat + "Attributes"))
 		{ }
 
 		public override Guid ComponentGuid => new Guid("{7915b786-34b8-4e29-822b-ca3a4dd801ad}");

@@ -6,11 +6,11 @@ using System;
 namespace DALSALIO.GH.Structure
 
 {
-   public class ggTransformStructure : valroLixCompStructureElement
+   public class ggTransformStructure : ggGHCompStructureElement
    {
       List<int> mExistElements = new List<int>();
 
-      public ggTransformStructure() : base(valroLix.mPref + "Transform Structure", "ggTransform", "Transform Structure") { }
+      public ggTransformStructure() : base(ggGH.mPref + "Transform Structure", "ggTransform", "Transform Structure") { }
 
       public override GH_Exposure Exposure
       {
@@ -22,7 +22,7 @@ namespace DALSALIO.GH.Structure
       {
          for (int i = 0; i < mExistElements.Count; i++)
          {
-            valroLixUtil.releaseElement(mExistElements[i]);
+            ggGHUtil.releaseElement(mExistElements[i]);
          }
          mExistElements.Clear();
          base.ClearData();
@@ -53,7 +53,7 @@ namespace DALSALIO.GH.Structure
          {
             DA.GetData(2, ref mEid);
             DA.GetData(3, ref mPid);
-            DALSALIO.Structure.Elements.IStructBeam s = valroLixUtil.TransformBeam(xBeamBPG.Value.ID, (mEid as GH_Integer).Value, (mPid as GH_Integer).Value, (mPidx as GH_Integer).Value, xTransform.Value, Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance * DALSALIO.DALSALIORhino.GGRhino.mScaleFromCAD);
+            DALSALIO.Structure.Elements.IStructBeam s = ggGHUtil.TransformBeam(xBeamBPG.Value.ID, (mEid as GH_Integer).Value, (mPid as GH_Integer).Value, (mPidx as GH_Integer).Value, xTransform.Value, Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance * DALSALIO.DALSALIORhino.GGRhino.mScaleFromCAD);
             if (s != null)
             {
                DA.SetData(0, new GH_Beam(s));

@@ -13,11 +13,11 @@ using DALSALIO.Structure.Elements;
 
 namespace DALSALIO.GH.Structure
 {
-	public class ggDecomposeBeam : valroLixCompStructureElement
+	public class ggDecomposeBeam : ggGHCompStructureElement
 	{
 
 		public ggDecomposeBeam()
-		  : base(valroLix.mPref + "Decompose" + ggCreateBeam.mLabel, "gg" + ggCreateBeam.mLabel, "Decompose Structural " + ggCreateBeam.mLabel + "Part")
+		  : base(ggGH.mPref + "Decompose" + ggCreateBeam.mLabel, "gg" + ggCreateBeam.mLabel, "Decompose Structural " + ggCreateBeam.mLabel + "Part")
 		{
 		}
 
@@ -79,16 +79,16 @@ namespace DALSALIO.GH.Structure
 		{
 			get
 			{
-				return valroLix.mAddBeam;
+				return ggGH.mAddBeam;
 			}
 		}
 	}
 
-	public class ggDecomposeBeamSS : valroLixCompStructureElement
+	public class ggDecomposeBeamSS : ggGHCompStructureElement
 	{
 
 		public ggDecomposeBeamSS()
-		  : base(valroLix.mPref + "Decompose" + ggCreateBeam.mLabel, "gg" + ggCreateBeam.mLabel, "Decompose Structural " + ggCreateBeam.mLabel + "Part")
+		  : base(ggGH.mPref + "Decompose" + ggCreateBeam.mLabel, "gg" + ggCreateBeam.mLabel, "Decompose Structural " + ggCreateBeam.mLabel + "Part")
 		{
 		}
 
@@ -134,16 +134,16 @@ namespace DALSALIO.GH.Structure
 		{
 			get
 			{
-				return valroLix.mAddBeam;
+				return ggGH.mAddBeam;
 			}
 		}
 	}
 
 
-	public class ggFindSectionProperty : valroLixCompStructureAttribute
+	public class ggFindSectionProperty : ggGHCompStructureAttribute
 	{
 		public ggFindSectionProperty()
-		  : base(valroLix.mPref + "FindFrameProp", "ggFFP", "Find Frame Property")
+		  : base(ggGH.mPref + "FindFrameProp", "ggFFP", "Find Frame Property")
 		{
 		}
 
@@ -165,7 +165,7 @@ namespace DALSALIO.GH.Structure
 			string name = "";
 			DA.GetData(0, ref name);
 
-			StructPropSec prop = valroLixUtil.findSection(name);
+			StructPropSec prop = ggGHUtil.findSection(name);
 
 			if (prop == null)
 			{
@@ -192,10 +192,10 @@ namespace DALSALIO.GH.Structure
 			}
 		}
 	}
-	public class ggSectionPropertyParameters : valroLixCompStructureAttribute
+	public class ggSectionPropertyParameters : ggGHCompStructureAttribute
 	{
 		public ggSectionPropertyParameters()
-		  : base(valroLix.mPref + "FramePropertyParams", "ggFPP", "Frame Property Parameters")
+		  : base(ggGH.mPref + "FramePropertyParams", "ggFPP", "Frame Property Parameters")
 		{
 		}
 
@@ -277,10 +277,10 @@ namespace DALSALIO.GH.Structure
 	}
 
 
-	public class ggCreateEIMaterial : valroLixCompStructureAttribute
+	public class ggCreateEIMaterial : ggGHCompStructureAttribute
 	{
 		public ggCreateEIMaterial()
-		  : base(valroLix.mPref + "Create Elastic Isotropic Material", "ggEIM", "Create Elastic Isotropic Material")
+		  : base(ggGH.mPref + "Create Elastic Isotropic Material", "ggEIM", "Create Elastic Isotropic Material")
 		{
 		}
 
@@ -306,7 +306,7 @@ namespace DALSALIO.GH.Structure
 		{
 			for (int i = 0; i < mExistData.Count; i++)
 			{
-				valroLixUtil.releaseMaterial(mExistData[i]);
+				ggGHUtil.releaseMaterial(mExistData[i]);
 			}
 
 			mExistData.Clear();
@@ -332,7 +332,7 @@ namespace DALSALIO.GH.Structure
 
 				var mat = new SapMaterial(0, iName, iE, niu, iG, dens, alpha, damping_ratio);
 				mat.Description = iDesc;
-				mExistData.Add(valroLixUtil.allocateMaterial(mat));
+				mExistData.Add(ggGHUtil.allocateMaterial(mat));
 
 				GH_StructMaterial o = new GH_StructMaterial(mat);
 				DA.SetData(0, o);
@@ -360,10 +360,10 @@ namespace DALSALIO.GH.Structure
 			}
 		}
 	}
-	public class ggCreateOrthotropicMaterial : valroLixCompStructureAttribute
+	public class ggCreateOrthotropicMaterial : ggGHCompStructureAttribute
 	{
 		public ggCreateOrthotropicMaterial()
-		  : base(valroLix.mPref + "Create Elastic Orthotropic Material", "ggEOM", "Create Elastic Orthotropic Material")
+		  : base(ggGH.mPref + "Create Elastic Orthotropic Material", "ggEOM", "Create Elastic Orthotropic Material")
 		{
 		}
 
@@ -389,7 +389,7 @@ namespace DALSALIO.GH.Structure
 		{
 			for (int i = 0; i < mExistData.Count; i++)
 			{
-				valroLixUtil.releaseMaterial(mExistData[i]);
+				ggGHUtil.releaseMaterial(mExistData[i]);
 			}
 
 			mExistData.Clear();
@@ -435,7 +435,7 @@ namespace DALSALIO.GH.Structure
 
 				var mat = new SapMaterialOrtho(0, iName.Value, evec.Value.X, evec.Value.Y, evec.Value.Z, nuvec.Value.X, nuvec.Value.Y, nuvec.Value.Z, dens.Value, alphavec.Value.X, alphavec.Value.Y, alphavec.Value.Z, gIsotropic.X, gIsotropic.Y, gIsotropic.Z);
 				mat.Color = col.Value;
-				mExistData.Add(valroLixUtil.allocateMaterial(mat));
+				mExistData.Add(ggGHUtil.allocateMaterial(mat));
 
 				GH_StructMaterial o = new GH_StructMaterial(mat);
 				DA.SetData(0, o);

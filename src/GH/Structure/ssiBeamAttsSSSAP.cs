@@ -20,9 +20,9 @@ namespace DALSALIO.GH.Structure
     /// <summary>
     /// beam attribute
     /// </summary>
-    public class ssiBeamAttsSSSAP : valroLixCompStructureAttribute
+    public class ssiBeamAttsSSSAP : ggGHCompStructureAttribute
     {
-        public ssiBeamAttsSSSAP() : base(valroLix.mPref + "BeamAtts", "ggBA", "Create Beam Attributes") { }
+        public ssiBeamAttsSSSAP() : base(ggGH.mPref + "BeamAtts", "ggBA", "Create Beam Attributes") { }
         public override GH_Exposure Exposure { get { return GH_Exposure.hidden; } }
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {
@@ -95,7 +95,7 @@ namespace DALSALIO.GH.Structure
         {
             get
             {
-                return valroLix.mBeamAtt;
+                return ggGH.mBeamAtt;
             }
         }
     }

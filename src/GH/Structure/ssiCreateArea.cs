@@ -22,12 +22,12 @@ namespace DALSALIO.GH.Structure
     /// <summary>
     /// create area
     /// </summary>
-    public class ssiCreateArea : valroLixCompStructureElement
+    public class ssiCreateArea : ggGHCompStructureElement
     {
         /// <summary>
         /// constructor
         /// </summary>
-        public ssiCreateArea() : base(valroLix.mPref + "CreateArea", "ggCA", "Create Area") { }
+        public ssiCreateArea() : base(ggGH.mPref + "CreateArea", "ggCA", "Create Area") { }
         /// <summary>
         /// exposure
         /// </summary>
@@ -77,7 +77,7 @@ namespace DALSALIO.GH.Structure
             //primary
             pl.Transform(GGRhino.mXformFromCAD);
             List<IStructNode> rNode;
-            SAPArea p = valroLixUtil.allocateArea((Struct2DProp)pProp.Value, pl, d, out rNode);
+            SAPArea p = ggGHUtil.allocateArea((Struct2DProp)pProp.Value, pl, d, out rNode);
             if (p == null)
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Invalid perimeter!");
@@ -102,7 +102,7 @@ namespace DALSALIO.GH.Structure
         /// </summary>
         public override void ClearData()
         {
-            for (int i = 0; i < mExistData.Count; i++) valroLixUtil.releaseFE(mExistData[i]);
+            for (int i = 0; i < mExistData.Count; i++) ggGHUtil.releaseFE(mExistData[i]);
             mExistData.Clear();
             base.ClearData();
         }

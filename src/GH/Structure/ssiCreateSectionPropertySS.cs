@@ -12,10 +12,10 @@ using GH_IO;
 
 namespace DALSALIO.GH.Structure
 {
-    public class ssiCreateSectionPropertySS : valroLixCompStructureAttribute
+    public class ssiCreateSectionPropertySS : ggGHCompStructureAttribute
     {
         public ssiCreateSectionPropertySS()
-            : base(valroLix.mPref + "CreateSectionProp", "ggSP", "Create Structural Section Property")
+            : base(ggGH.mPref + "CreateSectionProp", "ggSP", "Create Structural Section Property")
         {
         }
 
@@ -28,7 +28,7 @@ namespace DALSALIO.GH.Structure
         {
             for (int i = 0; i < mExistData.Count; i++)
             {
-                valroLixUtil.releaseSectionProperty(mExistData[i]); //does not error for nonexsisting       
+                ggGHUtil.releaseSectionProperty(mExistData[i]); //does not error for nonexsisting       
             }
             mExistData.Clear();
             base.ClearData();
@@ -73,7 +73,7 @@ namespace DALSALIO.GH.Structure
                 DALSALIO.GH_StructProfile P = pProf as DALSALIO.GH_StructProfile;
                 if (P != null)
                 {
-                    S = valroLixUtil.allocateSection(P.Value, name.Value, new SapMaterial(0, matname.Value, 0, 0, 0, 0, 0, 0), "", propparams);
+                    S = ggGHUtil.allocateSection(P.Value, name.Value, new SapMaterial(0, matname.Value, 0, 0, 0, 0, 0, 0), "", propparams);
                     if (S != null)
                     {
                         GH_StructPropSec pout = new GH_StructPropSec(S);
@@ -86,7 +86,7 @@ namespace DALSALIO.GH.Structure
                     GH_String pS = pProf as GH_String;
                     if (pS != null)
                     {
-                        S = valroLixUtil.allocateSection(pS.Value, name.Value, new SapMaterial(0, matname.Value, 0, 0, 0, 0, 0, 0), "", propparams);
+                        S = ggGHUtil.allocateSection(pS.Value, name.Value, new SapMaterial(0, matname.Value, 0, 0, 0, 0, 0, 0), "", propparams);
                         if (S != null)
                         {
                             GH_StructPropSec pout = new GH_StructPropSec(S);

@@ -13,7 +13,7 @@ namespace DALSALIO.GH.Structure
     public class ssiCreateSectionPropertySS2 : ggCreateSectionProperty
     {
         public ssiCreateSectionPropertySS2()
-            : base(valroLix.mPref + "CreateSectionProp", "ggSP", "Create Structural Section Property")
+            : base(ggGH.mPref + "CreateSectionProp", "ggSP", "Create Structural Section Property")
         {
         }
 
@@ -26,7 +26,7 @@ namespace DALSALIO.GH.Structure
         {
             for (int i = 0; i < mExistData.Count; i++)
             {
-                valroLixUtil.releaseSectionProperty(mExistData[i]); //does not error for nonexsisting       
+                ggGHUtil.releaseSectionProperty(mExistData[i]); //does not error for nonexsisting       
             }
             mExistData.Clear();
             base.ClearData();
@@ -85,7 +85,7 @@ namespace DALSALIO.GH.Structure
                     Parameters(pmod, "", Guid.Empty, Ih.Value, c,
                     SAPSect.Cardinal.Middle9);
 
-                S = valroLixUtil.allocateSection(pProf.ToString(), name.Value, mat, "", hout);
+                S = ggGHUtil.allocateSection(pProf.ToString(), name.Value, mat, "", hout);
 
 
                 if (S != null)

@@ -13,10 +13,10 @@ using Grasshopper.Kernel.Types;
 
 namespace DALSALIO.GH.Structure
 {
-    public class ssiCreateSectionPropertySS3 : valroLixCompStructureAttribute
+    public class ssiCreateSectionPropertySS3 : ggGHCompStructureAttribute
     {
         public ssiCreateSectionPropertySS3()
-           : base(valroLix.mPref + "CreateFrameProp", "ggFP", "Create Frame Property")
+           : base(ggGH.mPref + "CreateFrameProp", "ggFP", "Create Frame Property")
         {
         }
 
@@ -34,7 +34,7 @@ namespace DALSALIO.GH.Structure
         {
             for (int i = 0; i < mExistData.Count; i++)
             {
-                valroLixUtil.releaseSectionProperty(mExistData[i]); //does not error for nonexsisting       
+                ggGHUtil.releaseSectionProperty(mExistData[i]); //does not error for nonexsisting       
             }
             mExistData.Clear();
             base.ClearData();
@@ -91,7 +91,7 @@ namespace DALSALIO.GH.Structure
             DALSALIO.GH_StructProfile P = pProf as DALSALIO.GH_StructProfile;
             if (P != null)
             {
-                s = valroLixUtil.allocateSection(P.Value, strName, mat, "", hout.Value);
+                s = ggGHUtil.allocateSection(P.Value, strName, mat, "", hout.Value);
                 if (s != null)
                 {
                     GH_StructPropSec pout = new GH_StructPropSec(s);
@@ -101,7 +101,7 @@ namespace DALSALIO.GH.Structure
             }
             else
             {
-                s = valroLixUtil.allocateSection(pProf.ToString(), strName, mat, "", hout.Value);
+                s = ggGHUtil.allocateSection(pProf.ToString(), strName, mat, "", hout.Value);
 
                 if (s != null)
                 {
@@ -115,7 +115,7 @@ namespace DALSALIO.GH.Structure
                 GH_String S = pProf as GH_String;
                 if (S != null)
                 {
-                    s = valroLixUtil.allocateSection(S.Value, strName, new SapMaterial(0, strMatName, 0, 0, 0, 0, 0, 0), "", hout.Value);
+                    s = ggGHUtil.allocateSection(S.Value, strName, new SapMaterial(0, strMatName, 0, 0, 0, 0, 0, 0), "", hout.Value);
                     if (s != null)
                     {
                         GH_StructPropSec pout = new GH_StructPropSec(s);

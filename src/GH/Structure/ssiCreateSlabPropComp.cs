@@ -18,10 +18,10 @@ using System.Windows.Forms;
 
 namespace DALSALIO.GH.Structure
 {
-    public class ssiCreateSlabProp : valroLixCompStructureAttribute
+    public class ssiCreateSlabProp : ggGHCompStructureAttribute
     {
         public ssiCreateSlabProp()
-            : base(valroLix.mPref + "Create Slab Prop", "ggSP", "Create Slab Prop")
+            : base(ggGH.mPref + "Create Slab Prop", "ggSP", "Create Slab Prop")
         {
         }
 
@@ -35,7 +35,7 @@ namespace DALSALIO.GH.Structure
         {
             for (int i = 0; i < mExistData.Count; i++)
             {
-                valroLixUtil.release2dProp(mExistData[i]);      
+                ggGHUtil.release2dProp(mExistData[i]);      
             }
             mExistData.Clear();
             base.ClearData();
@@ -47,8 +47,8 @@ namespace DALSALIO.GH.Structure
             pManager.Register_DoubleParam("Thickness", "t", "Thickness of 2D Property");
             pManager.AddGenericParameter("Material", "M", "Material", GH_ParamAccess.item);
             String[] shellTypeDesc = Enum.GetNames(typeof(ShellType));
-            pManager.Register_IntegerParam("Shell Type", "T", String.Concat("Shell Type ", valroLixBasic.summarizeEnum(shellTypeDesc, (int)ShellType.ShellThin)), GH_ParamAccess.item, 2);
-            valroLixBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, shellTypeDesc, (int)ShellType.ShellThin);            
+            pManager.Register_IntegerParam("Shell Type", "T", String.Concat("Shell Type ", ggGHBasic.summarizeEnum(shellTypeDesc, (int)ShellType.ShellThin)), GH_ParamAccess.item, 2);
+            ggGHBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, shellTypeDesc, (int)ShellType.ShellThin);            
             pManager.AddGenericParameter("Color", "C", "Color", GH_ParamAccess.item);
             pManager[4].Optional = true;
         }
@@ -94,7 +94,7 @@ namespace DALSALIO.GH.Structure
             SapShell s = new SapShell(strName.Value, pType, false, goomat.Value, 0, th, th, pColor, null);
             s.mAreaType = SapShell.AreaType.Shell;
 
-            mExistData.Add(valroLixUtil.allocate2dProp(s,1));           
+            mExistData.Add(ggGHUtil.allocate2dProp(s,1));           
 
             GH_Struct2dProp pout = new GH_Struct2dProp(s);
 

@@ -21,12 +21,12 @@ namespace DALSALIO.GH.Structure
     /// <summary>
     /// create wall property, thick shell
     /// </summary>
-    public class ssiCreateWallProp : valroLixCompStructureAttribute
+    public class ssiCreateWallProp : ggGHCompStructureAttribute
     {
         /// <summary>
         /// constructor
         /// </summary>
-        public ssiCreateWallProp() : base(valroLix.mPref + "Create Wall Prop", "ggWP", "Create Wall Prop")
+        public ssiCreateWallProp() : base(ggGH.mPref + "Create Wall Prop", "ggWP", "Create Wall Prop")
         {
         }
 
@@ -39,7 +39,7 @@ namespace DALSALIO.GH.Structure
         /// </summary>
         public override void ClearData()
         {
-            for (int i = 0; i < mExistData.Count; i++) valroLixUtil.release2dProp(mExistData[i]);
+            for (int i = 0; i < mExistData.Count; i++) ggGHUtil.release2dProp(mExistData[i]);
             mExistData.Clear();
             base.ClearData();
         }
@@ -54,8 +54,8 @@ namespace DALSALIO.GH.Structure
             pManager.AddNumberParameter("Thickness", "t", "Thickness of 2D Property", GH_ParamAccess.item);
             pManager.AddGenericParameter("Material", "M", "Material", GH_ParamAccess.item);
             string[] sTypeName = Enum.GetNames(typeof(ShellType));
-            pManager.AddIntegerParameter("Shell Type", "T", "Shell Type " + valroLixBasic.summarizeEnum(sTypeName, (int)ShellType.ShellThin), GH_ParamAccess.item, 2);
-            valroLixBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, sTypeName, (int)ShellType.ShellThin);
+            pManager.AddIntegerParameter("Shell Type", "T", "Shell Type " + ggGHBasic.summarizeEnum(sTypeName, (int)ShellType.ShellThin), GH_ParamAccess.item, 2);
+            ggGHBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, sTypeName, (int)ShellType.ShellThin);
             pManager.AddGenericParameter("Color", "C", "Color", GH_ParamAccess.item);
             pManager[4].Optional = true;
         }
@@ -104,7 +104,7 @@ namespace DALSALIO.GH.Structure
             SapShell sap = new SapShell(pName.Value, myShell, false, pMat.Value, 0.0, t, t, c, null);
             sap.mAreaType = SapShell.AreaType.Thick;
 
-            mExistData.Add(valroLixUtil.allocate2dProp(sap, 1));
+            mExistData.Add(ggGHUtil.allocate2dProp(sap, 1));
 
             //export
             GH_Struct2dProp gh2d = new GH_Struct2dProp(sap);

@@ -10,7 +10,7 @@ using DALSALIO.Structure.StructLoads;
 
 namespace DALSALIO.GH.Structure
 {
-  public class ssiLoadAreaTemp : valroLixComp
+  public class ssiLoadAreaTemp : ggGHComp
   {
     /// <summary>
     /// Returns the ID of a structural load
@@ -32,8 +32,8 @@ namespace DALSALIO.GH.Structure
     /// Constructor to the capsule.
     /// </summary>
     public ssiLoadAreaTemp()
-      : base(valroLix.mPref + "LoadAreaTemp", "ggLAT", "Create Temperature Load for Area Elements",
-           valroLix.mGHCat, valroLix.mGHSubCat + "Loads")
+      : base(ggGH.mPref + "LoadAreaTemp", "ggLAT", "Create Temperature Load for Area Elements",
+           ggGH.mGHCat, ggGH.mGHSubCat + "Loads")
     {
     }
     /// <summary>
@@ -86,7 +86,7 @@ namespace DALSALIO.GH.Structure
           AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "List must comprise of elements");
           return;
         }
-        List<StructLoad> ll = valroLixUtil.allocateLoadAreaThermal(ghlist.Value, (StructLoadCase)ghlc.Value, gradient, ghn.Value);
+        List<StructLoad> ll = ggGHUtil.allocateLoadAreaThermal(ghlist.Value, (StructLoadCase)ghlc.Value, gradient, ghn.Value);
         mExistData.AddRange(ll.ConvertAll<int>(setID));
         DA.SetDataList(0, ll.ConvertAll<GH_StructLoad>(getGHLS));
       }
@@ -95,7 +95,7 @@ namespace DALSALIO.GH.Structure
         GH_FiniteElem ghe = gg as GH_FiniteElem;
         if (ghe != null && ghe.IsValid)
         {
-          StructLoad sl = valroLixUtil.allocateLoadAreaThermal(ghe.Value, (StructLoadCase)ghlc.Value, gradient, ghn.Value);
+          StructLoad sl = ggGHUtil.allocateLoadAreaThermal(ghe.Value, (StructLoadCase)ghlc.Value, gradient, ghn.Value);
           mExistData.Add(sl.ID);
           DA.SetData(0, new GH_StructLoad(sl));
         }
@@ -109,7 +109,7 @@ namespace DALSALIO.GH.Structure
     /// </summary>
     public override void ClearData()
     {
-      valroLixUtil.clearLoads(mExistData);
+      ggGHUtil.clearLoads(mExistData);
       mExistData.Clear();
       base.ClearData();
     }

@@ -14,12 +14,12 @@ namespace DALSALIO.GH.Structure
   /// <summary>
   /// Uniform Loads for Shell Elements
   /// </summary>
-  public class ssiLoadAreaUniform : valroLixComp
+  public class ssiLoadAreaUniform : ggGHComp
   {
     public ssiLoadAreaUniform()
-      : base(valroLix.mPref + "LoadAreaUniform", "ggFL",
+      : base(ggGH.mPref + "LoadAreaUniform", "ggFL",
        "Create Uniform Loads for Area Elements",
-       valroLix.mGHCat, valroLix.mGHSubCat + "Loads")
+       ggGH.mGHCat, ggGH.mGHSubCat + "Loads")
     {
     }
 
@@ -40,8 +40,8 @@ namespace DALSALIO.GH.Structure
 
       string[] names = Enum.GetNames(typeof(CARTAXIS));
       pManager.AddIntegerParameter("Direction", "D",
-        "Direction " + valroLixBasic.summarizeEnum(names), GH_ParamAccess.item, 2);
-      valroLixBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, names);
+        "Direction " + ggGHBasic.summarizeEnum(names), GH_ParamAccess.item, 2);
+      ggGHBasic.setIntParameterWithEnum(pManager[3] as Param_Integer, names);
 
       pManager.AddBooleanParameter("Local Axis", "L", "Local Axis", GH_ParamAccess.item, false);
       pManager.AddBooleanParameter("Projected", "P", "Projected Loads", GH_ParamAccess.item, false);
@@ -101,7 +101,7 @@ namespace DALSALIO.GH.Structure
 
         if (eleList != null)
         {
-          List<StructLoad> loads = valroLixUtil.allocateLoadAreaUniform(eleList.Value, bc.Value, axis, projected, dir, dValue * load_unit_factor);
+          List<StructLoad> loads = ggGHUtil.allocateLoadAreaUniform(eleList.Value, bc.Value, axis, projected, dir, dValue * load_unit_factor);
           List<GH_StructLoad> outloads = new List<GH_StructLoad>(loads.Count);
 
           for (int i = 0; i < loads.Count; i++)
@@ -121,7 +121,7 @@ namespace DALSALIO.GH.Structure
             return;
           }
 
-          StructLoad load = valroLixUtil.allocateLoadAreaUniform(eleFace.Value, bc.Value, axis,projected, dir, dValue * load_unit_factor);
+          StructLoad load = ggGHUtil.allocateLoadAreaUniform(eleFace.Value, bc.Value, axis,projected, dir, dValue * load_unit_factor);
           List<GH_StructLoad> outloads = new List<GH_StructLoad>(1);
           
           outloads.Add(new GH_StructLoad(load));
@@ -134,7 +134,7 @@ namespace DALSALIO.GH.Structure
 
     public override void ClearData()
     {
-      valroLixUtil.clearLoads(mExistData);
+      ggGHUtil.clearLoads(mExistData);
       mExistData.Clear();
 
       base.ClearData();

@@ -22,12 +22,12 @@ namespace DALSALIO.GH.Structure
     /// Loading an element or a list of elements
     /// To accommodate more input, if not set to optional, will generate to many effort
     /// </summary>
-    public class ssiLoadBeamPatch : valroLixComp
+    public class ssiLoadBeamPatch : ggGHComp
     {
         public ssiLoadBeamPatch()
-          : base(valroLix.mPref + "LoadCrvPatch", "ggCP",
+          : base(ggGH.mPref + "LoadCrvPatch", "ggCP",
             "Create Patch Loads for Curve Elements",
-            valroLix.mGHCat, valroLix.mGHSubCat + "Loads")
+            ggGH.mGHCat, ggGH.mGHSubCat + "Loads")
         {
         }
 
@@ -127,7 +127,7 @@ namespace DALSALIO.GH.Structure
                         return;
                     }
 
-                    List<StructLoad> load = valroLixUtil.allocateLoadBeamPatch(eleList.Value, bc.Value, local_axis ? AxisReference.LOCAL : AxisReference.GLOBAL,
+                    List<StructLoad> load = ggGHUtil.allocateLoadBeamPatch(eleList.Value, bc.Value, local_axis ? AxisReference.LOCAL : AxisReference.GLOBAL,
                         gh_dir.Value, Pos1 > 0 ? GGRhino.mScaleFromCAD * Pos1 : Pos1, load_unit_factor * Intensity1,
                         Pos2 > 0 ? GGRhino.mScaleFromCAD * Pos2 : Pos2, load_unit_factor * Intensity2, projected);
 
@@ -144,7 +144,7 @@ namespace DALSALIO.GH.Structure
                     {
                         if (eleBeam.IsValid)
                         {
-                            StructLoad load = valroLixUtil.allocateLoadBeamPatch(eleBeam.Value, bc.Value, local_axis ? AxisReference.LOCAL : AxisReference.GLOBAL,
+                            StructLoad load = ggGHUtil.allocateLoadBeamPatch(eleBeam.Value, bc.Value, local_axis ? AxisReference.LOCAL : AxisReference.GLOBAL,
                                 gh_dir.Value, Pos1 > 0 ? GGRhino.mScaleFromCAD * Pos1 : Pos1, load_unit_factor * Intensity1,
                                 Pos2 > 0 ? GGRhino.mScaleFromCAD * Pos2 : Pos2, load_unit_factor * Intensity2, projected);
 
@@ -168,7 +168,7 @@ namespace DALSALIO.GH.Structure
 
         public override void ClearData()
         {
-            valroLixUtil.clearLoads(mExistData);
+            ggGHUtil.clearLoads(mExistData);
             mExistData.Clear();
 
             base.ClearData();

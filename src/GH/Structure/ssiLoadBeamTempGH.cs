@@ -16,15 +16,15 @@ namespace DALSALIO.GH.Structure
   /// <summary>
   /// ssiLoadBeamTemp class.
   /// </summary>
-  public class ssiLoadBeamTemp : valroLixComp
+  public class ssiLoadBeamTemp : ggGHComp
   {
     /// <summary>
     /// Initializes a new instance of the ssiLoadBeamTemp class.
     /// </summary>
     public ssiLoadBeamTemp()
-      : base(valroLix.mPref + "LoadCrvTemp", "ggLCT",
+      : base(ggGH.mPref + "LoadCrvTemp", "ggLCT",
        "Create Temperature Load for Curve Elements",
-       valroLix.mGHCat, valroLix.mGHSubCat + "Loads")
+       ggGH.mGHCat, ggGH.mGHSubCat + "Loads")
     {
     }
     
@@ -86,7 +86,7 @@ namespace DALSALIO.GH.Structure
             return;
           }
 
-          List<StructLoad> loads = valroLixUtil.allocateLoadBeamThermal(eleList.Value, bc.Value, ghValue.Value, ghThermal.Value);
+          List<StructLoad> loads = ggGHUtil.allocateLoadBeamThermal(eleList.Value, bc.Value, ghValue.Value, ghThermal.Value);
           mExistData.AddRange(loads.ConvertAll<int>(x => x.ID)); //Keep Track
           DA.SetDataList(0, loads.ConvertAll<GH_StructLoad>(x => new GH_StructLoad(x))); //output
 
@@ -97,7 +97,7 @@ namespace DALSALIO.GH.Structure
           GH_Beam eleBeam = input as GH_Beam;
           if (eleBeam != null && eleBeam.IsValid)
           {
-            StructLoad load = valroLixUtil.allocateLoadBeamThermal(eleBeam.Value, bc.Value, ghValue.Value, ghThermal.Value);
+            StructLoad load = ggGHUtil.allocateLoadBeamThermal(eleBeam.Value, bc.Value, ghValue.Value, ghThermal.Value);
             mExistData.Add(load.ID); //Keep Track
             DA.SetData(0, new GH_StructLoad(load)); //output
 
@@ -113,7 +113,7 @@ namespace DALSALIO.GH.Structure
 
     public override void ClearData()
     {
-      valroLixUtil.clearLoads(mExistData);
+      ggGHUtil.clearLoads(mExistData);
       mExistData.Clear();
 
       base.ClearData();

@@ -11,10 +11,10 @@ using DALSALIO.Structure.StructLoads;
 
 namespace DALSALIO.GH.Structure
 {
-    public class ssiLoadBeamUDL : valroLixComp
+    public class ssiLoadBeamUDL : ggGHComp
     {
         public ssiLoadBeamUDL()
-          : base(valroLix.mPref + "LoadCrvUDL", valroLix.mAbrev + "CUDL", "Create Uniform Distributed Loads for Curve Elements", valroLix.mGHCat, valroLix.mGHSubCat + "Loads")
+          : base(ggGH.mPref + "LoadCrvUDL", ggGH.mAbrev + "CUDL", "Create Uniform Distributed Loads for Curve Elements", ggGH.mGHCat, ggGH.mGHSubCat + "Loads")
         {
 
         }
@@ -83,7 +83,7 @@ namespace DALSALIO.GH.Structure
                 }
 
                 //Create Output
-                List<StructLoad> newLoad = valroLixUtil.allocateLoadBeamUDL(elementList.Value, (StructLoadCase)occLoadCase.Value, ghLocal.Value ? AxisReference.LOCAL : AxisReference.GLOBAL, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
+                List<StructLoad> newLoad = ggGHUtil.allocateLoadBeamUDL(elementList.Value, (StructLoadCase)occLoadCase.Value, ghLocal.Value ? AxisReference.LOCAL : AxisReference.GLOBAL, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
 
                 //Book keep
                 List<GH_StructLoad> ghData = new List<GH_StructLoad>(newLoad.Count);
@@ -104,7 +104,7 @@ namespace DALSALIO.GH.Structure
             if (elementBeam != null && elementBeam.IsValid == true)
             {
                 //Create Output
-                StructLoad newLoad = valroLixUtil.allocateLoadBeamUDL(elementBeam.Value, (StructLoadCase)occLoadCase.Value, ghLocal.Value ? AxisReference.LOCAL : AxisReference.GLOBAL, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
+                StructLoad newLoad = ggGHUtil.allocateLoadBeamUDL(elementBeam.Value, (StructLoadCase)occLoadCase.Value, ghLocal.Value ? AxisReference.LOCAL : AxisReference.GLOBAL, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
                 GH_StructLoad ghData = new GH_StructLoad(newLoad);
 
                 mExistData.Add(newLoad.ID);
@@ -121,7 +121,7 @@ namespace DALSALIO.GH.Structure
 
         public override void ClearData()
         {
-            valroLixUtil.clearLoads(mExistData);
+            ggGHUtil.clearLoads(mExistData);
             mExistData.Clear();
             base.ClearData();
         }

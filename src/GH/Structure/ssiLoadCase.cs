@@ -13,13 +13,13 @@ using DALSALIO.Structure.SAP;
 
 namespace DALSALIO.GH.Structure
 {
-    public class ssiLoadCase : valroLixComp
+    public class ssiLoadCase : ggGHComp
     {
         internal static string mName = "Pattern";   
         internal static string mAbrev = "P";
 
         public ssiLoadCase()
-          : base(valroLix.mPref + "Load" + ssiLoadCase.mName, valroLix.mAbrev + "L" + ssiLoadCase.mAbrev, "Create Load " + ssiLoadCase.mName, valroLix.mGHCat, valroLix.mGHSubCat + "Loads")
+          : base(ggGH.mPref + "Load" + ssiLoadCase.mName, ggGH.mAbrev + "L" + ssiLoadCase.mAbrev, "Create Load " + ssiLoadCase.mName, ggGH.mGHCat, ggGH.mGHSubCat + "Loads")
         {
 
         }
@@ -68,7 +68,7 @@ namespace DALSALIO.GH.Structure
             DA.SetData(0, newloadCase);
 
             //Allocate
-            valroLixUtil.allocateLoadCase(newloadPattern);
+            ggGHUtil.allocateLoadCase(newloadPattern);
             mExistData.Add(newloadPattern.ID);
         }
 
@@ -87,7 +87,7 @@ namespace DALSALIO.GH.Structure
         {
             for (int i = 0; i < mExistData.Count; i++)
             {
-                valroLixUtil.releaseLoadCase(mExistData[i]);
+                ggGHUtil.releaseLoadCase(mExistData[i]);
             }
             mExistData.Clear();
             base.ClearData();

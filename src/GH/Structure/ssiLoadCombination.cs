@@ -11,11 +11,11 @@ using DALSALIO.Structure.StructLoads;
 
 namespace DALSALIO.GH.Structure
 {
-    public class ssiLoadCombination : valroLixComp
+    public class ssiLoadCombination : ggGHComp
     {
 
         public ssiLoadCombination()
-          : base(valroLix.mPref + "CaseCombination", valroLix.mAbrev + "CC", "Create Case Combination", valroLix.mGHCat, valroLix.mGHSubCat + "Loads")
+          : base(ggGH.mPref + "CaseCombination", ggGH.mAbrev + "CC", "Create Case Combination", ggGH.mGHCat, ggGH.mGHSubCat + "Loads")
         {
         }
 
@@ -107,7 +107,7 @@ namespace DALSALIO.GH.Structure
             }
 
             //Create Output
-            StructLoadCaseCombination newLoadCombo = valroLixUtil.allocateCaseCombination(1, textString.Value, ghType.Value, cases, caseFactors, combos, comboFactors, notesString.Value);
+            StructLoadCaseCombination newLoadCombo = ggGHUtil.allocateCaseCombination(1, textString.Value, ghType.Value, cases, caseFactors, combos, comboFactors, notesString.Value);
 
             //Book Keep
             mExistData.Add(newLoadCombo.ID);
@@ -132,7 +132,7 @@ namespace DALSALIO.GH.Structure
         {
             for (int i = 0; i < mExistData.Count; i++)
             {
-                valroLixUtil.releaseCaseCombination(mExistData[i]);
+                ggGHUtil.releaseCaseCombination(mExistData[i]);
             }
             mExistData.Clear();
             base.ClearData();

@@ -14,10 +14,10 @@ using DALSALIO.Structure.StructLoads;
 
 namespace DALSALIO.GH.Structure
 {
-    public class ssiLoadGridTribAreaNode : valroLixComp
+    public class ssiLoadGridTribAreaNode : ggGHComp
     {
         public ssiLoadGridTribAreaNode()
-          : base(valroLix.mPref + "LoadNetworkTribArea", valroLix.mAbrev + "TAL", "Create Tributory Area Loads for structure grid", valroLix.mGHCat, valroLix.mGHSubCat + "Loads")
+          : base(ggGH.mPref + "LoadNetworkTribArea", ggGH.mAbrev + "TAL", "Create Tributory Area Loads for structure grid", ggGH.mGHCat, ggGH.mGHSubCat + "Loads")
         {
         }
 
@@ -134,7 +134,7 @@ namespace DALSALIO.GH.Structure
             List<Curve> tribAreaCurves = new List<Curve>();
             List<double> tribAreas = new List<double>();
 
-            List<StructLoad> newLoad = valroLixUtil.tribAreaLoads(ggStructBeams, allBreps, ggLoadCases, ghStructRefPlane.Value, ghLoadingRefPlane.Value, maxEdges.Value, loadFactor, optionalLoadDirection, projectedAreas.Value, tribAreas, tribAreaCurves);
+            List<StructLoad> newLoad = ggGHUtil.tribAreaLoads(ggStructBeams, allBreps, ggLoadCases, ghStructRefPlane.Value, ghLoadingRefPlane.Value, maxEdges.Value, loadFactor, optionalLoadDirection, projectedAreas.Value, tribAreas, tribAreaCurves);
 
             //Book keep
             int numGGLoad = newLoad.Count;
@@ -176,7 +176,7 @@ namespace DALSALIO.GH.Structure
 
         public override void ClearData()
         {
-            valroLixUtil.clearLoads(mExistData);
+            ggGHUtil.clearLoads(mExistData);
             mExistData.Clear();
             base.ClearData();
         }

@@ -14,10 +14,10 @@ using DALSALIO.Structure.StructLoads;
 
 namespace DALSALIO.GH.Structure
 {
-    public class ssiLoadNode : valroLixComp
+    public class ssiLoadNode : ggGHComp
     {
         public ssiLoadNode()
-          : base(valroLix.mPref + "LoadNode", valroLix.mAbrev + "NL", "Create Node Load", valroLix.mGHCat, valroLix.mGHSubCat + "Loads")
+          : base(ggGH.mPref + "LoadNode", ggGH.mAbrev + "NL", "Create Node Load", ggGH.mGHCat, ggGH.mGHSubCat + "Loads")
         {
         }
 
@@ -74,7 +74,7 @@ namespace DALSALIO.GH.Structure
                     return;
                 }
 
-                List<StructLoad> newLoad = valroLixUtil.allocateLoadNode(loadedNodesList.Value, (StructLoadCase)occLoadCase.Value, forceVector);
+                List<StructLoad> newLoad = ggGHUtil.allocateLoadNode(loadedNodesList.Value, (StructLoadCase)occLoadCase.Value, forceVector);
 
                 //Book keep
                 List<GH_StructLoad> ghData = new List<GH_StructLoad>(newLoad.Count);
@@ -95,7 +95,7 @@ namespace DALSALIO.GH.Structure
             if (loadNode != null)
             {
                 //Create Output
-                List<StructLoad> newLoad = valroLixUtil.allocateLoadNode(loadNode.Value, (StructLoadCase)occLoadCase.Value, forceVector);
+                List<StructLoad> newLoad = ggGHUtil.allocateLoadNode(loadNode.Value, (StructLoadCase)occLoadCase.Value, forceVector);
 
                 //Book keep
                 List<GH_StructLoad> ghData = new List<GH_StructLoad>(newLoad.Count);
@@ -116,7 +116,7 @@ namespace DALSALIO.GH.Structure
 
         public override void ClearData()
         {
-            valroLixUtil.clearLoads(mExistData);
+            ggGHUtil.clearLoads(mExistData);
             mExistData.Clear();
             base.ClearData();
         }

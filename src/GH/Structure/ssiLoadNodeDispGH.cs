@@ -17,12 +17,12 @@ using DALSALIO.DALSALIORhino;
 
 namespace DALSALIO.GH.Structure
 {
-    public class ssiLoadNodeDisp : valroLixComp
+    public class ssiLoadNodeDisp : ggGHComp
     {
         public ssiLoadNodeDisp()
-          : base(valroLix.mPref + "LoadPointDisplacment", "ggPDL",
+          : base(ggGH.mPref + "LoadPointDisplacment", "ggPDL",
            "Create Point Displacement Load, use settlement if node has restraint in applied direction",
-           valroLix.mGHCat, valroLix.mGHSubCat + "Loads")
+           ggGH.mGHCat, ggGH.mGHSubCat + "Loads")
         {
         }
 
@@ -73,7 +73,7 @@ namespace DALSALIO.GH.Structure
 
                 if (ptList != null)
                 {
-                    List<StructLoad> lLoads = valroLixUtil.allocateLoadNodeDisplacement(ptList.Value, bc.Value, vDisp);
+                    List<StructLoad> lLoads = ggGHUtil.allocateLoadNodeDisplacement(ptList.Value, bc.Value, vDisp);
                     int loadCount = lLoads.Count;
 
                     List<GH_StructLoad> outLoads = new List<GH_StructLoad>(loadCount);
@@ -92,7 +92,7 @@ namespace DALSALIO.GH.Structure
                     GH_Node node = input as GH_Node;
                     if (node != null)
                     {
-                        List<StructLoad> lLoads = valroLixUtil.allocateLoadNodeDisplacement(node.Value, bc.Value, vDisp);
+                        List<StructLoad> lLoads = ggGHUtil.allocateLoadNodeDisplacement(node.Value, bc.Value, vDisp);
                         int loadCount = lLoads.Count;
 
                         List<GH_StructLoad> outLoads = new List<GH_StructLoad>(loadCount);
@@ -114,7 +114,7 @@ namespace DALSALIO.GH.Structure
 
         public override void ClearData()
         {
-            valroLixUtil.clearLoads(mExistData);
+            ggGHUtil.clearLoads(mExistData);
             mExistData.Clear();
 
             base.ClearData();
