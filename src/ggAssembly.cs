@@ -1,11 +1,6 @@
 using System;
-using RGB=System.Reflection;
-using GH_IO;
-using IGGGH = DALSALIO.GH;
+using System.Reflection;
 using ggOpts = DALSALIO.MelmeBexOptions;
-using Rhino.Commands;
-using Grasshopper;
-using Grasshopper.Kernel;
 
 
 
@@ -13,9 +8,9 @@ namespace DALSALIO
 {
     class ggAssembly
     {
-        internal static string Version = RGB.Assembly.GetExecutingAssembly().GetName().Version.ToString();
+        internal static string Version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
         internal static ggOpts mOptions = new ggOpts();
-        internal static string mName = RGB.Assembly.GetExecutingAssembly().GetName().Name;
+        internal static string mName = Assembly.GetExecutingAssembly().GetName().Name;
      
  
     }
