@@ -89,8 +89,7 @@ namespace DALSALIO.GH
          if (channel == GH_CanvasChannel.Objects)
          {
             RectangleF rec = Bounds;
-            Boolean flag = canvas.Viewport.IsVisible(ref rec, 10f);
-            if (!flag)
+            if (!canvas.Viewport.IsVisible(ref rec, 10f))
             {
                return;
             }
