@@ -80,7 +80,7 @@ namespace DALSALIO.GH
                 solvers.Clear();
                 reports.Clear();
 
-                List<ggGHComp> mGGComps = new List<ggGHComp>();
+                List<ggGHComp> ggComps = new List<ggGHComp>();
 
                 foreach (IGH_DocumentObject doco in e.Document.Objects)
                 {
@@ -90,14 +90,14 @@ namespace DALSALIO.GH
                         ggGHComp ggComp = comp as ggGHComp;
                         if (ggComp != null)
                         {
-                            mGGComps.Add(ggComp);
+                            ggComps.Add(ggComp);
                             if (comp.Phase != GH_SolutionPhase.Computed) allset = false; 
                         }
                     }
                 }
                 if (!allset)
                 {
-                    foreach (GH_Component comp in mGGComps)
+                    foreach (GH_Component comp in ggComps)
                     {
                         if (!comp.Locked)
                         {
