@@ -64,7 +64,7 @@ namespace DALSALIO.GH
                 {
                 }
             }
-            return base.Read(reader); ;
+            return base.Read(reader);
         }
 
         public override bool Write(GH_IWriter writer)
@@ -120,7 +120,6 @@ namespace DALSALIO.GH
 
        public static void SelectSSI()
        {
-           List<GH_Component> comps = new List<GH_Component>();
            foreach (IGH_DocumentObject doco in Instances.ActiveCanvas.Document.Objects)
            {
                GH_Component comp = doco as GH_Component;
@@ -141,7 +140,6 @@ namespace DALSALIO.GH
        {
            GH.ggGHEventHandler.mEnabled = enable;
            
-           List<GH_Component> comps = new List<GH_Component>();
            if (enable)
            {
                foreach (IGH_DocumentObject doco in Instances.ActiveCanvas.Document.Objects)
@@ -180,7 +178,6 @@ namespace DALSALIO.GH
        }
        public static void previewStatusSSI(bool hidden)
        {
-           List<GH_Component> comps = new List<GH_Component>();
            foreach (IGH_DocumentObject doco in Instances.ActiveCanvas.Document.Objects)
            {
                GH_Component comp = doco as GH_Component;
