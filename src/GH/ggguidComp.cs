@@ -70,11 +70,10 @@ namespace DALSALIO.GH
                {
                   String s = subchunk.GetString("ggIds");
                   String[] sArray = s.Split(";".ToCharArray());
-                  int k = sArray.Length;
                   this.mReadCompId = sArray[0];
                   if (String.Compare(sInstanceId, this.mReadCompId, true) == 0)
                   {
-                     for (int i = 1; i < k; i++)
+                     for (int i = 1; i < sArray.Length; i++)
                      {
                         mIds.Add(new Guid(sArray[i]));
                         mList = mList + (i == 1 ? "" : ";") + sArray[i];
@@ -114,20 +113,19 @@ namespace DALSALIO.GH
       public static void MinimizeUniqueIds()
       {
 
-         List<GH_Component> lComponents=new List<GH_Component>();
-         foreach (IGH_DocumentObject doc in Instances.ActiveCanvas.Document.Objects)
+         foreach (IGH_DocumentObject doco in Instances.ActiveCanvas.Document.Objects)
          {
-            GH_Component sComp = doc as GH_Component;
-            if (sComp != null)
+            GH_Component comp = doco as GH_Component;
+            if (comp != null)
             {
-               ggGuidComp sGGComp = sComp as ggGuidComp;
-               if (sGGComp != null)
+               ggGuidComp ggComp = comp as ggGuidComp;
+               if (ggComp != null)
                {
-                  sGGComp.mIds.RemoveRange(sGGComp.mCount, sGGComp.mIds.Count - sGGComp.mCount);
-                  sGGComp.mList = sGGComp.mCount==0? "":sGGComp.mIds[0].ToString();
-                  for (int i = 1; i < sGGComp.mCount; i++)
+                  ggComp.mIds.RemoveRange(ggComp.mCount, ggComp.mIds.Count - ggComp.mCount);
+                  ggComp.mList = ggComp.mCount==0? "":ggComp.mIds[0].ToString();
+                  for (int i = 1; i < ggComp.mCount; i++)
                   {
-                     sGGComp.mList = sGGComp.mList + ";" + sGGComp.mIds[i].ToString();
+                     ggComp.mList = ggComp.mList + ";" + ggComp.mIds[i].ToString();
                   }
                }
             }
