@@ -48,20 +48,20 @@ namespace DALSALIO.GH
       protected override ToolStripMenuItem Menu_CustomSingleValueItem()
       {
          var item = new ToolStripMenuItem("Load Unit");
-         AreaUnitUI AreaUnitUI = new AreaUnitUI();
+         AreaUnitUI ui = new AreaUnitUI();
          if (PersistentData.DataCount == 1)
          {
-            AreaUnitUI.setArgs(PersistentData.get_FirstItem(true).Value);
+            ui.setArgs(PersistentData.get_FirstItem(true).Value);
          }
          else
          {
-            AreaUnitUI.setArgs(Units.Area.mm2);
+            ui.setArgs(Units.Area.mm2);
          }
          m_old_options = new List<GH_AreaUnit>();
-         foreach (GH_AreaUnit var in PersistentData)
-            m_old_options.Add(var);
+         foreach (GH_AreaUnit option in PersistentData)
+            m_old_options.Add(option);
 
-         GH_DocumentObject.Menu_AppendCustomItem(item.DropDown, AreaUnitUI, Menu_LoftOptionsKeyDown, true, 150, true);
+         GH_DocumentObject.Menu_AppendCustomItem(item.DropDown, ui, Menu_LoftOptionsKeyDown, true, 150, true);
 
          item.DropDownClosed += Menu_LoftOptionsClosed;
 
