@@ -7,7 +7,7 @@ namespace DALSALIO.GH
   /// <summary>
   /// The GH Banner for the ETABS Plugin.
   /// </summary>
-  public class sdrGHBanner : GH_AssemblyInfo
+  public class ggGHBanner : GH_AssemblyInfo
   {
     /// <summary>
     /// Banner Contact properties
