@@ -502,7 +502,7 @@ namespace DALSALIO.GH
                 for (int i = 0; i < tributary.Count; i++)
                     loads.Add(mModel.allocateLoad(new StructLoadNode { Force = d * (pressures[i] * tributary[i].Value * m2) }, lc, tributary[i].Node));
             areas.AddRange(tributary.Select(a => a.Value));
-            perimeters.AddRange(tributary.Select(a => (Curve)a.Perimeter.ToPolylineCurve()));
+            perimeters.AddRange(tributary.Select(a => a.Perimeter.ToPolylineCurve()));
             return loads;
         }
 
