@@ -206,7 +206,7 @@ namespace DALSALIO.GH.Structure
         {
             if (mMesh != null)
             {
-                var m = (Mesh)mMesh.DuplicateMesh();
+                var m = mMesh.DuplicateMesh();
                 m.Transform(xform);
                 return m.GetBoundingBox(false);
             }
@@ -645,7 +645,7 @@ namespace DALSALIO.GH.Structure
         {
             if (mBRep != null)
             {
-                var b = (Brep)mBRep.DuplicateBrep();
+                var b = mBRep.DuplicateBrep();
                 b.Transform(xform);
                 return b.GetBoundingBox(false);
             }

@@ -153,34 +153,34 @@ namespace DALSALIO.GH.Structure {
             if (typeof(T).IsAssignableFrom(typeof(GH_Curve))) {
                 Curve crv = getCentLine();
                 if (crv != null) {
-                object objT = (object)(new GH_Curve(crv));
+                object objT = new GH_Curve(crv);
                 target = (T)objT;
                 return true; }
             }
             if (typeof(T).IsAssignableFrom(typeof(Curve))) {
                 Curve crv = getCentLine();
                 if (crv != null) {
-                object  objT = (object)crv;
+                object  objT = crv;
                 target = (T)objT;
                 return true; }
             }
             if (Value != null && typeof(T).IsAssignableFrom(typeof(GH_Integer))) {
-                object objT = (object)(new GH_Integer(Value.ID));
+                object objT = new GH_Integer(Value.ID);
                 target = (T)objT;
                 return true;
             }
             if (Value != null && typeof(T).IsAssignableFrom(typeof(Int32))) {
-                object objT = (object)(Value.ID);
+                object objT = Value.ID;
                 target = (T)objT;
                 return true;
             }
             if (Value != null && Value.MeshRep != null && typeof(T).IsAssignableFrom(typeof(GH_Mesh))) {
-                object o = (object)(new GH_Mesh(Value.MeshRep));
+                object o = new GH_Mesh(Value.MeshRep);
                 target = (T)o;
                 return true;
             }
             if (Value != null && Value.MeshRep != null && typeof(T).IsAssignableFrom(typeof(Mesh))) {
-                object o = (object)(Value.MeshRep);
+                object o = Value.MeshRep;
                 target = (T)o;
                 return true;
             }

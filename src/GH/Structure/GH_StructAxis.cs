@@ -77,7 +77,7 @@ namespace DALSALIO.GH.Structure
       }
       else if (typeof(T).IsAssignableFrom(GH_TypeLib.t_int32))
       {
-        object ptr = (int)Value.ID;
+        object ptr = Value.ID;
         target = (T)ptr;
         return true;
       }

@@ -31,19 +31,19 @@ namespace DALSALIO.GH.Structure {
 
         public override bool CastTo<T>(ref T target) {
             if (typeof(T).IsAssignableFrom(typeof(GH_Integer))) {
-                object objT = (object)(new GH_Integer(Value.ID));
+                object objT = new GH_Integer(Value.ID);
                 target = (T)objT;
                 return true;
             } else if (typeof(T).IsAssignableFrom(typeof(Int16))) {
-                object objT = (object)((short)Value.ID);
+                object objT = (short)Value.ID;
                 target = (T)objT;
                 return true;
             } else if (typeof(T).IsAssignableFrom(typeof(Int32))) {
-                object objT = (object)(Value.ID);
+                object objT = Value.ID;
                 target = (T)objT;
                 return true;
             } else if (typeof(T).IsAssignableFrom(typeof(Int64))) {
-                object objT = (object)((long)Value.ID);
+                object objT = (long)Value.ID;
                 target = (T)objT;
                 return true;
             } else {

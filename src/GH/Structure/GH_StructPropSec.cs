@@ -51,7 +51,7 @@ namespace DALSALIO.GH.Structure {
         }
         public override bool CastTo<T>(ref T target) {
             if (typeof(T) == typeof(GH_StructPropSec)) {
-                object objT = (object)this;
+                object objT = this;
                 target = (T)objT;
                 return true;
             }
