@@ -259,14 +259,12 @@ namespace DALSALIO.GH.Structure
             //Cast to Rhinocommon
             if (typeof(T).IsAssignableFrom(GH_TypeLib.t_gh_mesh))
             {
-                T obj = (T)((object)new GH_Mesh(mMesh));
-                target = obj;
+                target = (T)(object)new GH_Mesh(mMesh);
                 return true;
             }
             if (typeof(T).IsAssignableFrom(GH_TypeLib.t_rc_mesh))
             {
-                T obj = (T)((object)mMesh);
-                target = obj;
+                target = (T)(object)mMesh;
                 return true;
             }
 
@@ -695,14 +693,12 @@ namespace DALSALIO.GH.Structure
             //Cast to Rhinocommon
             if (typeof(T).IsAssignableFrom(GH_TypeLib.t_gh_brep) && (mBRep != null))
             {
-                T obj = (T)((object)new GH_Brep((Brep)this.mBRep.DuplicateBrep()));
-                target = obj;
+                target = (T)(object)new GH_Brep(this.mBRep.DuplicateBrep());
                 return true;
             }
             if (typeof(T).IsAssignableFrom(GH_TypeLib.t_rc_brep) && (mBRep != null))
             {
-                T obj = (T)((object)this.mBRep.DuplicateBrep());
-                target = obj;
+                target = (T)(object)this.mBRep.DuplicateBrep();
                 return true;
             }
 

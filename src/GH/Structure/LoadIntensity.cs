@@ -108,8 +108,7 @@ namespace DALSALIO.GH.Structure
         {
             if (typeof(T).IsAssignableFrom(GH_TypeLib.t_gh_mesh))
             {
-                GH_Mesh mesh = new GH_Mesh(Value);
-                object box = mesh;
+                object box = new GH_Mesh(Value);
                 target = (T)box;
                 return true;
             }
