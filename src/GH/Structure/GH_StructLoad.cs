@@ -48,25 +48,25 @@ namespace DALSALIO.GH.Structure
 
   public class GH_StructLoad : GH_Goo<StructLoad>
   {
-    public GH_StructLoad(StructLoad pl)
-      : base(pl)
+    public GH_StructLoad(StructLoad load)
+      : base(load)
     {
 
     }
 
-    public GH_StructLoad(GH_StructLoad pl)
-      : base(pl.Value)
+    public GH_StructLoad(GH_StructLoad load)
+      : base(load.Value)
     {
     }
 
-    public GH_StructLoad DuplicatePointLoad()
+    public GH_StructLoad DuplicateStructLoad()
     {
       return new GH_StructLoad(this);
     }
 
     public override IGH_Goo Duplicate()
     {
-      return DuplicatePointLoad();
+      return DuplicateStructLoad();
     }
     public override bool IsValid
     {
@@ -92,25 +92,25 @@ namespace DALSALIO.GH.Structure
 
   public class GH_DistLoad : GH_Goo<IStructDistributedLoad>
   {
-    public GH_DistLoad(IStructDistributedLoad pl)
-      : base(pl)
+    public GH_DistLoad(IStructDistributedLoad load)
+      : base(load)
     {
 
     }
 
-    public GH_DistLoad(GH_DistLoad pl)
-      : base(pl.Value)
+    public GH_DistLoad(GH_DistLoad load)
+      : base(load.Value)
     {
     }
 
-    public GH_DistLoad DuplicatePointLoad()
+    public GH_DistLoad DuplicateDistLoad()
     {
       return new GH_DistLoad(this);
     }
 
     public override IGH_Goo Duplicate()
     {
-      return DuplicatePointLoad();
+      return DuplicateDistLoad();
     }
     public override bool IsValid
     {
