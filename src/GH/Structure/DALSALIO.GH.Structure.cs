@@ -34,9 +34,9 @@ namespace DALSALIO.GH.Structure
         {
             this.Value = new StructElementRelease();
         }
-        internal GH_ElemRelease(GH_ElemRelease restr)
+        internal GH_ElemRelease(GH_ElemRelease release)
         {
-            this.Value = restr.Value;
+            this.Value = release.Value;
         }
         internal GH_ElemRelease(StructElementRelease r)
         {

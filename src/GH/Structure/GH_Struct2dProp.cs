@@ -21,8 +21,8 @@ namespace DALSALIO.GH.Structure {
         : base(r) {
         }
 
-        internal GH_Struct2dProp(GH_Struct2dProp restr)
-        : base(restr.Value) {
+        internal GH_Struct2dProp(GH_Struct2dProp prop)
+        : base(prop.Value) {
         }
         public override IGH_Goo Duplicate() {
             return new GH_Struct2dProp(this);

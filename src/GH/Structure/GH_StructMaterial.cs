@@ -30,8 +30,8 @@ namespace DALSALIO.GH.Structure
 
         }
 
-        internal GH_StructMaterial(GH_StructMaterial restr)
-            : base(restr)
+        internal GH_StructMaterial(GH_StructMaterial mat)
+            : base(mat)
         {
 
         }
@@ -112,8 +112,8 @@ namespace DALSALIO.GH.Structure
 
         }
 
-        internal GH_AreaPropType(GH_AreaPropType restr)
-            : base(restr.Value)
+        internal GH_AreaPropType(GH_AreaPropType type)
+            : base(type.Value)
         {
 
         }

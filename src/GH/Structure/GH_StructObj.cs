@@ -20,9 +20,9 @@ namespace DALSALIO.GH.Structure {
             Value = null;
         }
 
-        internal GH_StructObj(StructObj restr)
-        : base(restr) {
-            Value = restr;
+        internal GH_StructObj(StructObj obj)
+        : base(obj) {
+            Value = obj;
         }
         internal GH_StructObj(GH_StructObj r)
         : base(r.Value) {

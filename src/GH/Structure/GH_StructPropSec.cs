@@ -31,7 +31,7 @@ namespace DALSALIO.GH.Structure {
         }
     }
     class GH_StructPropSec : GH_StructProp,IConvertible {
-        internal GH_StructPropSec(StructPropSec restr) : base(restr) { }
+        internal GH_StructPropSec(StructPropSec prop) : base(prop) { }
         public GH_StructPropSec() : base() { Value = null; }
         internal GH_StructPropSec(GH_StructPropSec r) : base(r.Value) { Value = r.Value; }
         public override IGH_Goo Duplicate() {
