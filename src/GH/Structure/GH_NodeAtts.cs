@@ -74,11 +74,11 @@ namespace DALSALIO.GH.Structure
 
     public override bool Read(GH_IO.Serialization.GH_IReader reader)
     {
-      GH_IO.Serialization.GH_IReader shellArchive = reader.FindChunk("ReferenceData");
+      GH_IO.Serialization.GH_IReader chunk = reader.FindChunk("ReferenceData");
 
-      if (shellArchive != null)
+      if (chunk != null)
       {
-        string read = shellArchive.GetString("NodeRestraint");
+        string read = chunk.GetString("NodeRestraint");
         Value = Parse(read);
 
         return true;
@@ -88,8 +88,8 @@ namespace DALSALIO.GH.Structure
     }
     public override bool Write(GH_IO.Serialization.GH_IWriter writer)
     {
-      GH_IO.Serialization.GH_IWriter shellArchive = writer.CreateChunk("ReferenceData");
-      shellArchive.SetString("NodeRestraint", ToString());
+      GH_IO.Serialization.GH_IWriter chunk = writer.CreateChunk("ReferenceData");
+      chunk.SetString("NodeRestraint", ToString());
 
       return true;
     }

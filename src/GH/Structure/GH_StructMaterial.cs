@@ -78,11 +78,11 @@ namespace DALSALIO.GH.Structure
 
         public override bool Read(GH_IReader reader)
         {
-            GH_IReader shellArchive = reader.FindChunk("ReferenceData");
+            GH_IReader chunk = reader.FindChunk("ReferenceData");
 
-            if (shellArchive != null)
+            if (chunk != null)
             {
-                string read = shellArchive.GetString("StructMaterial");
+                string read = chunk.GetString("StructMaterial");
                 Value = Parse(read);
 
                 return Value != null;
@@ -93,8 +93,8 @@ namespace DALSALIO.GH.Structure
 
         public override bool Write(GH_IWriter writer)
         {
-            GH_IWriter shellArchive = writer.CreateChunk("ReferenceData");
-            shellArchive.SetString("StructMaterial", ToString());
+            GH_IWriter chunk = writer.CreateChunk("ReferenceData");
+            chunk.SetString("StructMaterial", ToString());
 
             return true;
         }
