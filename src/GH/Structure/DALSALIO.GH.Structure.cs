@@ -121,8 +121,8 @@ namespace DALSALIO.GH.Structure
         public GH_FiniteElemAtts() : base(new StructFiniteElemAtts())
         {
         }
-        public GH_FiniteElemAtts(GH_FiniteElemAtts ba) : base(ba.Value) { }
-        public GH_FiniteElemAtts(StructFiniteElemAtts ba) : base(ba)
+        public GH_FiniteElemAtts(GH_FiniteElemAtts atts) : base(atts.Value) { }
+        public GH_FiniteElemAtts(StructFiniteElemAtts atts) : base(atts)
         {
         }
 

@@ -25,13 +25,13 @@ namespace DALSALIO.GH.Structure
     {
     }
 
-    public GH_AreaAtts(GH_AreaAtts ba)
-      : base(ba.Value)
+    public GH_AreaAtts(GH_AreaAtts atts)
+      : base(atts.Value)
     {
     }
 
-    public GH_AreaAtts(StructAreaAtts ba)
-      : base(ba)
+    public GH_AreaAtts(StructAreaAtts atts)
+      : base(atts)
     {
 
     }

@@ -20,13 +20,13 @@ namespace DALSALIO.GH.Structure
   public class GH_StructAxis : GH_Goo<IStructAxis>
   {
 
-    public GH_StructAxis(IStructAxis pl)
-      : base(pl)
+    public GH_StructAxis(IStructAxis axis)
+      : base(axis)
     {
     }
 
-    public GH_StructAxis(GH_StructAxis pl)
-      : base(pl)
+    public GH_StructAxis(GH_StructAxis axis)
+      : base(axis)
     {
     }
 
