@@ -34,9 +34,9 @@ namespace DALSALIO.GH.Structure
         {
             this.Value = new StructElementRelease();
         }
-        internal GH_ElemRelease(GH_ElemRelease restr)
+        internal GH_ElemRelease(GH_ElemRelease release)
         {
-            this.Value = restr.Value;
+            this.Value = release.Value;
         }
         internal GH_ElemRelease(StructElementRelease r)
         {
@@ -121,8 +121,8 @@ namespace DALSALIO.GH.Structure
         public GH_FiniteElemAtts() : base(new StructFiniteElemAtts())
         {
         }
-        public GH_FiniteElemAtts(GH_FiniteElemAtts ba) : base(ba.Value) { }
-        public GH_FiniteElemAtts(StructFiniteElemAtts ba) : base(ba)
+        public GH_FiniteElemAtts(GH_FiniteElemAtts atts) : base(atts.Value) { }
+        public GH_FiniteElemAtts(StructFiniteElemAtts atts) : base(atts)
         {
         }
 
@@ -206,7 +206,7 @@ namespace DALSALIO.GH.Structure
         {
             if (mMesh != null)
             {
-                var m = (Mesh)mMesh.DuplicateMesh();
+                var m = mMesh.DuplicateMesh();
                 m.Transform(xform);
                 return m.GetBoundingBox(false);
             }
@@ -259,14 +259,12 @@ namespace DALSALIO.GH.Structure
             //Cast to Rhinocommon
             if (typeof(T).IsAssignableFrom(GH_TypeLib.t_gh_mesh))
             {
-                T obj = (T)((object)new GH_Mesh(mMesh));
-                target = obj;
+                target = (T)(object)new GH_Mesh(mMesh);
                 return true;
             }
             if (typeof(T).IsAssignableFrom(GH_TypeLib.t_rc_mesh))
             {
-                T obj = (T)((object)mMesh);
-                target = obj;
+                target = (T)(object)mMesh;
                 return true;
             }
 
@@ -645,7 +643,7 @@ namespace DALSALIO.GH.Structure
         {
             if (mBRep != null)
             {
-                var b = (Brep)mBRep.DuplicateBrep();
+                var b = mBRep.DuplicateBrep();
                 b.Transform(xform);
                 return b.GetBoundingBox(false);
             }
@@ -695,14 +693,12 @@ namespace DALSALIO.GH.Structure
             //Cast to Rhinocommon
             if (typeof(T).IsAssignableFrom(GH_TypeLib.t_gh_brep) && (mBRep != null))
             {
-                T obj = (T)((object)new GH_Brep((Brep)this.mBRep.DuplicateBrep()));
-                target = obj;
+                target = (T)(object)new GH_Brep(this.mBRep.DuplicateBrep());
                 return true;
             }
             if (typeof(T).IsAssignableFrom(GH_TypeLib.t_rc_brep) && (mBRep != null))
             {
-                T obj = (T)((object)this.mBRep.DuplicateBrep());
-                target = obj;
+                target = (T)(object)this.mBRep.DuplicateBrep();
                 return true;
             }
 

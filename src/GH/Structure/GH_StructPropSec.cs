@@ -31,7 +31,7 @@ namespace DALSALIO.GH.Structure {
         }
     }
     class GH_StructPropSec : GH_StructProp,IConvertible {
-        internal GH_StructPropSec(StructPropSec restr) : base(restr) { }
+        internal GH_StructPropSec(StructPropSec prop) : base(prop) { }
         public GH_StructPropSec() : base() { Value = null; }
         internal GH_StructPropSec(GH_StructPropSec r) : base(r.Value) { Value = r.Value; }
         public override IGH_Goo Duplicate() {
@@ -51,7 +51,7 @@ namespace DALSALIO.GH.Structure {
         }
         public override bool CastTo<T>(ref T target) {
             if (typeof(T) == typeof(GH_StructPropSec)) {
-                object objT = (object)this;
+                object objT = this;
                 target = (T)objT;
                 return true;
             }
