@@ -46,22 +46,22 @@ namespace DALSALIO.GH.Structure
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            double angle_off = 0.0; IGH_Goo surf = null; IGH_Goo node2 = null;
+            double angle_off = 0.0; IGH_Goo node1 = null; IGH_Goo node2 = null;
             IGH_Goo node3 = null; Point3d p1 = Point3d.Unset, p2 = Point3d.Unset, pn3 = Point3d.Unset; int id1 = -1, id2 = -2, node3_id = -3;
             Curve c1 = null;
-            int id = 0;
-            if (DA.GetData(0, ref id))
+            int propID = 0;
+            if (DA.GetData(0, ref propID))
             {
                 Point3d pt = default(Point3d);
-                if (DA.GetData(1, ref surf))
+                if (DA.GetData(1, ref node1))
                 {
-                    if (!GH_Convert.ToCurve(surf, ref c1, GH_Conversion.Both))
+                    if (!GH_Convert.ToCurve(node1, ref c1, GH_Conversion.Both))
                     {
-                        if (surf is GH_Integer)
-                            id1 = ((GH_Integer)surf).Value;
-                        else if (surf is GH_Node)
-                            id1 = ((GH_Node)surf).Value.ID;
-                        else if (GH_Convert.ToPoint3d(surf, ref pt, GH_Conversion.Both))
+                        if (node1 is GH_Integer)
+                            id1 = ((GH_Integer)node1).Value;
+                        else if (node1 is GH_Node)
+                            id1 = ((GH_Node)node1).Value.ID;
+                        else if (GH_Convert.ToPoint3d(node1, ref pt, GH_Conversion.Both))
                             p1 = pt;
                         else
                             return;
@@ -88,8 +88,7 @@ namespace DALSALIO.GH.Structure
                     }
                     else
                     {
-                        var ptm = c1.PointAt(c1.Domain.Mid);
-                        pm = new Point3d(ptm.X, ptm.Y, ptm.Z);
+                        pm = c1.PointAt(c1.Domain.Mid);
                     }
                     if (DA.GetData(3, ref node3))
                     {
@@ -136,8 +135,8 @@ namespace DALSALIO.GH.Structure
                     GH_BeamAtts ga = new GH_BeamAtts();
                     DA.GetData(5, ref ga);
                     ga.Value.mGlobalID = getGuid();
-                    var curveID = ggGHUtil.allocateBeam(ga.Value, id, id1, id2, p1, p2, c1, node3_id, pn3, angle_off);
-                    var beam = new GH_Beam(curveID);
+                    var structBeam = ggGHUtil.allocateBeam(ga.Value, propID, id1, id2, p1, p2, c1, node3_id, pn3, angle_off);
+                    var beam = new GH_Beam(structBeam);
                     if (beam.IsValid)
                     {
                         DA.SetData(0, beam); mExistData.Add(beam.Value.ID);

@@ -136,8 +136,8 @@ namespace DALSALIO.GH.Structure
                     DALSALIO.Structure.Elements.StructElem.StructCurveElemAtts att = new DALSALIO.Structure.Elements.StructElem.StructCurveElemAtts();
                     att.mGroup = group.Value;
 
-                    var curveID = ggGHUtil.allocateBeam(att, sec.Value, node1_id, node2_id, pt1, pt2, curve1 != null ? curve1.DuplicateCurve() : null, node3_id, pt3, angle_off.Value);
-                    var beam = new GH_Beam(curveID);
+                    var structBeam = ggGHUtil.allocateBeam(att, sec.Value, node1_id, node2_id, pt1, pt2, curve1 != null ? curve1.DuplicateCurve() : null, node3_id, pt3, angle_off.Value);
+                    var beam = new GH_Beam(structBeam);
                     if (beam.IsValid)
                     {
                         DA.SetData(0, beam); mExistData.Add(beam.Value.ID);
