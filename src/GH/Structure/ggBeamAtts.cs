@@ -52,11 +52,11 @@ namespace DALSALIO.GH.Structure
             int node_index = 1, frame_index = 1; bool isbeam = false;
             DA.GetData(io++, ref node_index);
             DA.GetData(io++, ref frame_index);
-            double token = 0;
-            DA.GetData(io++, ref token);
+            double tolerance = 0;
+            DA.GetData(io++, ref tolerance);
             double u = GGRhino.mScaleFromCAD;
 
-            GH_BeamAtts ga = new GH_BeamAtts(new DALSALIO.Structure.Elements.StructElem.StructCurveElemAtts( frame_index, name, col.Value,isbeam, node_index, r1.Value, r2.Value, o1 * u, o2 * u, token * u));
+            GH_BeamAtts ga = new GH_BeamAtts(new DALSALIO.Structure.Elements.StructElem.StructCurveElemAtts( frame_index, name, col.Value,isbeam, node_index, r1.Value, r2.Value, o1 * u, o2 * u, tolerance * u));
             DA.SetData(0, ga);
         }
 

@@ -223,7 +223,7 @@ namespace DALSALIO.GH.Structure
 		protected override void SolveInstance(IGH_DataAccess DA)
 		{
 
-			GH_Number TolOld = new GH_Number(0.01 * GGRhino.mScaleToCAD);
+			GH_Number tolerance = new GH_Number(0.01 * GGRhino.mScaleToCAD);
 			GH_Colour ghcolour = new GH_Colour();
 			StructPropSec.PROP_SEC_MOD modifier = null;
 			GH_PropSecMod ghmod = null;
@@ -243,7 +243,7 @@ namespace DALSALIO.GH.Structure
 			DA.GetData(3, ref ghnotes);
 			DA.GetData(4, ref ghguid);
 
-			DA.GetData(5, ref TolOld);
+			DA.GetData(5, ref tolerance);
 			Guid m_guid = Guid.NewGuid();
 			try
 			{
@@ -251,7 +251,7 @@ namespace DALSALIO.GH.Structure
 			}
 			catch (Exception) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid GUID, a new one is used"); }
 
-			var parms = new StructPropSec.Parameters(modifier, ghnotes.Value, m_guid, TolOld.Value,
+			var parms = new StructPropSec.Parameters(modifier, ghnotes.Value, m_guid, tolerance.Value,
 			  ghcolour.Value, ghInsPt.Value);
 
 			GH_StructPropSecParams o = new GH_StructPropSecParams(parms);
