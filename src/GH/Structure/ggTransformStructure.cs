@@ -44,16 +44,16 @@ namespace DALSALIO.GH.Structure
       {
          //inputs
          Grasshopper.Kernel.Types.GH_Transform xTransform = null;
-         GH_Beam xBeamBPG = null;
+         GH_Beam ghBeam = null;
          GH_Integer mEid = new Grasshopper.Kernel.Types.GH_Integer(1);
          Grasshopper.Kernel.Types.GH_Integer mPid = new Grasshopper.Kernel.Types.GH_Integer(1);
          GH_Integer mPidx = new Grasshopper.Kernel.Types.GH_Integer(0);
 
-         if (DA.GetData(0, ref xTransform) && DA.GetData(1, ref xBeamBPG))
+         if (DA.GetData(0, ref xTransform) && DA.GetData(1, ref ghBeam))
          {
             DA.GetData(2, ref mEid);
             DA.GetData(3, ref mPid);
-            DALSALIO.Structure.Elements.IStructBeam s = ggGHUtil.TransformBeam(xBeamBPG.Value.ID, (mEid as GH_Integer).Value, (mPid as GH_Integer).Value, (mPidx as GH_Integer).Value, xTransform.Value, Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance * DALSALIO.DALSALIORhino.GGRhino.mScaleFromCAD);
+            DALSALIO.Structure.Elements.IStructBeam s = ggGHUtil.TransformBeam(ghBeam.Value.ID, mEid.Value, mPid.Value, mPidx.Value, xTransform.Value, Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance * DALSALIO.DALSALIORhino.GGRhino.mScaleFromCAD);
             if (s != null)
             {
                DA.SetData(0, new GH_Beam(s));
