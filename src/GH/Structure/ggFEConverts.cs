@@ -28,16 +28,16 @@ namespace DALSALIO.GH.Structure
         {
 
             pManager.AddGenericParameter("Prop", "P", "Struct 2D Property", Grasshopper.Kernel.GH_ParamAccess.list);
-            int tmpHolder = 2;
+            int paramIndex = 2;
 
             pManager.AddMeshParameter("Mesh", "M", "Mesh", Grasshopper.Kernel.GH_ParamAccess.item);
 
             pManager.AddVectorParameter("Orientation", "O", "Orientation Vectors for local axis",
-                       Grasshopper.Kernel.GH_ParamAccess.list); pManager[tmpHolder++].Optional = true;
+                       Grasshopper.Kernel.GH_ParamAccess.list); pManager[paramIndex++].Optional = true;
             pManager.AddNumberParameter("Angle", "A", "Local axis rotation angle in DEGREES",
-                                        Grasshopper.Kernel.GH_ParamAccess.list, 0); pManager[tmpHolder++].Optional = true;
+                                        Grasshopper.Kernel.GH_ParamAccess.list, 0); pManager[paramIndex++].Optional = true;
 
-            pManager.AddGenericParameter("Options", "O", "Finite Element generation Options", Grasshopper.Kernel.GH_ParamAccess.item); pManager[tmpHolder++].Optional = true;
+            pManager.AddGenericParameter("Options", "O", "Finite Element generation Options", Grasshopper.Kernel.GH_ParamAccess.item); pManager[paramIndex++].Optional = true;
         }
         protected override void RegisterOutputParams(Grasshopper.Kernel.GH_Component.GH_OutputParamManager pManager)
         {
@@ -51,7 +51,7 @@ namespace DALSALIO.GH.Structure
             List<GH_Struct2dProp> mp2dProps = new List<GH_Struct2dProp>();
             if (DA.GetDataList(0, mp2dProps))
             {
-                List<int> nameIDs = new List<int>(mp2dProps.Count);
+                List<int> propIDs = new List<int>(mp2dProps.Count);
                 if (mp2dProps.Count < 1)
                 {
                     AddRuntimeMessage(Grasshopper.Kernel.GH_RuntimeMessageLevel.Error, "At least one valid property must be agggned");
@@ -64,7 +64,7 @@ namespace DALSALIO.GH.Structure
                         AddRuntimeMessage(Grasshopper.Kernel.GH_RuntimeMessageLevel.Error, "At least one valid property must be agggned");
                         return;
                     }
-                    else nameIDs.Add(mp2dProps[ip].Value.ID);
+                    else propIDs.Add(mp2dProps[ip].Value.ID);
 
                 }
                 int dataIndex = 1;
@@ -90,7 +90,7 @@ namespace DALSALIO.GH.Structure
                     List<IStructNode> myNodes = new List<IStructNode>();
                     Mesh mFailedFaces = new Mesh();
                     double tolerance = options.mToleranceMetre < 0.0 ? Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance : options.mToleranceMetre * GGRhino.mScaleToCAD;
-                    List<IStructFiniteElement> mRet = ggGHUtil.MeshGenFE(nameIDs, propIndex.Value, tmpStructM.Value,
+                    List<IStructFiniteElement> mRet = ggGHUtil.MeshGenFE(propIDs, propIndex.Value, tmpStructM.Value,
                                               options.mLowNode, options.mLowElem, tolerance, out myNodes, options.mCorrection,
                                               oVec, rot, null, false, out mFailedFaces);
 
