@@ -30,7 +30,7 @@ namespace DALSALIO.GH.Structure
 
     protected override ToolStripMenuItem Menu_CustomSingleValueItem()
     {
-      ToolStripMenuItem m_temp_loft_options = new ToolStripMenuItem("Beam Temp Load Gradient");
+      ToolStripMenuItem menu = new ToolStripMenuItem("Beam Temp Load Gradient");
       LoadTempBeamTypeUI picker = new LoadTempBeamTypeUI();
 
       if (PersistentData.DataCount == 1) picker.setArgs(PersistentData.get_FirstItem(true).Value);
@@ -39,11 +39,11 @@ namespace DALSALIO.GH.Structure
       m_old_options = new List<GH_LoadTempBeamType>();
       foreach (GH_LoadTempBeamType oval in PersistentData) m_old_options.Add(oval);
 
-      GH_DocumentObject.Menu_AppendCustomItem(m_temp_loft_options.DropDown, picker, Menu_LoftOptionsKeyDown, true, 150, true);
+      GH_DocumentObject.Menu_AppendCustomItem(menu.DropDown, picker, Menu_LoftOptionsKeyDown, true, 150, true);
 
-      m_temp_loft_options.DropDownClosed += Menu_LoftOptionsClosed;
+      menu.DropDownClosed += Menu_LoftOptionsClosed;
 
-      return m_temp_loft_options;
+      return menu;
     }
 
     protected void Menu_LoftOptionsClosed(object sender, EventArgs e)
