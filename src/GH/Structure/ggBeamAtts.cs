@@ -19,13 +19,13 @@ namespace DALSALIO.GH.Structure
 
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {
-            var pvr1 = new ggParamBeamRelease();
-            pvr1.SetPersistentData(new GH_ElemRelease());
-            var pvr2 = new ggParamBeamRelease();
-            pvr2.SetPersistentData(new GH_ElemRelease());
+            var releaseA = new ggParamBeamRelease();
+            releaseA.SetPersistentData(new GH_ElemRelease());
+            var releaseB = new ggParamBeamRelease();
+            releaseB.SetPersistentData(new GH_ElemRelease());
             pManager.AddTextParameter("Name", "N", "Name of " + ggCreateBeam.mLabel, GH_ParamAccess.item, "");
-            pManager.AddParameter(pvr1, "ReleaseA", "RA", ggCreateBeam.mLabel + " End Release end A", GH_ParamAccess.item);
-            pManager.AddParameter(pvr2, "ReleaseB", "RB", ggCreateBeam.mLabel + " End Release end B", GH_ParamAccess.item);
+            pManager.AddParameter(releaseA, "ReleaseA", "RA", ggCreateBeam.mLabel + " End Release end A", GH_ParamAccess.item);
+            pManager.AddParameter(releaseB, "ReleaseB", "RB", ggCreateBeam.mLabel + " End Release end B", GH_ParamAccess.item);
             pManager.AddVectorParameter("OffsetA", "OA", ggCreateBeam.mLabel + " offset end A", GH_ParamAccess.item);
             pManager.AddVectorParameter("OffsetB", "OB", ggCreateBeam.mLabel + " offset end B", GH_ParamAccess.item);
             pManager.AddIntegerParameter("Low Node ID", "NID", "Generated node id lowest number", GH_ParamAccess.item, 1);

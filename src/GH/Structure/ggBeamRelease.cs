@@ -41,8 +41,8 @@ namespace DALSALIO.GH.Structure
                 brui.setArgs(new GH_ElemRelease());
 
             m_old_options = new System.Collections.Generic.List<GH_ElemRelease>();
-            foreach (GH_ElemRelease da in this.PersistentData)
-                m_old_options.Add(da.DuplicateElemRelease());
+            foreach (GH_ElemRelease release in this.PersistentData)
+                m_old_options.Add(release.DuplicateElemRelease());
             Menu_AppendCustomItem(toolStripMenuItem.DropDown, brui, new GH_MenuCustomControl.KeyDownEventHandler(this.Menu_LoftOptionsKeyDown), true, 150, true);
             toolStripMenuItem.DropDownClosed += new EventHandler(this.Menu_LoftOptionsClosed);
 
