@@ -47,13 +47,13 @@ namespace DALSALIO.GH.Structure
         GH_NodeRestraint ghRestr = new GH_NodeRestraint();
         DA.GetData(1, ref ghRestr);
         att.Value.Restraint = ghRestr.Value;
-        GH_Integer luNodeID = new GH_Integer(1);
-        DA.GetData(2, ref luNodeID);
-        att.Value.mLowID = luNodeID.Value;
+        GH_Integer lowNodeID = new GH_Integer(1);
+        DA.GetData(2, ref lowNodeID);
+        att.Value.mLowID = lowNodeID.Value;
         if (att != null)
-          luNodeID.Value = att.Value.mLowID;
+          lowNodeID.Value = att.Value.mLowID;
 
-        IStructNode node = ggGHUtil.allocateNode(ghPoint.Value, att.Value, Plane.Unset, luNodeID.Value, 0, 0, true);
+        IStructNode node = ggGHUtil.allocateNode(ghPoint.Value, att.Value, Plane.Unset, lowNodeID.Value, 0, 0, true);
         GH_Node out_node = new GH_Node(node);
 
         this.mExistData.Add(out_node.Value.ID);
