@@ -19,13 +19,13 @@ namespace DALSALIO.GH.Structure
 
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {
-            var pvr1 = new ggParamBeamRelease();
-            pvr1.SetPersistentData(new GH_ElemRelease());
-            var pvr2 = new ggParamBeamRelease();
-            pvr2.SetPersistentData(new GH_ElemRelease());
+            var releaseA = new ggParamBeamRelease();
+            releaseA.SetPersistentData(new GH_ElemRelease());
+            var releaseB = new ggParamBeamRelease();
+            releaseB.SetPersistentData(new GH_ElemRelease());
             pManager.AddTextParameter("Name", "N", "Name of " + ggCreateBeam.mLabel, GH_ParamAccess.item, "");
-            pManager.AddParameter(pvr1, "ReleaseA", "RA", ggCreateBeam.mLabel + " End Release end A", GH_ParamAccess.item);
-            pManager.AddParameter(pvr2, "ReleaseB", "RB", ggCreateBeam.mLabel + " End Release end B", GH_ParamAccess.item);
+            pManager.AddParameter(releaseA, "ReleaseA", "RA", ggCreateBeam.mLabel + " End Release end A", GH_ParamAccess.item);
+            pManager.AddParameter(releaseB, "ReleaseB", "RB", ggCreateBeam.mLabel + " End Release end B", GH_ParamAccess.item);
             pManager.AddVectorParameter("OffsetA", "OA", ggCreateBeam.mLabel + " offset end A", GH_ParamAccess.item);
             pManager.AddVectorParameter("OffsetB", "OB", ggCreateBeam.mLabel + " offset end B", GH_ParamAccess.item);
             pManager.AddIntegerParameter("Low Node ID", "NID", "Generated node id lowest number", GH_ParamAccess.item, 1);
@@ -52,11 +52,11 @@ namespace DALSALIO.GH.Structure
             int node_index = 1, frame_index = 1; bool isbeam = false;
             DA.GetData(io++, ref node_index);
             DA.GetData(io++, ref frame_index);
-            double token = 0;
-            DA.GetData(io++, ref token);
+            double tolerance = 0;
+            DA.GetData(io++, ref tolerance);
             double u = GGRhino.mScaleFromCAD;
 
-            GH_BeamAtts ga = new GH_BeamAtts(new DALSALIO.Structure.Elements.StructElem.StructCurveElemAtts( frame_index, name, col.Value,isbeam, node_index, r1.Value, r2.Value, o1 * u, o2 * u, token * u));
+            GH_BeamAtts ga = new GH_BeamAtts(new DALSALIO.Structure.Elements.StructElem.StructCurveElemAtts( frame_index, name, col.Value,isbeam, node_index, r1.Value, r2.Value, o1 * u, o2 * u, tolerance * u));
             DA.SetData(0, ga);
         }
 
