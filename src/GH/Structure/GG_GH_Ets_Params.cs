@@ -150,8 +150,8 @@ namespace DALSALIO.GH.Structure
             {
                 case Keys.Return:
                     PersistentData.Clear();
-                    Units.Moment forcePer = ((MomentUnitUI)sender.Control).getArgs();
-                    PersistentData.Append(new GH_MomentUnit(forcePer));
+                    Units.Moment moment = ((MomentUnitUI)sender.Control).getArgs();
+                    PersistentData.Append(new GH_MomentUnit(moment));
                     this.ExpireSolution(true);
                     break;
                 case Keys.Cancel:

@@ -15,7 +15,7 @@ namespace DALSALIO.GH.Structure
     /// <summary>
     /// Returns the ID of a structural load
     /// </summary>
-    static private System.Converter<StructLoad, int> setID = delegate(StructLoad x)
+    static private System.Converter<StructLoad, int> getID = delegate(StructLoad x)
     {
       return x.ID;
     };
@@ -87,7 +87,7 @@ namespace DALSALIO.GH.Structure
           return;
         }
         List<StructLoad> ll = ggGHUtil.allocateLoadAreaThermal(ghlist.Value, (StructLoadCase)ghlc.Value, gradient, ghn.Value);
-        mExistData.AddRange(ll.ConvertAll<int>(setID));
+        mExistData.AddRange(ll.ConvertAll<int>(getID));
         DA.SetDataList(0, ll.ConvertAll<GH_StructLoad>(getGHLS));
       }
       else
