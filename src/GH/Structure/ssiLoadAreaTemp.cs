@@ -86,7 +86,7 @@ namespace DALSALIO.GH.Structure
           AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "List must comprise of elements");
           return;
         }
-        List<StructLoad> ll = ggGHUtil.allocateLoadAreaThermal(ghlist.Value, (StructLoadCase)ghlc.Value, gradient, ghn.Value);
+        List<StructLoad> ll = ggGHUtil.allocateLoadAreaThermal(ghlist.Value, ghlc.Value, gradient, ghn.Value);
         mExistData.AddRange(ll.ConvertAll<int>(getID));
         DA.SetDataList(0, ll.ConvertAll<GH_StructLoad>(getGHLS));
       }
@@ -95,7 +95,7 @@ namespace DALSALIO.GH.Structure
         GH_FiniteElem ghe = gg as GH_FiniteElem;
         if (ghe != null && ghe.IsValid)
         {
-          StructLoad sl = ggGHUtil.allocateLoadAreaThermal(ghe.Value, (StructLoadCase)ghlc.Value, gradient, ghn.Value);
+          StructLoad sl = ggGHUtil.allocateLoadAreaThermal(ghe.Value, ghlc.Value, gradient, ghn.Value);
           mExistData.Add(sl.ID);
           DA.SetData(0, new GH_StructLoad(sl));
         }

@@ -83,7 +83,7 @@ namespace DALSALIO.GH.Structure
                 }
 
                 //Create Output
-                List<StructLoad> newLoad = ggGHUtil.allocateLoadBeamUDL(elementList.Value, (StructLoadCase)occLoadCase.Value, ghLocal.Value ? AxisReference.LOCAL : AxisReference.GLOBAL, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
+                List<StructLoad> newLoad = ggGHUtil.allocateLoadBeamUDL(elementList.Value, occLoadCase.Value, ghLocal.Value ? AxisReference.LOCAL : AxisReference.GLOBAL, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
 
                 //Book keep
                 List<GH_StructLoad> ghData = new List<GH_StructLoad>(newLoad.Count);
@@ -104,7 +104,7 @@ namespace DALSALIO.GH.Structure
             if (elementBeam != null && elementBeam.IsValid == true)
             {
                 //Create Output
-                StructLoad newLoad = ggGHUtil.allocateLoadBeamUDL(elementBeam.Value, (StructLoadCase)occLoadCase.Value, ghLocal.Value ? AxisReference.LOCAL : AxisReference.GLOBAL, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
+                StructLoad newLoad = ggGHUtil.allocateLoadBeamUDL(elementBeam.Value, occLoadCase.Value, ghLocal.Value ? AxisReference.LOCAL : AxisReference.GLOBAL, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
                 GH_StructLoad ghData = new GH_StructLoad(newLoad);
 
                 mExistData.Add(newLoad.ID);

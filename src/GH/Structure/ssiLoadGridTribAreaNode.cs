@@ -115,7 +115,7 @@ namespace DALSALIO.GH.Structure
             {
                 if (loadCases[i].Value != null)
                 {
-                    ggLoadCases.Add((StructLoadCase)loadCases[i].Value);
+                    ggLoadCases.Add(loadCases[i].Value);
                 }
             }
 

@@ -74,7 +74,7 @@ namespace DALSALIO.GH.Structure
                     return;
                 }
 
-                List<StructLoad> newLoad = ggGHUtil.allocateLoadNode(loadedNodesList.Value, (StructLoadCase)occLoadCase.Value, forceVector);
+                List<StructLoad> newLoad = ggGHUtil.allocateLoadNode(loadedNodesList.Value, occLoadCase.Value, forceVector);
 
                 //Book keep
                 List<GH_StructLoad> ghData = new List<GH_StructLoad>(newLoad.Count);
@@ -95,7 +95,7 @@ namespace DALSALIO.GH.Structure
             if (loadNode != null)
             {
                 //Create Output
-                List<StructLoad> newLoad = ggGHUtil.allocateLoadNode(loadNode.Value, (StructLoadCase)occLoadCase.Value, forceVector);
+                List<StructLoad> newLoad = ggGHUtil.allocateLoadNode(loadNode.Value, occLoadCase.Value, forceVector);
 
                 //Book keep
                 List<GH_StructLoad> ghData = new List<GH_StructLoad>(newLoad.Count);
