@@ -48,8 +48,8 @@ namespace DALSALIO.GH.Structure
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             IGH_Goo goo = null;
-            GH_LoadCase occLoadCase = null;
-            if (DA.GetData(0, ref occLoadCase) == false || DA.GetData(1, ref goo) == false)
+            GH_LoadCase ghLoadCase = null;
+            if (DA.GetData(0, ref ghLoadCase) == false || DA.GetData(1, ref goo) == false)
             { return; }
 
             GH_Number ghMag = null;
@@ -83,7 +83,7 @@ namespace DALSALIO.GH.Structure
                 }
 
                 //Create Output
-                List<StructLoad> newLoad = ggGHUtil.allocateLoadBeamUDL(elementList.Value, occLoadCase.Value, ghLocal.Value ? AxisReference.LOCAL : AxisReference.GLOBAL, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
+                List<StructLoad> newLoad = ggGHUtil.allocateLoadBeamUDL(elementList.Value, ghLoadCase.Value, ghLocal.Value ? AxisReference.LOCAL : AxisReference.GLOBAL, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
 
                 //Book keep
                 List<GH_StructLoad> ghData = new List<GH_StructLoad>(newLoad.Count);
@@ -104,7 +104,7 @@ namespace DALSALIO.GH.Structure
             if (elementBeam != null && elementBeam.IsValid == true)
             {
                 //Create Output
-                StructLoad newLoad = ggGHUtil.allocateLoadBeamUDL(elementBeam.Value, occLoadCase.Value, ghLocal.Value ? AxisReference.LOCAL : AxisReference.GLOBAL, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
+                StructLoad newLoad = ggGHUtil.allocateLoadBeamUDL(elementBeam.Value, ghLoadCase.Value, ghLocal.Value ? AxisReference.LOCAL : AxisReference.GLOBAL, ghDir.Value, loadFactor * ghMag.Value, ghProj.Value);
                 GH_StructLoad ghData = new GH_StructLoad(newLoad);
 
                 mExistData.Add(newLoad.ID);

@@ -46,8 +46,8 @@ namespace DALSALIO.GH.Structure
 
 
             IGH_Goo goo = null;
-            GH_LoadCase occLoadCase = null;
-            if (DA.GetData(0, ref occLoadCase) == false || DA.GetData(1, ref goo) == false)
+            GH_LoadCase ghLoadCase = null;
+            if (DA.GetData(0, ref ghLoadCase) == false || DA.GetData(1, ref goo) == false)
             { return; }
             GH_Vector ghForce = null;
             if (DA.GetData(2, ref ghForce) == false)
@@ -74,7 +74,7 @@ namespace DALSALIO.GH.Structure
                     return;
                 }
 
-                List<StructLoad> newLoad = ggGHUtil.allocateLoadNode(loadedNodesList.Value, occLoadCase.Value, forceVector);
+                List<StructLoad> newLoad = ggGHUtil.allocateLoadNode(loadedNodesList.Value, ghLoadCase.Value, forceVector);
 
                 //Book keep
                 List<GH_StructLoad> ghData = new List<GH_StructLoad>(newLoad.Count);
@@ -95,7 +95,7 @@ namespace DALSALIO.GH.Structure
             if (loadNode != null)
             {
                 //Create Output
-                List<StructLoad> newLoad = ggGHUtil.allocateLoadNode(loadNode.Value, occLoadCase.Value, forceVector);
+                List<StructLoad> newLoad = ggGHUtil.allocateLoadNode(loadNode.Value, ghLoadCase.Value, forceVector);
 
                 //Book keep
                 List<GH_StructLoad> ghData = new List<GH_StructLoad>(newLoad.Count);
