@@ -67,15 +67,15 @@ namespace DALSALIO.GH.Structure
             DA.GetData(i++, ref pNodeID);
             DA.GetData(i++, ref pBeamID);
 
-            GH_Number pPjTol = new GH_Number(0);
-            DA.GetData(i++, ref pPjTol);
+            GH_Number pNodeTol = new GH_Number(0);
+            DA.GetData(i++, ref pNodeTol);
 
             //construct
             DALSALIO.Structure.Elements.StructElem.StructCurveElemAtts elemAtts =
                 new DALSALIO.Structure.Elements.StructElem.StructCurveElemAtts(
                     pBeamID.Value, "", Color.Empty, false,
                     pNodeID.Value, pRA.Value, pRB.Value,
-                    pOA.Value * GGRhino.mScaleFromCAD, pOB.Value * GGRhino.mScaleFromCAD, pPjTol.Value * GGRhino.mScaleFromCAD);
+                    pOA.Value * GGRhino.mScaleFromCAD, pOB.Value * GGRhino.mScaleFromCAD, pNodeTol.Value * GGRhino.mScaleFromCAD);
 
             //export
             GH_BeamAtts pAtts = new GH_BeamAtts(elemAtts);

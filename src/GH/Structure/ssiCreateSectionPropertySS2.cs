@@ -50,7 +50,7 @@ namespace DALSALIO.GH.Structure
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             IGH_Goo pProf = null;
-            GH_Number Ih = new GH_Number(0.01);
+            GH_Number tolerance = new GH_Number(0.01);
 
             GH_Integer id = new GH_Integer(1);
             if (DA.GetData(0, ref pProf))
@@ -81,11 +81,11 @@ namespace DALSALIO.GH.Structure
 
                 StructPropSec.PROP_SEC_MOD pmod = null;
                 DALSALIO.Structure.Props.StructPropSec S = null;
-                DALSALIO.Structure.Props.StructPropSec.Parameters hout = new StructPropSec.
-                    Parameters(pmod, "", Guid.Empty, Ih.Value, c,
+                DALSALIO.Structure.Props.StructPropSec.Parameters secParams = new StructPropSec.
+                    Parameters(pmod, "", Guid.Empty, tolerance.Value, c,
                     SAPSect.Cardinal.Middle9);
 
-                S = ggGHUtil.allocateSection(pProf.ToString(), name.Value, mat, "", hout);
+                S = ggGHUtil.allocateSection(pProf.ToString(), name.Value, mat, "", secParams);
 
 
                 if (S != null)

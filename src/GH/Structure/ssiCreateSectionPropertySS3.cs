@@ -80,9 +80,9 @@ namespace DALSALIO.GH.Structure
             }
 
             //pass entire structure to support alternatives
-            GH_StructPropSecParams hout = new GH_StructPropSecParams(new StructPropSec.Parameters());
+            GH_StructPropSecParams secParams = new GH_StructPropSecParams(new StructPropSec.Parameters());
 
-            DA.GetData(3, ref hout);
+            DA.GetData(3, ref secParams);
 
             //instead of parsing string see if value is the object;
             //handle profiles & strings
@@ -91,7 +91,7 @@ namespace DALSALIO.GH.Structure
             DALSALIO.GH_StructProfile P = pProf as DALSALIO.GH_StructProfile;
             if (P != null)
             {
-                s = ggGHUtil.allocateSection(P.Value, strName, mat, "", hout.Value);
+                s = ggGHUtil.allocateSection(P.Value, strName, mat, "", secParams.Value);
                 if (s != null)
                 {
                     GH_StructPropSec pout = new GH_StructPropSec(s);
@@ -101,7 +101,7 @@ namespace DALSALIO.GH.Structure
             }
             else
             {
-                s = ggGHUtil.allocateSection(pProf.ToString(), strName, mat, "", hout.Value);
+                s = ggGHUtil.allocateSection(pProf.ToString(), strName, mat, "", secParams.Value);
 
                 if (s != null)
                 {
@@ -115,7 +115,7 @@ namespace DALSALIO.GH.Structure
                 GH_String S = pProf as GH_String;
                 if (S != null)
                 {
-                    s = ggGHUtil.allocateSection(S.Value, strName, new SapMaterial(0, strMatName, 0, 0, 0, 0, 0, 0), "", hout.Value);
+                    s = ggGHUtil.allocateSection(S.Value, strName, new SapMaterial(0, strMatName, 0, 0, 0, 0, 0, 0), "", secParams.Value);
                     if (s != null)
                     {
                         GH_StructPropSec pout = new GH_StructPropSec(s);

@@ -61,8 +61,8 @@ namespace DALSALIO.GH.Structure
         {
             //Get Inputs
             List<GH_LoadCase> loadCases = new List<GH_LoadCase>();
-            List<GH_Beam> comp = new List<GH_Beam>();
-            if (DA.GetDataList(0, loadCases) == false || DA.GetDataList(1, comp) == false) //Need to have a list as the output is for multiple elements.
+            List<GH_Beam> ghBeams = new List<GH_Beam>();
+            if (DA.GetDataList(0, loadCases) == false || DA.GetDataList(1, ghBeams) == false) //Need to have a list as the output is for multiple elements.
             {
                 return;
             }
@@ -101,12 +101,12 @@ namespace DALSALIO.GH.Structure
             DA.GetData(8, ref projectedAreas);
 
             //Convert from GH type
-            List<IStructBeam> ggStructBeams = new List<IStructBeam>(comp.Count);
-            for (int i = 0; i < comp.Count; i++)
+            List<IStructBeam> ggStructBeams = new List<IStructBeam>(ghBeams.Count);
+            for (int i = 0; i < ghBeams.Count; i++)
             {
-                if (comp[i].Value != null)
+                if (ghBeams[i].Value != null)
                 {
-                    ggStructBeams.Add(comp[i].Value);
+                    ggStructBeams.Add(ghBeams[i].Value);
                 }
             }
 
