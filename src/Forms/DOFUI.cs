@@ -26,9 +26,9 @@ namespace DALSALIO.Forms
     /// <summary>
     /// A function that sets arguments .
     /// </summary>
-    internal void setArgs(SAPFullLoadApplicationControl.DOF sm)
+    internal void setArgs(SAPFullLoadApplicationControl.DOF type)
     {
-      listBox1.SelectedIndex = (int)sm;
+      listBox1.SelectedIndex = (int)type;
     }
   }
 }

@@ -26,9 +26,9 @@ namespace DALSALIO.Forms
     /// <summary>
     /// A function that sets arguments .
     /// </summary>
-    internal void setArgs(SAPGeometricNonLinearity sm)
+    internal void setArgs(SAPGeometricNonLinearity type)
     {
-      listBox1.SelectedIndex = (int)sm;
+      listBox1.SelectedIndex = (int)type;
     }
   }
 }

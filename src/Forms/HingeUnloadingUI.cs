@@ -26,9 +26,9 @@ namespace DALSALIO.Forms
     /// <summary>
     /// A function that sets arguments .
     /// </summary>
-    internal void setArgs(SAPHingeUnloading sm)
+    internal void setArgs(SAPHingeUnloading type)
     {
-      listBox1.SelectedIndex = (int)sm;
+      listBox1.SelectedIndex = (int)type;
     }
   }
 }

@@ -26,9 +26,9 @@ namespace DALSALIO.Forms
     /// <summary>
     /// A function that sets arguments .
     /// </summary>
-    internal void setArgs(DALSALIO.Structure.SAP.SAPAutoSelect.Type sm)
+    internal void setArgs(DALSALIO.Structure.SAP.SAPAutoSelect.Type type)
     {
-      listBox1.SelectedIndex = (int)sm;
+      listBox1.SelectedIndex = (int)type;
     }
   }
 }
