@@ -38,11 +38,11 @@ namespace DALSALIO.GH.Structure
         protected override Forms.ToolStripMenuItem Menu_CustomSingleValueItem()
         {
             Forms.ToolStripMenuItem opts = new Forms.ToolStripMenuItem("Axis");
-            Forms.Control ui = new DALSALIO.Forms.DirectionUI();
+            DALSALIO.Forms.DirectionUI ui = new DALSALIO.Forms.DirectionUI();
             if (PersistentData.DataCount == 1)
-                (ui as DALSALIO.Forms.DirectionUI).setArgs(PersistentData.get_FirstItem(true).Value);
+                ui.setArgs(PersistentData.get_FirstItem(true).Value);
             else
-                (ui as DALSALIO.Forms.DirectionUI).setArgs(new DIRECTION());
+                ui.setArgs(new DIRECTION());
             m_old_options = new List<GH_Direction>();
             foreach (GH_Direction parameter in this.PersistentData)
                 m_old_options.Add(parameter);
@@ -110,11 +110,11 @@ namespace DALSALIO.GH.Structure
         protected override Forms.ToolStripMenuItem Menu_CustomSingleValueItem()
         {
             Forms.ToolStripMenuItem opts = new Forms.ToolStripMenuItem("Axis Reference");
-            Forms.Control ui = new DALSALIO.Forms.RefAxisUI();
+            DALSALIO.Forms.RefAxisUI ui = new DALSALIO.Forms.RefAxisUI();
             if (PersistentData.DataCount == 1)
-                (ui as DALSALIO.Forms.RefAxisUI).setArgs(PersistentData.get_FirstItem(true).Value);
+                ui.setArgs(PersistentData.get_FirstItem(true).Value);
             else
-                (ui as DALSALIO.Forms.RefAxisUI).setArgs(new AxisReference());
+                ui.setArgs(new AxisReference());
             m_old_options = new List<GH_AxisReference>();
             foreach (GH_AxisReference parameter in this.PersistentData)
                 m_old_options.Add(parameter);
