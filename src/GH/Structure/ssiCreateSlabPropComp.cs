@@ -89,8 +89,7 @@ namespace DALSALIO.GH.Structure
             Color pColor = System.Drawing.Color.Empty;
             DA.GetData(4, ref pColor);
 
-            double fCUnit = GGRhino.mScaleFromCAD;
-            double th = Th * fCUnit;
+            double th = Th * GGRhino.mScaleFromCAD;
             SapShell s = new SapShell(strName.Value, pType, false, goomat.Value, 0, th, th, pColor, null);
             s.mAreaType = SapShell.AreaType.Shell;
 
