@@ -73,8 +73,8 @@ namespace DALSALIO.GH.Structure
 
         if (!DA.GetData<GH_Number>(2, ref ghThermal)) return;
 
-        GH_LoadTempBeamType ghValue = new GH_LoadTempBeamType();
-        DA.GetData<GH_LoadTempBeamType>(3, ref ghValue);
+        GH_LoadTempBeamType ghType = new GH_LoadTempBeamType();
+        DA.GetData<GH_LoadTempBeamType>(3, ref ghType);
 
         GH_List eleList = input as GH_List;
 
@@ -86,7 +86,7 @@ namespace DALSALIO.GH.Structure
             return;
           }
 
-          List<StructLoad> loads = ggGHUtil.allocateLoadBeamThermal(eleList.Value, bc.Value, ghValue.Value, ghThermal.Value);
+          List<StructLoad> loads = ggGHUtil.allocateLoadBeamThermal(eleList.Value, bc.Value, ghType.Value, ghThermal.Value);
           mExistData.AddRange(loads.ConvertAll<int>(x => x.ID)); //Keep Track
           DA.SetDataList(0, loads.ConvertAll<GH_StructLoad>(x => new GH_StructLoad(x))); //output
 
@@ -97,7 +97,7 @@ namespace DALSALIO.GH.Structure
           GH_Beam eleBeam = input as GH_Beam;
           if (eleBeam != null && eleBeam.IsValid)
           {
-            StructLoad load = ggGHUtil.allocateLoadBeamThermal(eleBeam.Value, bc.Value, ghValue.Value, ghThermal.Value);
+            StructLoad load = ggGHUtil.allocateLoadBeamThermal(eleBeam.Value, bc.Value, ghType.Value, ghThermal.Value);
             mExistData.Add(load.ID); //Keep Track
             DA.SetData(0, new GH_StructLoad(load)); //output
 
