@@ -60,9 +60,9 @@ namespace DALSALIO.GH.Structure
     protected override void SolveInstance(IGH_DataAccess DA)
     {       
       IGH_Goo input = null;
-      GH_LoadCase bc = null;
+      GH_LoadCase ghLoadCase = null;
 
-      if (DA.GetData<GH_LoadCase>(0, ref bc) && DA.GetData<IGH_Goo>(1, ref input)) //bc = Load Case
+      if (DA.GetData<GH_LoadCase>(0, ref ghLoadCase) && DA.GetData<IGH_Goo>(1, ref input))
       {
         double dValue = 0;
         if (!DA.GetData<double>(2, ref dValue)) return;
@@ -101,7 +101,7 @@ namespace DALSALIO.GH.Structure
 
         if (eleList != null)
         {
-          List<StructLoad> loads = ggGHUtil.allocateLoadAreaUniform(eleList.Value, bc.Value, axis, projected, dir, dValue * load_unit_factor);
+          List<StructLoad> loads = ggGHUtil.allocateLoadAreaUniform(eleList.Value, ghLoadCase.Value, axis, projected, dir, dValue * load_unit_factor);
           List<GH_StructLoad> outloads = new List<GH_StructLoad>(loads.Count);
 
           for (int i = 0; i < loads.Count; i++)
@@ -121,7 +121,7 @@ namespace DALSALIO.GH.Structure
             return;
           }
 
-          StructLoad load = ggGHUtil.allocateLoadAreaUniform(eleFace.Value, bc.Value, axis,projected, dir, dValue * load_unit_factor);
+          StructLoad load = ggGHUtil.allocateLoadAreaUniform(eleFace.Value, ghLoadCase.Value, axis,projected, dir, dValue * load_unit_factor);
           List<GH_StructLoad> outloads = new List<GH_StructLoad>(1);
           
           outloads.Add(new GH_StructLoad(load));

@@ -79,7 +79,7 @@ namespace DALSALIO.GH.Structure
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             IGH_Goo input = null;
-            GH_LoadCase bc = null;
+            GH_LoadCase ghLoadCase = null;
 
             double Pos1 = 0;
             double Pos2 = -1;
@@ -87,7 +87,7 @@ namespace DALSALIO.GH.Structure
             double Intensity1 = 0;
             double Intensity2;
 
-            if (DA.GetData<GH_LoadCase>(0, ref bc) && DA.GetData<IGH_Goo>(1, ref input)) //bc = Load Case
+            if (DA.GetData<GH_LoadCase>(0, ref ghLoadCase) && DA.GetData<IGH_Goo>(1, ref input))
             {
                 DA.GetData<double>(2, ref Pos1);
 
@@ -127,7 +127,7 @@ namespace DALSALIO.GH.Structure
                         return;
                     }
 
-                    List<StructLoad> load = ggGHUtil.allocateLoadBeamPatch(eleList.Value, bc.Value, local_axis ? AxisReference.LOCAL : AxisReference.GLOBAL,
+                    List<StructLoad> load = ggGHUtil.allocateLoadBeamPatch(eleList.Value, ghLoadCase.Value, local_axis ? AxisReference.LOCAL : AxisReference.GLOBAL,
                         gh_dir.Value, Pos1 > 0 ? GGRhino.mScaleFromCAD * Pos1 : Pos1, load_unit_factor * Intensity1,
                         Pos2 > 0 ? GGRhino.mScaleFromCAD * Pos2 : Pos2, load_unit_factor * Intensity2, projected);
 
@@ -144,7 +144,7 @@ namespace DALSALIO.GH.Structure
                     {
                         if (eleBeam.IsValid)
                         {
-                            StructLoad load = ggGHUtil.allocateLoadBeamPatch(eleBeam.Value, bc.Value, local_axis ? AxisReference.LOCAL : AxisReference.GLOBAL,
+                            StructLoad load = ggGHUtil.allocateLoadBeamPatch(eleBeam.Value, ghLoadCase.Value, local_axis ? AxisReference.LOCAL : AxisReference.GLOBAL,
                                 gh_dir.Value, Pos1 > 0 ? GGRhino.mScaleFromCAD * Pos1 : Pos1, load_unit_factor * Intensity1,
                                 Pos2 > 0 ? GGRhino.mScaleFromCAD * Pos2 : Pos2, load_unit_factor * Intensity2, projected);
 

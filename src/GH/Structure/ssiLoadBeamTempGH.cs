@@ -65,9 +65,9 @@ namespace DALSALIO.GH.Structure
     protected override void SolveInstance(IGH_DataAccess DA)
     {
       IGH_Goo input = null;
-      GH_LoadCase bc = null;
+      GH_LoadCase ghLoadCase = null;
 
-      if (DA.GetData<GH_LoadCase>(0, ref bc) && DA.GetData<IGH_Goo>(1, ref input)) //bc = Load Case
+      if (DA.GetData<GH_LoadCase>(0, ref ghLoadCase) && DA.GetData<IGH_Goo>(1, ref input))
       {
         GH_Number ghThermal = null;
 
@@ -86,7 +86,7 @@ namespace DALSALIO.GH.Structure
             return;
           }
 
-          List<StructLoad> loads = ggGHUtil.allocateLoadBeamThermal(eleList.Value, bc.Value, ghType.Value, ghThermal.Value);
+          List<StructLoad> loads = ggGHUtil.allocateLoadBeamThermal(eleList.Value, ghLoadCase.Value, ghType.Value, ghThermal.Value);
           mExistData.AddRange(loads.ConvertAll<int>(x => x.ID)); //Keep Track
           DA.SetDataList(0, loads.ConvertAll<GH_StructLoad>(x => new GH_StructLoad(x))); //output
 
@@ -97,7 +97,7 @@ namespace DALSALIO.GH.Structure
           GH_Beam eleBeam = input as GH_Beam;
           if (eleBeam != null && eleBeam.IsValid)
           {
-            StructLoad load = ggGHUtil.allocateLoadBeamThermal(eleBeam.Value, bc.Value, ghType.Value, ghThermal.Value);
+            StructLoad load = ggGHUtil.allocateLoadBeamThermal(eleBeam.Value, ghLoadCase.Value, ghType.Value, ghThermal.Value);
             mExistData.Add(load.ID); //Keep Track
             DA.SetData(0, new GH_StructLoad(load)); //output
 

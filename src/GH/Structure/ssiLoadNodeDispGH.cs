@@ -59,9 +59,9 @@ namespace DALSALIO.GH.Structure
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             IGH_Goo input = null;
-            GH_LoadCase bc = null; // Load Case Input
+            GH_LoadCase ghLoadCase = null; // Load Case Input
 
-            if (DA.GetData<GH_LoadCase>(0, ref bc) && DA.GetData<IGH_Goo>(1, ref input))
+            if (DA.GetData<GH_LoadCase>(0, ref ghLoadCase) && DA.GetData<IGH_Goo>(1, ref input))
             {
                 GH_Vector gDisp = null;
                 if (!DA.GetData<GH_Vector>(2, ref gDisp)) return;
@@ -73,7 +73,7 @@ namespace DALSALIO.GH.Structure
 
                 if (ptList != null)
                 {
-                    List<StructLoad> lLoads = ggGHUtil.allocateLoadNodeDisplacement(ptList.Value, bc.Value, vDisp);
+                    List<StructLoad> lLoads = ggGHUtil.allocateLoadNodeDisplacement(ptList.Value, ghLoadCase.Value, vDisp);
                     int loadCount = lLoads.Count;
 
                     List<GH_StructLoad> outLoads = new List<GH_StructLoad>(loadCount);
@@ -92,7 +92,7 @@ namespace DALSALIO.GH.Structure
                     GH_Node node = input as GH_Node;
                     if (node != null)
                     {
-                        List<StructLoad> lLoads = ggGHUtil.allocateLoadNodeDisplacement(node.Value, bc.Value, vDisp);
+                        List<StructLoad> lLoads = ggGHUtil.allocateLoadNodeDisplacement(node.Value, ghLoadCase.Value, vDisp);
                         int loadCount = lLoads.Count;
 
                         List<GH_StructLoad> outLoads = new List<GH_StructLoad>(loadCount);
