@@ -15,7 +15,7 @@ namespace DALSALIO.GH.Structure
     /// <summary>
     /// Returns the ID of a structural load
     /// </summary>
-    static private System.Converter<StructLoad, int> setID = delegate(StructLoad x)
+    static private System.Converter<StructLoad, int> getID = delegate(StructLoad x)
     {
       return x.ID;
     };
@@ -86,8 +86,8 @@ namespace DALSALIO.GH.Structure
           AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "List must comprise of elements");
           return;
         }
-        List<StructLoad> ll = ggGHUtil.allocateLoadAreaThermal(ghlist.Value, (StructLoadCase)ghlc.Value, gradient, ghn.Value);
-        mExistData.AddRange(ll.ConvertAll<int>(setID));
+        List<StructLoad> ll = ggGHUtil.allocateLoadAreaThermal(ghlist.Value, ghlc.Value, gradient, ghn.Value);
+        mExistData.AddRange(ll.ConvertAll<int>(getID));
         DA.SetDataList(0, ll.ConvertAll<GH_StructLoad>(getGHLS));
       }
       else
@@ -95,7 +95,7 @@ namespace DALSALIO.GH.Structure
         GH_FiniteElem ghe = gg as GH_FiniteElem;
         if (ghe != null && ghe.IsValid)
         {
-          StructLoad sl = ggGHUtil.allocateLoadAreaThermal(ghe.Value, (StructLoadCase)ghlc.Value, gradient, ghn.Value);
+          StructLoad sl = ggGHUtil.allocateLoadAreaThermal(ghe.Value, ghlc.Value, gradient, ghn.Value);
           mExistData.Add(sl.ID);
           DA.SetData(0, new GH_StructLoad(sl));
         }
