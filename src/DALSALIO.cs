@@ -182,7 +182,7 @@ namespace DALSALIO.DALSALIORhino
         }
         protected override Rhino.Commands.Result RunCommand(Rhino.RhinoDoc doc, Rhino.Commands.RunMode mode)
         {
-            return (Result)(GGRhinoUtil.drawModel());
+            return GGRhinoUtil.drawModel();
         }
     }
     
@@ -237,7 +237,7 @@ namespace DALSALIO.DALSALIORhino
         }
         protected override Rhino.Commands.Result RunCommand(Rhino.RhinoDoc doc, Rhino.Commands.RunMode mode)
         {
-            return (Rhino.Commands.Result)(GGRhinoUtil.stripOrDeleteStructure());
+            return GGRhinoUtil.stripOrDeleteStructure();
         }
     }
 
@@ -260,7 +260,7 @@ namespace DALSALIO.DALSALIORhino
         protected override Rhino.Commands.Result RunCommand(Rhino.RhinoDoc doc, Rhino.Commands.RunMode mode)
         {
 
-            return (Rhino.Commands.Result)(GGRhinoUtil.extractNodes());
+            return GGRhinoUtil.extractNodes();
         }
     }
    
@@ -383,7 +383,7 @@ namespace DALSALIO.DALSALIORhino
         protected override Rhino.Commands.Result RunCommand(Rhino.RhinoDoc doc, Rhino.Commands.RunMode mode)
         {
 
-            return (Rhino.Commands.Result)(GGRhinoUtil.extractModelText());
+            return GGRhinoUtil.extractModelText();
         }
     }
     public class getSelectionSumm : Rhino.Commands.Command
@@ -405,7 +405,7 @@ namespace DALSALIO.DALSALIORhino
         protected override Rhino.Commands.Result RunCommand(Rhino.RhinoDoc doc, Rhino.Commands.RunMode mode)
         {
 
-            return (Rhino.Commands.Result)(GGRhinoUtil.getSummary());
+            return GGRhinoUtil.getSummary();
         }
     }
     public class filterNonAlignedElems : Rhino.Commands.Command
@@ -427,7 +427,7 @@ namespace DALSALIO.DALSALIORhino
         protected override Rhino.Commands.Result RunCommand(Rhino.RhinoDoc doc, Rhino.Commands.RunMode mode)
         {
 
-            return (Rhino.Commands.Result)(GGRhinoUtil.filterNonStraightElements());
+            return GGRhinoUtil.filterNonStraightElements();
         }
     }
     public class straightenElements : Rhino.Commands.Command
@@ -449,7 +449,7 @@ namespace DALSALIO.DALSALIORhino
         protected override Rhino.Commands.Result RunCommand(Rhino.RhinoDoc doc, Rhino.Commands.RunMode mode)
         {
 
-            return (Rhino.Commands.Result)(GGRhinoUtil.straightenElements());
+            return GGRhinoUtil.straightenElements();
         }
     }
 
@@ -459,7 +459,7 @@ namespace DALSALIO.DALSALIORhino
         protected override Rhino.Commands.Result RunCommand(Rhino.RhinoDoc doc, Rhino.Commands.RunMode mode)
         {
 
-            return (Rhino.Commands.Result)(GGRhinoUtil.applyStructProps());
+            return GGRhinoUtil.applyStructProps();
         }
 
         public override Guid Id

@@ -32,7 +32,7 @@ namespace DALSALIO.Structure
         }
         protected override Rhino.Commands.Result RunCommand(Rhino.RhinoDoc doc, Rhino.Commands.RunMode mode)
         {
-            return (Result)(GGRhinoUtil.generateElemsFromCurvesAndPoints());
+            return GGRhinoUtil.generateElemsFromCurvesAndPoints();
         }
     }
 
@@ -57,7 +57,7 @@ namespace DALSALIO.Structure
         }
         protected override Rhino.Commands.Result RunCommand(Rhino.RhinoDoc doc, Rhino.Commands.RunMode mode)
         {
-            return (Rhino.Commands.Result)(GGRhinoUtil.selectString());
+            return GGRhinoUtil.selectString();
         }
     }
 }

@@ -24,7 +24,7 @@ namespace DALSALIO.Structure
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {  
-            return (Result)(GGRhinoUtil.visNames());
+            return GGRhinoUtil.visNames();
         }
     }
 
@@ -45,7 +45,7 @@ namespace DALSALIO.Structure
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {  
-            return (Result)(GGRhinoUtil.visNodes());
+            return GGRhinoUtil.visNodes();
         }
     }
 
@@ -65,7 +65,7 @@ namespace DALSALIO.Structure
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            return (Result)(GGRhinoUtil.visElems());
+            return GGRhinoUtil.visElems();
         }
     }
 
@@ -86,7 +86,7 @@ namespace DALSALIO.Structure
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
 
         {
-            return (Result)(GGRhinoUtil.visElemOrients());
+            return GGRhinoUtil.visElemOrients();
         }
     }
 
@@ -106,7 +106,7 @@ namespace DALSALIO.Structure
 
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
-            return (Result)(GGRhinoUtil.visContourConnectivity());
+            return GGRhinoUtil.visContourConnectivity();
         }
     }
 }
