@@ -156,7 +156,6 @@ namespace DALSALIO.DALSALIORhino
 
         protected override Rhino.Commands.Result RunCommand(Rhino.RhinoDoc doc, Rhino.Commands.RunMode mode)
         {
-            GetOption opt = new GetOption();
             return GGRhinoUtil.openModel("",(mode == RunMode.Interactive)) ? Rhino.Commands.Result.Success : Rhino.Commands.Result.Failure;
         }
     }
