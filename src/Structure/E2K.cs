@@ -140,7 +140,7 @@ namespace DALSALIO.Structure
 
         static string areaDir(AxisReference axis, CARTAXIS d, bool projected)
         {
-            return lineDir(axis, (DIRECTION)(int)d, projected);
+            return lineDir(axis, (DIRECTION)d, projected);
         }
 
         static int cardinal(SAPSect.Cardinal c)
@@ -660,7 +660,7 @@ namespace DALSALIO.Structure
                 if (type == "UNIFF")
                     m.allocateLoad(new StructLoadAreaUniform
                     {
-                        Axis = axis, Projected = proj, Direction = d == DIRECTION.GRAVITY ? CARTAXIS.Z : (CARTAXIS)(int)d, Value = d == DIRECTION.GRAVITY ? -v : v
+                        Axis = axis, Projected = proj, Direction = d == DIRECTION.GRAVITY ? CARTAXIS.Z : (CARTAXIS)d, Value = d == DIRECTION.GRAVITY ? -v : v
                     }, lc(w), a.ID);
                 else if (type == "TEMP" || type == "TEMPGRAD3")
                     m.allocateLoad(new StructLoadAreaTemp { Gradient = type != "TEMP", Value = val(w, "T") }, lc(w), a.ID);

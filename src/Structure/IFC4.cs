@@ -129,8 +129,7 @@ namespace DALSALIO.Structure
         /// <summary>The IFC4 text of a model.</summary>
         public static string write(StructModel m, string fileName)
         {
-            IFC4 f = new IFC4();
-            return f.build(m, fileName);
+            return new IFC4().build(m, fileName);
         }
 
         string build(StructModel m, string fileName)
@@ -282,7 +281,7 @@ namespace DALSALIO.Structure
                     string coords = ".GLOBAL_COORDS.", length = ".TRUE_LENGTH.";
                     if (u != null)
                     {
-                        DIRECTION d = (DIRECTION)(int)u.Direction;
+                        DIRECTION d = (DIRECTION)u.Direction;
                         Vector3d v = components(d, u.Value);
                         coords = u.Axis == AxisReference.LOCAL ? ".LOCAL_COORDS." : coords;
                         length = projected(d, u.Projected) ? ".PROJECTED_LENGTH." : length;
