@@ -129,7 +129,7 @@ namespace DALSALIO.Structure
         {
             string[] xyz = { "X", "Y", "Z" };
             int i = (int)d;
-            if (d == DIRECTION.GRAVITY || d > DIRECTION.GRAVITY)
+            if (d >= DIRECTION.GRAVITY)
                 return "GRAV";
             if (i >= 3)
                 return xyz[i - 3] + "PROJ";
