@@ -1,7 +1,6 @@
 using Rhino.Geometry;
 using System;
 using System.Runtime.Serialization;
-using System.Security.AccessControl;
 
 namespace DALSALIO.Structure.Elements
 {
