@@ -383,11 +383,6 @@ namespace Rhino.Input
 namespace Rhino.Input.Custom
 {
     /// <summary>Prompts are answered by the words after the command name (RhinoApp.RunScript).</summary>
-    public class GetOption
-    {
-        public void SetCommandPrompt(string prompt) { }
-    }
-
     public class GetString
     {
         string mResult = "";
