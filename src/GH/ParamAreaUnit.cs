@@ -61,14 +61,14 @@ namespace DALSALIO.GH
          foreach (GH_AreaUnit option in PersistentData)
             m_old_options.Add(option);
 
-         GH_DocumentObject.Menu_AppendCustomItem(item.DropDown, ui, Menu_LoftOptionsKeyDown, true, 150, true);
+         GH_DocumentObject.Menu_AppendCustomItem(item.DropDown, ui, Menu_PickerKeyDown, true, 150, true);
 
-         item.DropDownClosed += Menu_LoftOptionsClosed;
+         item.DropDownClosed += Menu_PickerClosed;
 
          return item;
       }
 
-      protected void Menu_LoftOptionsClosed(Object sender, EventArgs e)
+      protected void Menu_PickerClosed(Object sender, EventArgs e)
       {
          m_old_options.Clear();
       }
@@ -85,7 +85,7 @@ namespace DALSALIO.GH
       }
 
       #region event handlers
-      protected void Menu_LoftOptionsKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
+      protected void Menu_PickerKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
       {
          switch (e.KeyCode)
          {

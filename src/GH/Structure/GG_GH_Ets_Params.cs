@@ -48,8 +48,8 @@ namespace DALSALIO.GH.Structure
             foreach (GH_ForceUnit f in PersistentData)
                 m_old_options.Add(f);
 
-            Menu_AppendCustomItem(menuItem.DropDown, ui, Menu_LoftOptionsKeyDown);
-            menuItem.DropDownClosed += Menu_LoftOptionsClosed;
+            Menu_AppendCustomItem(menuItem.DropDown, ui, Menu_PickerKeyDown);
+            menuItem.DropDownClosed += Menu_PickerClosed;
 
             return menuItem;
         }
@@ -57,7 +57,7 @@ namespace DALSALIO.GH.Structure
         /// <summary>
         /// These two events are called as Cleanup() Events
         /// </summary>
-        protected void Menu_LoftOptionsClosed(Object sender, EventArgs e)
+        protected void Menu_PickerClosed(Object sender, EventArgs e)
         {
             m_old_options.Clear();
         }
@@ -72,7 +72,7 @@ namespace DALSALIO.GH.Structure
             return GH_GetterResult.success;
         }
 
-        protected void Menu_LoftOptionsKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
+        protected void Menu_PickerKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
         {
             switch (e.KeyCode)
             {
@@ -120,8 +120,8 @@ namespace DALSALIO.GH.Structure
             foreach (GH_MomentUnit m in PersistentData)
                 m_old_options.Add(m);
 
-            Menu_AppendCustomItem(menuItem.DropDown, ui, Menu_LoftOptionsKeyDown);
-            menuItem.DropDownClosed += Menu_LoftOptionsClosed;
+            Menu_AppendCustomItem(menuItem.DropDown, ui, Menu_PickerKeyDown);
+            menuItem.DropDownClosed += Menu_PickerClosed;
 
             return menuItem;
         }
@@ -129,7 +129,7 @@ namespace DALSALIO.GH.Structure
         /// <summary>
         /// These two events are called as Cleanup() Events
         /// </summary>
-        protected void Menu_LoftOptionsClosed(Object sender, EventArgs e)
+        protected void Menu_PickerClosed(Object sender, EventArgs e)
         {
             m_old_options.Clear();
         }
@@ -144,7 +144,7 @@ namespace DALSALIO.GH.Structure
             return GH_GetterResult.success;
         }
 
-        protected void Menu_LoftOptionsKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
+        protected void Menu_PickerKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
         {
             switch (e.KeyCode)
             {
@@ -192,8 +192,8 @@ namespace DALSALIO.GH.Structure
             foreach (GH_ForcePerLength f in PersistentData)
                 m_old_options.Add(f);
 
-            Menu_AppendCustomItem(menuItem.DropDown, ui, Menu_LoftOptionsKeyDown);
-            menuItem.DropDownClosed += Menu_LoftOptionsClosed;
+            Menu_AppendCustomItem(menuItem.DropDown, ui, Menu_PickerKeyDown);
+            menuItem.DropDownClosed += Menu_PickerClosed;
 
             return menuItem;
         }
@@ -201,7 +201,7 @@ namespace DALSALIO.GH.Structure
         /// <summary>
         /// These two events are called as Cleanup() Events
         /// </summary>
-        protected void Menu_LoftOptionsClosed(Object sender, EventArgs e)
+        protected void Menu_PickerClosed(Object sender, EventArgs e)
         {
             m_old_options.Clear();
         }
@@ -216,7 +216,7 @@ namespace DALSALIO.GH.Structure
             return GH_GetterResult.success;
         }
 
-        protected void Menu_LoftOptionsKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
+        protected void Menu_PickerKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
         {
             switch (e.KeyCode)
             {
@@ -264,8 +264,8 @@ namespace DALSALIO.GH.Structure
             foreach (GH_Stress s in PersistentData)
                 m_old_options.Add(s);
 
-            Menu_AppendCustomItem(menuItem.DropDown, ui, Menu_LoftOptionsKeyDown);
-            menuItem.DropDownClosed += Menu_LoftOptionsClosed;
+            Menu_AppendCustomItem(menuItem.DropDown, ui, Menu_PickerKeyDown);
+            menuItem.DropDownClosed += Menu_PickerClosed;
 
             return menuItem;
         }
@@ -273,7 +273,7 @@ namespace DALSALIO.GH.Structure
         /// <summary>
         /// These two events are called as Cleanup() Events
         /// </summary>
-        protected void Menu_LoftOptionsClosed(Object sender, EventArgs e)
+        protected void Menu_PickerClosed(Object sender, EventArgs e)
         {
             m_old_options.Clear();
         }
@@ -288,7 +288,7 @@ namespace DALSALIO.GH.Structure
             return GH_GetterResult.success;
         }
 
-        protected void Menu_LoftOptionsKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
+        protected void Menu_PickerKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
         {
             switch (e.KeyCode)
             {

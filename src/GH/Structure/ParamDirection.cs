@@ -47,13 +47,13 @@ namespace DALSALIO.GH.Structure
             foreach (GH_Direction parameter in this.PersistentData)
                 m_old_options.Add(parameter);
 
-            GH_DocumentObject.Menu_AppendCustomItem(opts.DropDown, ui, new GH_MenuCustomControl.KeyDownEventHandler(this.Menu_LoftOptionsKeyDown), true, 150, true);
+            GH_DocumentObject.Menu_AppendCustomItem(opts.DropDown, ui, new GH_MenuCustomControl.KeyDownEventHandler(this.Menu_PickerKeyDown), true, 150, true);
 
-            opts.DropDownClosed += new EventHandler(Menu_LoftOptionsClosed);
+            opts.DropDownClosed += new EventHandler(Menu_PickerClosed);
 
             return opts;
         }
-        protected void Menu_LoftOptionsClosed(object sender, EventArgs e)
+        protected void Menu_PickerClosed(object sender, EventArgs e)
         {
             m_old_options.Clear();
         }
@@ -68,7 +68,7 @@ namespace DALSALIO.GH.Structure
             return GH_GetterResult.success;
         }
         #endregion
-        protected void Menu_LoftOptionsKeyDown(GH_MenuCustomControl sender, Forms.KeyEventArgs e)
+        protected void Menu_PickerKeyDown(GH_MenuCustomControl sender, Forms.KeyEventArgs e)
         {
             switch (e.KeyCode)
             {
@@ -119,13 +119,13 @@ namespace DALSALIO.GH.Structure
             foreach (GH_AxisReference parameter in this.PersistentData)
                 m_old_options.Add(parameter);
 
-            GH_DocumentObject.Menu_AppendCustomItem(opts.DropDown, ui, new GH_MenuCustomControl.KeyDownEventHandler(this.Menu_LoftOptionsKeyDown), true, 150, true);
+            GH_DocumentObject.Menu_AppendCustomItem(opts.DropDown, ui, new GH_MenuCustomControl.KeyDownEventHandler(this.Menu_PickerKeyDown), true, 150, true);
 
-            opts.DropDownClosed += new EventHandler(Menu_LoftOptionsClosed);
+            opts.DropDownClosed += new EventHandler(Menu_PickerClosed);
 
             return opts;
         }
-        protected void Menu_LoftOptionsClosed(object sender, EventArgs e)
+        protected void Menu_PickerClosed(object sender, EventArgs e)
         {
             m_old_options.Clear();
         }
@@ -140,7 +140,7 @@ namespace DALSALIO.GH.Structure
             return GH_GetterResult.success;
         }
         #endregion
-        protected void Menu_LoftOptionsKeyDown(GH_MenuCustomControl sender, Forms.KeyEventArgs e)
+        protected void Menu_PickerKeyDown(GH_MenuCustomControl sender, Forms.KeyEventArgs e)
         {
             switch (e.KeyCode)
             {

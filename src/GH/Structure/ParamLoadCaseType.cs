@@ -72,12 +72,12 @@ namespace DALSALIO.GH.Structure
             {
                 this.m_old_options.Add(item2);
             }
-            GH_DocumentObject.Menu_AppendCustomItem(item.DropDown, ctrl, new GH_MenuCustomControl.KeyDownEventHandler(this.Menu_LoftOptionsKeyDown), true, 150, true);
-            item.DropDownClosed += new EventHandler(this.Menu_LoftOptionsClosed);
+            GH_DocumentObject.Menu_AppendCustomItem(item.DropDown, ctrl, new GH_MenuCustomControl.KeyDownEventHandler(this.Menu_PickerKeyDown), true, 150, true);
+            item.DropDownClosed += new EventHandler(this.Menu_PickerClosed);
             return item;
         }
 
-        protected void Menu_LoftOptionsClosed(object sender, EventArgs e)
+        protected void Menu_PickerClosed(object sender, EventArgs e)
         {
             this.m_old_options.Clear();
         }
@@ -92,7 +92,7 @@ namespace DALSALIO.GH.Structure
 
             return GH_GetterResult.success;
         }
-        protected void Menu_LoftOptionsKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
+        protected void Menu_PickerKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
         {
             switch (e.KeyCode)
             {

@@ -40,11 +40,11 @@ namespace DALSALIO.GH.Structure {
             foreach (GH_Pressure item in PersistentData) {
                 m_old_options.Add(item);
             }
-            GH_DocumentObject.Menu_AppendCustomItem(menu.DropDown,ui, new GH_MenuCustomControl.KeyDownEventHandler(Menu_LoftOptionsKeyDown), true, 150, true);
-            menu.DropDownClosed += new EventHandler(Menu_LoftOptionsClosed);
+            GH_DocumentObject.Menu_AppendCustomItem(menu.DropDown,ui, new GH_MenuCustomControl.KeyDownEventHandler(Menu_PickerKeyDown), true, 150, true);
+            menu.DropDownClosed += new EventHandler(Menu_PickerClosed);
             return menu;
         }
-        protected void Menu_LoftOptionsClosed(object sender, EventArgs e) {
+        protected void Menu_PickerClosed(object sender, EventArgs e) {
             m_old_options.Clear();
         }
         protected override GH_GetterResult Prompt_Plural(ref List<GH_Pressure> values) {
@@ -54,7 +54,7 @@ namespace DALSALIO.GH.Structure {
             value = new GH_Pressure();
             return GH_GetterResult.success;
         }
-        protected void Menu_LoftOptionsKeyDown(GH_MenuCustomControl sender, KeyEventArgs e) {
+        protected void Menu_PickerKeyDown(GH_MenuCustomControl sender, KeyEventArgs e) {
             switch (e.KeyCode) {
                 case Keys.Return:
                     PersistentData.Clear();

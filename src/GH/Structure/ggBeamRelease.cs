@@ -43,12 +43,12 @@ namespace DALSALIO.GH.Structure
             m_old_options = new System.Collections.Generic.List<GH_ElemRelease>();
             foreach (GH_ElemRelease release in this.PersistentData)
                 m_old_options.Add(release.DuplicateElemRelease());
-            Menu_AppendCustomItem(toolStripMenuItem.DropDown, brui, new GH_MenuCustomControl.KeyDownEventHandler(this.Menu_LoftOptionsKeyDown), true, 150, true);
-            toolStripMenuItem.DropDownClosed += new EventHandler(this.Menu_LoftOptionsClosed);
+            Menu_AppendCustomItem(toolStripMenuItem.DropDown, brui, new GH_MenuCustomControl.KeyDownEventHandler(this.Menu_PickerKeyDown), true, 150, true);
+            toolStripMenuItem.DropDownClosed += new EventHandler(this.Menu_PickerClosed);
 
             return toolStripMenuItem;
         }
-        protected void Menu_LoftOptionsClosed(object sender, EventArgs e)
+        protected void Menu_PickerClosed(object sender, EventArgs e)
         {
             m_old_options.Clear();
         }
@@ -61,7 +61,7 @@ namespace DALSALIO.GH.Structure
             value = new GH_ElemRelease();
             return GH_GetterResult.success;
         }
-        protected void Menu_LoftOptionsKeyDown(GH_MenuCustomControl sender, System.Windows.Forms.KeyEventArgs e)
+        protected void Menu_PickerKeyDown(GH_MenuCustomControl sender, System.Windows.Forms.KeyEventArgs e)
         {
             switch (e.KeyCode)
             {

@@ -39,14 +39,14 @@ namespace DALSALIO.GH.Structure
       m_old_options = new List<GH_LoadTempBeamType>();
       foreach (GH_LoadTempBeamType oval in PersistentData) m_old_options.Add(oval);
 
-      GH_DocumentObject.Menu_AppendCustomItem(menu.DropDown, picker, Menu_LoftOptionsKeyDown, true, 150, true);
+      GH_DocumentObject.Menu_AppendCustomItem(menu.DropDown, picker, Menu_PickerKeyDown, true, 150, true);
 
-      menu.DropDownClosed += Menu_LoftOptionsClosed;
+      menu.DropDownClosed += Menu_PickerClosed;
 
       return menu;
     }
 
-    protected void Menu_LoftOptionsClosed(object sender, EventArgs e)
+    protected void Menu_PickerClosed(object sender, EventArgs e)
     {
       m_old_options.Clear();
       return;
@@ -61,7 +61,7 @@ namespace DALSALIO.GH.Structure
       return GH_GetterResult.success;
     }
 
-    protected void Menu_LoftOptionsKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
+    protected void Menu_PickerKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
     {
 
       switch (e.KeyCode)

@@ -43,13 +43,13 @@ namespace DALSALIO.GH.Structure
 				m_old_options.Add(o.DuplicateNodeRestraint());
 
 			GH_DocumentObject.Menu_AppendCustomItem(item.DropDown,
-				UI, Menu_LoftOptionsKeyDown, true, 150, true);
+				UI, Menu_PickerKeyDown, true, 150, true);
 
-			item.DropDownClosed += Menu_LoftOptionsClosed;
+			item.DropDownClosed += Menu_PickerClosed;
 			return item;
 		}
 
-		protected void Menu_LoftOptionsClosed(object sender, EventArgs e)
+		protected void Menu_PickerClosed(object sender, EventArgs e)
 		{
 			m_old_options.Clear();
 		}
@@ -64,7 +64,7 @@ namespace DALSALIO.GH.Structure
 			return GH_GetterResult.success;
 		}
 
-		protected void Menu_LoftOptionsKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
+		protected void Menu_PickerKeyDown(GH_MenuCustomControl sender, KeyEventArgs e)
 		{
 			switch (e.KeyCode)
 			{
